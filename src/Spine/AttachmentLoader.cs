@@ -1,0 +1,17 @@
+using System;
+
+namespace Spine {
+	public interface AttachmentLoader {
+		RegionAttachment NewRegionAttachment (Skin skin, String name, String path);
+		MeshAttachment NewMeshAttachment (Skin skin, String name, String path);
+		SkinnedMeshAttachment NewSkinnedMeshAttachment (Skin skin, String name, String path);
+		/// <summary>
+		/// Bounding boxes take no path, unlike the other attachment kinds.
+		/// </summary>
+		BoundingBoxAttachment NewBoundingBoxAttachment (Skin skin, String name);
+	}
+
+	public enum AttachmentType {
+		region, boundingbox, mesh, skinnedmesh
+	};
+}
