@@ -22,7 +22,7 @@ public class EP18_P6_backup : MonoBehaviour {
 	private bool Move = false;
 	private bool Success = false;
 
-	public cyrodorTexturePaint Bouleau_texture;
+	public mtaTexturePaint Bouleau_texture;
 
 	void Start () {
 		// The configured rate is kept so it can be restored when the machine is switched back on.
@@ -42,7 +42,7 @@ public class EP18_P6_backup : MonoBehaviour {
 
 		// Reaching PHALENE_NEW closes a failure: flags are cleared, a reset is requested and
 		// polling stops.
-		if(phaleneState.nameHash == Animator.StringToHash(cyrodorHelpers.strAnimBaseLayer + "PHALENE_NEW")){
+		if(phaleneState.nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "PHALENE_NEW")){
 			Debug.Log("Fin Fail");
 			Phalene_behaviour.SetBool("On_FAIL", false);
 			Root_mouvement.SetBool("On_MOVE", false);
@@ -61,13 +61,13 @@ public class EP18_P6_backup : MonoBehaviour {
 		// The Success flag makes success trigger once, when the root is in ROOT_HAPPY and the moth
 		// is idle.
 		if(!Success
-		   && rootState.nameHash == Animator.StringToHash(cyrodorHelpers.strAnimBaseLayer + "ROOT_HAPPY")
-		   && phaleneState.nameHash == Animator.StringToHash(cyrodorHelpers.strAnimBaseLayer + "PHALENE_IDLE")){
+		   && rootState.nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "ROOT_HAPPY")
+		   && phaleneState.nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "PHALENE_IDLE")){
 			Debug.Log("Debut Success");
 			Phalene_behaviour.SetBool("On_SUCCES", true);
 			Success = true;
 		}
-		else if(phaleneState.nameHash == Animator.StringToHash(cyrodorHelpers.strAnimBaseLayer + "PHALENE_END") && Success){
+		else if(phaleneState.nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "PHALENE_END") && Success){
 			Debug.Log("Fin Success");
 			Phalene_behaviour.SetBool("On_SUCCES", false);
 			Episode_behaviour.SetBool("ON_NEXT", true);
@@ -78,7 +78,7 @@ public class EP18_P6_backup : MonoBehaviour {
 	public void cyrodor_ET_OnTouchPhaleneB(){
 		Debug.Log("Touch Phalene");
 		// Touches are ignored unless the root is idle, so a move cannot restart mid-animation.
-		if(Root_mouvement.GetCurrentAnimatorStateInfo(0).nameHash != Animator.StringToHash(cyrodorHelpers.strAnimBaseLayer + "ROOT_IDLE"))
+		if(Root_mouvement.GetCurrentAnimatorStateInfo(0).nameHash != Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "ROOT_IDLE"))
 			return;
 
 		Move = true;

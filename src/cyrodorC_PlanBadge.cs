@@ -8,18 +8,18 @@ public class cyrodorC_PlanBadge : MonoBehaviour
 	[SerializeField]
 	public Sprite		_BadgeImage;
 	
-	cyrodorUI_BadgeManager		_BadgeMgr		= null;
+	mtaUI_BadgeManager		_BadgeMgr		= null;
 	cyrodorC_PlanStitcher		_PlanStitcher	= null;
 	int						_iFrame			= 0;
 	
-	cyrodorVC_Interaction		_CurrInteraction	= null;
-	cyrodorVC_Interaction		_PrevInteraction	= null;
+	mtaVC_Interaction		_CurrInteraction	= null;
+	mtaVC_Interaction		_PrevInteraction	= null;
 	
 	void Awake()
 	{
-		if (cyrodorSingleton<cyrodorGameManager>.Instance.EnableNoUIMode == false)
+		if (mtaSingleton<mtaGameManager>.Instance.EnableNoUIMode == false)
 		{
-			cyrodorSingleton<cyrodorLevelLoader>.Instance.Sync_LoadLevelAdditive("META_HUD");
+			mtaSingleton<mtaLevelLoader>.Instance.Sync_LoadLevelAdditive("META_HUD");
 		}
 	}
 	
@@ -30,7 +30,7 @@ public class cyrodorC_PlanBadge : MonoBehaviour
 	
 	public void LateInitialize()
 	{
-		_BadgeMgr	= GameObject.FindObjectOfType<cyrodorUI_BadgeManager>();
+		_BadgeMgr	= GameObject.FindObjectOfType<mtaUI_BadgeManager>();
 		if (_BadgeMgr == null) return;
 		
 		_PlanStitcher	= GetComponent<cyrodorC_PlanStitcher>();
@@ -56,7 +56,7 @@ public class cyrodorC_PlanBadge : MonoBehaviour
 		cyrodorC_PlanTimer		Timer		= _PlanStitcher.GetCurrentPlanTimer();
 		if (Timer == null) return;
 		
-		cyrodorVC_Interaction	Interaction	= Timer.GetCurrentInteractable();
+		mtaVC_Interaction	Interaction	= Timer.GetCurrentInteractable();
 		
 		if (Interaction != null)
 		{

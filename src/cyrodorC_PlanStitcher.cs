@@ -53,9 +53,9 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
         public string SceneName;
     }
 
-    private cyrodorPlayerData.Episode _Episode;
+    private mtaPlayerData.Episode _Episode;
     //
-    public cyrodorPlayerData.Episode GetPlayerEpisode()
+    public mtaPlayerData.Episode GetPlayerEpisode()
     {
         return _Episode;
     }
@@ -151,8 +151,8 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
     // send to pump analytics
     private void PumpAnalytics() 
     {
-        cyrodorSingleton<cyrodorAnalytics>.Instance.PumpAnalytic( TAG_Chapitre + "::Episode_" + EpisodeId );
-        cyrodorSingleton<cyrodorAnalytics>.Instance.PumpAnalyticClick("Carte::" + TAG_Chapitre );
+        mtaSingleton<mtaAnalytics>.Instance.PumpAnalytic( TAG_Chapitre + "::Episode_" + EpisodeId );
+        mtaSingleton<mtaAnalytics>.Instance.PumpAnalyticClick("Carte::" + TAG_Chapitre );
     }
     //
     void Awake()
@@ -181,33 +181,33 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
         _FMODMusicPlayer= GetComponent<cyrodorFMODEventPlayer>();
 
         // PlanTimers read Forward() and report achievements through this registration.
-        cyrodorSingleton<cyrodorGameManager>.Instance.CurrentPlanStitcher  = this;
-        if( cyrodorSingleton<cyrodorGameManager>.Instance.GetPlayerData() != null )
+        mtaSingleton<mtaGameManager>.Instance.CurrentPlanStitcher  = this;
+        if( mtaSingleton<mtaGameManager>.Instance.GetPlayerData() != null )
         {
             // _Episode stays null without player data, and SetEpisodeStatus needs it set.
-            _Episode = cyrodorSingleton<cyrodorGameManager>.Instance.GetPlayerData().GetEpisode( EpisodeId, Lot );
+            _Episode = mtaSingleton<mtaGameManager>.Instance.GetPlayerData().GetEpisode( EpisodeId, Lot );
         }
     }
     //
     public void WriteEpisodeData()
     {
-        if( cyrodorSingleton<cyrodorGameManager>.Instance.GetPlayerData() != null )
+        if( mtaSingleton<mtaGameManager>.Instance.GetPlayerData() != null )
         {
             // Runs only when player data exists. The score is read from the player data after the
             // episode is handed back, then saved.
-            cyrodorSingleton<cyrodorGameManager>.Instance.GetPlayerData().ReleaseEpisode( ref _Episode );
+            mtaSingleton<mtaGameManager>.Instance.GetPlayerData().ReleaseEpisode( ref _Episode );
             //
-            int nNbAchievements = cyrodorSingleton<cyrodorGameManager>.Instance.GetPlayerData().NbAchievedInteractions;
-            cyrodorSingleton<cyrodorGameManager>.Instance.SetPlayerScore(nNbAchievements);
-            cyrodorSingleton<cyrodorGameManager>.Instance.SavePlayerData();
+            int nNbAchievements = mtaSingleton<mtaGameManager>.Instance.GetPlayerData().NbAchievedInteractions;
+            mtaSingleton<mtaGameManager>.Instance.SetPlayerScore(nNbAchievements);
+            mtaSingleton<mtaGameManager>.Instance.SavePlayerData();
         }
     }
     //
     void Start()
     {
-        cyrodorSingleton<cyrodorGameManager>.Instance.LoadDebugHud();
-        cyrodorSingleton<cyrodorGameManager>.Instance.CleanMemory("PlanStitcher on load", false);
-        cyrodorSingleton<cyrodorGameManager>.Instance.MuteMusic( cyrodorSingleton<cyrodorGameManager>.Instance.MusicMuted() );
+        mtaSingleton<mtaGameManager>.Instance.LoadDebugHud();
+        mtaSingleton<mtaGameManager>.Instance.CleanMemory("PlanStitcher on load", false);
+        mtaSingleton<mtaGameManager>.Instance.MuteMusic( mtaSingleton<mtaGameManager>.Instance.MusicMuted() );
     }
     //
     [Range(0.5f, 5.0f)]
@@ -304,7 +304,7 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
             else
             {
                 // Request Preload anyway
-                cyrodorSingleton<cyrodorLevelLoader>.Instance.PreLoadNextLevel();
+                mtaSingleton<mtaLevelLoader>.Instance.PreLoadNextLevel();
                 // Past the last scene, the cut hands over to the next level instead of another
                 // prefab scene.
                 bNeedsToLoadNewLevel = true;
@@ -327,9 +327,9 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
                 // Progress is saved before the level change. The manager's references are then
                 // cleared so this episode's timers stop routing to it.
                 WriteEpisodeData();
-                cyrodorSingleton<cyrodorLevelLoader>.Instance.ActivateLoadedNextLevel(gameObject);
-                cyrodorSingleton<cyrodorGameManager>.Instance.CurrentPlanStitcher   = null;
-                cyrodorSingleton<cyrodorGameManager>.Instance.CurrentInteraction    = null;
+                mtaSingleton<mtaLevelLoader>.Instance.ActivateLoadedNextLevel(gameObject);
+                mtaSingleton<mtaGameManager>.Instance.CurrentPlanStitcher   = null;
+                mtaSingleton<mtaGameManager>.Instance.CurrentInteraction    = null;
             }
             else if( _bForward )
             {
@@ -434,7 +434,7 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
                 Destroy( _currScene.GetChild(0).gameObject, 2.0f);            
                 EasyTouch.RemoveCamera(_currPlanTimer.SceneCamera);
                 //
-                cyrodorSingleton<cyrodorGameManager>.Instance.CleanMemory("PlanTimer Loader", false);
+                mtaSingleton<mtaGameManager>.Instance.CleanMemory("PlanTimer Loader", false);
             }
             //
 
@@ -462,7 +462,7 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
     {
         // Async loading needs a Pro license; otherwise loading is synchronous inside
         // _ActivateAdditiveLevel.
-        bool bUseAsyncLoad              = cyrodorHelpers.HasProLicense();
+        bool bUseAsyncLoad              = mtaHelpers.HasProLicense();
         if( bForceNonAsync || !bUseAsyncLoad )
         {
             // Returning None leaves the load to the synchronous path.
@@ -481,7 +481,7 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
     //
     private void _ActivateAdditiveLevel(string strSceneName, Transform attachTo, bool bForceNonAsync)
     {
-        bool bUseAsyncLoad              = cyrodorHelpers.HasProLicense();
+        bool bUseAsyncLoad              = mtaHelpers.HasProLicense();
         if( bForceNonAsync || !bUseAsyncLoad )
         {
             if( LoadingStatus == eLoadingStatus.None )
@@ -544,7 +544,7 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
         {
             // Loading waits, one frame at a time, until the game manager has finished clearing
             // memory.
-            if( cyrodorSingleton<cyrodorGameManager>.Instance.IsClearingMemory )
+            if( mtaSingleton<mtaGameManager>.Instance.IsClearingMemory )
             {
                 cyrodorDebug.Log("INNERLOAD_ASYNC: waiting for GC to finish " + strSceneName);
                 yield return new WaitForEndOfFrame();

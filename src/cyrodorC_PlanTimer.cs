@@ -61,7 +61,7 @@ public class cyrodorC_PlanTimer : MonoBehaviour
     // Do we cut at the end of the day or active the loader before?
     public bool CutAt50Percent = true;
     //
-    cyrodorVC_Interaction []_Interactions = new cyrodorVC_Interaction[4];
+    mtaVC_Interaction []_Interactions = new mtaVC_Interaction[4];
 
 	// Important properties to inspect
     public Animator MainAnimator { get; private set; }
@@ -107,7 +107,7 @@ public class cyrodorC_PlanTimer : MonoBehaviour
             MainAnimator.enabled = true;
             MainAnimator.SetBool( TR_ON_NEXT, true );
             //
-            cyrodorVC_Interaction ic = GetCurrentInteractable();
+            mtaVC_Interaction ic = GetCurrentInteractable();
             if( ic )
             {
                 ic.OnNext();
@@ -115,7 +115,7 @@ public class cyrodorC_PlanTimer : MonoBehaviour
         }
     }
     
-    public cyrodorVC_Interaction [] Interactions()
+    public mtaVC_Interaction [] Interactions()
     {
         return _Interactions;
     }
@@ -219,19 +219,19 @@ public class cyrodorC_PlanTimer : MonoBehaviour
         // The state type is refreshed first, so ON_NEXT is cleared based on this frame's type.
         CheckStateHasNext();
         //
-        cyrodorVC_Interaction ic            = GetCurrentInteractable();
+        mtaVC_Interaction ic            = GetCurrentInteractable();
         
         //
         if( ic != null && ic.IsInteractionComplete )
         {
-            if(cyrodorSingleton<cyrodorGameManager>.Instance.CurrentPlanStitcher)
+            if(mtaSingleton<mtaGameManager>.Instance.CurrentPlanStitcher)
             {
                 // The interaction's order is used as the achievement index. This block runs every
                 // frame while the completed interaction is still current.
-                cyrodorSingleton<cyrodorGameManager>.Instance.CurrentPlanStitcher.SetEpisodeStatus(ic.GetOrder());
+                mtaSingleton<mtaGameManager>.Instance.CurrentPlanStitcher.SetEpisodeStatus(ic.GetOrder());
             }
             MainAnimator.SetBool(TR_ON_EXIT, true);
-            cyrodorSingleton<cyrodorAnalytics>.Instance.PumpAnalytic(ref ic);
+            mtaSingleton<mtaAnalytics>.Instance.PumpAnalytic(ref ic);
         }
 
         if (aCurrState.nameHash == _firstStateHash)
@@ -239,7 +239,7 @@ public class cyrodorC_PlanTimer : MonoBehaviour
             IsBeginning = true;
             // Set once the state has played past LevelLoadDeltaLimit of its normalized length. The
             // stitcher reads HasEnded for the cut.
-            if (aCurrState.normalizedTime > cyrodorSingleton<cyrodorLevelLoader>.Instance.LevelLoadDeltaLimit)
+            if (aCurrState.normalizedTime > mtaSingleton<mtaLevelLoader>.Instance.LevelLoadDeltaLimit)
             {
                 HasBegun = true;
             }
@@ -247,7 +247,7 @@ public class cyrodorC_PlanTimer : MonoBehaviour
         if (aCurrState.nameHash == _lastStateHash)
         {
             IsEnding = true;
-            if (aCurrState.normalizedTime > cyrodorSingleton<cyrodorLevelLoader>.Instance.LevelLoadDeltaLimit)
+            if (aCurrState.normalizedTime > mtaSingleton<mtaLevelLoader>.Instance.LevelLoadDeltaLimit)
             {
                 HasEnded = true;
             }
@@ -255,24 +255,24 @@ public class cyrodorC_PlanTimer : MonoBehaviour
 
         //
         bool bFdd = true;
-        if( cyrodorSingleton<cyrodorGameManager>.Instance.CurrentPlanStitcher != null )
+        if( mtaSingleton<mtaGameManager>.Instance.CurrentPlanStitcher != null )
         {
             // With no stitcher registered, play counts as forward.
-            bFdd = cyrodorSingleton<cyrodorGameManager>.Instance.CurrentPlanStitcher.Forward();
+            bFdd = mtaSingleton<mtaGameManager>.Instance.CurrentPlanStitcher.Forward();
         }
         ButtonAlphas(bFdd);
 
         //
-        cyrodorVC_Interaction newCurrInteraction = GetCurrentInteractable();
+        mtaVC_Interaction newCurrInteraction = GetCurrentInteractable();
         // The hint shows only when going forward and while an interaction has its turn.
         if( newCurrInteraction && bFdd )
         {
-            cyrodorSingleton<cyrodorGameManager>.Instance.CurrentInteraction = newCurrInteraction;
+            mtaSingleton<mtaGameManager>.Instance.CurrentInteraction = newCurrInteraction;
             HintButtonAlpha     = Mathf.Lerp(HintButtonAlpha, 1.0f, Time.deltaTime * _sfFadeSpeed);
         }
         else
         {
-            cyrodorSingleton<cyrodorGameManager>.Instance.CurrentInteraction = null;
+            mtaSingleton<mtaGameManager>.Instance.CurrentInteraction = null;
             HintButtonAlpha     = Mathf.Lerp(HintButtonAlpha, 0.0f, Time.deltaTime * _sfFadeSpeed);
         }
         _OnDrawGizmos();
@@ -285,7 +285,7 @@ public class cyrodorC_PlanTimer : MonoBehaviour
         // less than half done.
         bool bVisiblePrevBtn    = (IsCurrentStateNext() && bFdd);
         //
-        cyrodorVC_Interaction ic    = GetCurrentInteractable();
+        mtaVC_Interaction ic    = GetCurrentInteractable();
         if( ic != null )
         {
             if( ic.InteractionProgression() < 0.5f )
@@ -320,7 +320,7 @@ public class cyrodorC_PlanTimer : MonoBehaviour
     private void _OnDrawGizmos()
     {
         // This debug marker is drawn only while recording.
-        if( cyrodorSingleton<cyrodorGameManager>.Instance.IsRecording() == false )
+        if( mtaSingleton<mtaGameManager>.Instance.IsRecording() == false )
         {
             return;
         }
@@ -412,7 +412,7 @@ public class cyrodorC_PlanTimer : MonoBehaviour
         return nCount;
     }
     //
-    public cyrodorVC_Interaction GetCurrentInteractable()
+    public mtaVC_Interaction GetCurrentInteractable()
     {
         // The lowest slot whose turn it is wins.
         for( int i = 0; i < 4; ++i )

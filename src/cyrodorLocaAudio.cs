@@ -7,7 +7,7 @@ using UnityEngine;
 public class cyrodorLocaAudio : MonoBehaviour {
 
     [HideInInspector]
-    public FMODAsset[] _VoixAudio = new FMODAsset[cyrodorLocalization.NumberOfLanguages];
+    public FMODAsset[] _VoixAudio = new FMODAsset[mtaLocalization.NumberOfLanguages];
 
     public float _Play;
 
@@ -21,11 +21,11 @@ public class cyrodorLocaAudio : MonoBehaviour {
     void Update() {
         // With voices off the flag is never reset, so turning voices on while _Play is high plays
         // the line.
-        if (cyrodorSingleton<cyrodorLocalization>.Instance.WithVoice) {
+        if (mtaSingleton<mtaLocalization>.Instance.WithVoice) {
 
             if (_Play > 0.5f) {
                 if (!_bHasPlayed) {
-                    int idX = (int)cyrodorSingleton<cyrodorLocalization>.Instance.VoiceLanguage;
+                    int idX = (int)mtaSingleton<mtaLocalization>.Instance.VoiceLanguage;
                     FMOD_StudioSystem.instance.PlayOneShot(_VoixAudio[idX], _Transform.position);
                     _bHasPlayed = true;
                 }

@@ -11,7 +11,7 @@ public class cyrodorLocaSubtitles : MonoBehaviour {
     public bool _OverrideGameSettings;
 
     [HideInInspector]
-    public string[] _Subtitles = new string[cyrodorLocalization.NumberOfLanguages];
+    public string[] _Subtitles = new string[mtaLocalization.NumberOfLanguages];
 
 
 
@@ -28,8 +28,8 @@ public class cyrodorLocaSubtitles : MonoBehaviour {
     }
 
     void ForceLanguage() {
-        if (cyrodorSingleton<cyrodorLocalization>.Instance.WithSubtitles || _OverrideGameSettings) {
-            int idX = (int)cyrodorSingleton<cyrodorLocalization>.Instance.SubtitleLanguage;
+        if (mtaSingleton<mtaLocalization>.Instance.WithSubtitles || _OverrideGameSettings) {
+            int idX = (int)mtaSingleton<mtaLocalization>.Instance.SubtitleLanguage;
             // Override ignores the game setting and uses the system language, showing text even
             // with subtitles off.
             if (_OverrideGameSettings) {

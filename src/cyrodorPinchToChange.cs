@@ -14,13 +14,13 @@ public class cyrodorPinchToChange : MonoBehaviour {
 
 	void Start () {
         _animator = GetComponent<Animator>();
-        _PinchableStateHash = Animator.StringToHash(cyrodorHelpers.strAnimBaseLayer + _PinchableState);
+        _PinchableStateHash = Animator.StringToHash(mtaHelpers.strAnimBaseLayer + _PinchableState);
     }
 
     void Update() {
         // Scrubbing stops at 95% of the state's normalized time.
-        if (cyrodorHelpers.IsAnimatorStateAt(_animator, _PinchableStateHash) && _fNormaTime < 0.95f) {
-            cyrodorHelpers.PlayCurrAnimInState(_animator, _fNormaTime);
+        if (mtaHelpers.IsAnimatorStateAt(_animator, _PinchableStateHash) && _fNormaTime < 0.95f) {
+            mtaHelpers.PlayCurrAnimInState(_animator, _fNormaTime);
         }
     }
 

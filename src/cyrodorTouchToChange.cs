@@ -37,7 +37,7 @@ public class cyrodorTouchToChange : MonoBehaviour {
         if (!_bRunning) { return; }
         if (_BypassEasyTouch) {
             // Bypass mode fires only once, through HasTapped.
-            if (!HasTapped && this.gameObject == cyrodorHelpers.GetTouchedObject(Camera.main, _BypassZpos)) {
+            if (!HasTapped && this.gameObject == mtaHelpers.GetTouchedObject(Camera.main, _BypassZpos)) {
                 cyrodor_OnTouch();
                 HasTapped = true;
             }

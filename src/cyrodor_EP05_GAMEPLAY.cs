@@ -34,7 +34,7 @@ public class cyrodor_EP05_GAMEPLAY : MonoBehaviour {
 
 	private float yInitial;
 
-	private cyrodorSpline trajectoireCam;
+	private mtaSpline trajectoireCam;
 
 	public Transform decor;
 
@@ -112,7 +112,7 @@ public class cyrodor_EP05_GAMEPLAY : MonoBehaviour {
 
 	public Animator Episode;
 
-	private cyrodorPlayerData _PlayerData;
+	private mtaPlayerData _PlayerData;
 	
 	private int recordMValue;
 	
@@ -121,7 +121,7 @@ public class cyrodor_EP05_GAMEPLAY : MonoBehaviour {
 
 	void Awake()
 	{
-		_PlayerData = cyrodorSingleton < cyrodorGameManager > .Instance.GetPlayerData();
+		_PlayerData = mtaSingleton < mtaGameManager > .Instance.GetPlayerData();
 		if (_PlayerData != null)
 		{
 			
@@ -139,7 +139,7 @@ public class cyrodor_EP05_GAMEPLAY : MonoBehaviour {
 				recordArbresValue 	= int.Parse(recordsData[1]);
 			}
 		}
-		cyrodorSingleton<cyrodorLevelLoader>.Instance.Sync_LoadLevelAdditive("META_HUD");
+		mtaSingleton<mtaLevelLoader>.Instance.Sync_LoadLevelAdditive("META_HUD");
 
 		myCam = myCamTr.camera;
 
@@ -580,7 +580,7 @@ public class cyrodor_EP05_GAMEPLAY : MonoBehaviour {
 		}
 
 		// A fresh spline each round, refilled by initialDecor.Init and later pieces.
-		trajectoireCam	= new cyrodorSpline(10);
+		trajectoireCam	= new mtaSpline(10);
 
 		initialDecor.Init(this);
 

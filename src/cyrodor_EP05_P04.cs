@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public class cyrodor_EP05_P04 : cyrodorVC_Interaction
+public class cyrodor_EP05_P04 : mtaVC_Interaction
 {
 
 	private string _LastSelected = string.Empty;
@@ -20,7 +20,7 @@ public class cyrodor_EP05_P04 : cyrodorVC_Interaction
 		{
 			// Once the man leaves idle, counts about 30 frames before clearing the chosen fruit's
 			// animator flag.
-			if(!cyrodorHelpers.IsAnimatorStateAt(_ManAnimator, _ManIdleStateHash))
+			if(!mtaHelpers.IsAnimatorStateAt(_ManAnimator, _ManIdleStateHash))
 			{
 				if(_iSelected > 0)
 					_iSelected++;
@@ -36,7 +36,7 @@ public class cyrodor_EP05_P04 : cyrodorVC_Interaction
 			{
 				if(!_PlanTimer.MainAnimator.GetBool(_LastSelected))
 				{
-					if(cyrodorHelpers.IsAnimatorStateAt(_ManAnimator, _ManIdleStateHash))
+					if(mtaHelpers.IsAnimatorStateAt(_ManAnimator, _ManIdleStateHash))
 					{
 						IsInteractionComplete = true;
 					}
@@ -79,12 +79,12 @@ public class cyrodor_EP05_P04 : cyrodorVC_Interaction
 	
 	public override bool IsMyTurn()
 	{
-		return base.IsMyTurn() || cyrodorHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _FruitPickerStateHash);
+		return base.IsMyTurn() || mtaHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _FruitPickerStateHash);
 	}
 
 	public void cyrodor_OnPickFruit(GameObject goFruit)
 	{
-		if(!cyrodorHelpers.IsAnimatorStateAt(_ManAnimator, _ManIdleStateHash)) return;
+		if(!mtaHelpers.IsAnimatorStateAt(_ManAnimator, _ManIdleStateHash)) return;
 
 		_bHasInteracted = true;
 		_PlanTimer.MainAnimator.SetBool("ON_INT", true);
@@ -107,7 +107,7 @@ public class cyrodor_EP05_P04 : cyrodorVC_Interaction
 	{
 		yield return new WaitForSeconds(0.5f);
 		
-		bool bRet = cyrodorHelpers.ListContains<int>(ref _TouchedFruits, id);
+		bool bRet = mtaHelpers.ListContains<int>(ref _TouchedFruits, id);
 		if(!bRet)
 		{
 			_TouchedFruits.Add(id);

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class cyrodor_EP05_P09 : cyrodorVC_Interaction
+public class cyrodor_EP05_P09 : mtaVC_Interaction
 {
 	public string _WindLoopState;
 	
@@ -58,12 +58,12 @@ public class cyrodor_EP05_P09 : cyrodorVC_Interaction
 			
 			// The first swipe in the interaction state gives half progress; a swipe during the
 			// wind loop completes it.
-			if(cyrodorHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _InteractionStateHash))
+			if(mtaHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _InteractionStateHash))
 			{
 				_PlanTimer.MainAnimator.SetBool("ON_INT", true);
 				_fInteractionProgression = 0.5f;
 			}
-			else if(cyrodorHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _WindLoopStateHash))
+			else if(mtaHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _WindLoopStateHash))
 			{
 				_PlanTimer.MainAnimator.SetBool("ON_INT2", true);
 				_fInteractionProgression = 1.0f;

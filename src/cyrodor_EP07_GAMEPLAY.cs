@@ -189,7 +189,7 @@ public class cyrodor_EP07_GAMEPLAY : MonoBehaviour
             {
                 // A worker coroutine starts only from the IDLE_Rocher state; later taps just pump
                 // the gauge.
-                if(partie1A.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash(cyrodorHelpers.strAnimBaseLayer + "IDLE_Rocher"))
+                if(partie1A.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "IDLE_Rocher"))
                     StartCoroutine(WorkRocher());
 
                 ClicOnRocher();
@@ -199,7 +199,7 @@ public class cyrodor_EP07_GAMEPLAY : MonoBehaviour
 
 
         // A new rock can be selected only while the base layer is in IDLE.
-        if (partie1A.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash(cyrodorHelpers.strAnimBaseLayer + "IDLE"))
+        if (partie1A.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "IDLE"))
         {
             action1         = true;
             // Assumes rocherGO belongs to a rock in rochers; GetRocher returns null otherwise.

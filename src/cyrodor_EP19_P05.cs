@@ -5,7 +5,7 @@ using System.Collections;
 /// Coal-to-boiler drag scene: three drops inside the boiler collider advance the locomotive and end
 /// the scene.
 /// </summary>
-public class cyrodor_EP19_P05 : cyrodorVC_Interaction {
+public class cyrodor_EP19_P05 : mtaVC_Interaction {
 
     public string _SecondaryState;
     private int _SecondaryStateHash;
@@ -46,7 +46,7 @@ public class cyrodor_EP19_P05 : cyrodorVC_Interaction {
 
     public override bool IsMyTurn() {
 
-        return (cyrodorHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _SecondaryStateHash) || base.IsMyTurn());
+        return (mtaHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _SecondaryStateHash) || base.IsMyTurn());
     }
 
     /////////////////////////////////
@@ -88,7 +88,7 @@ public class cyrodor_EP19_P05 : cyrodorVC_Interaction {
 
     public void cyrodor_ET_OnDrag() {
         if (!IsMyTurn()) { return; }
-        Vector3 fingerPos = cyrodorHelpers.FingerPosition();
+        Vector3 fingerPos = mtaHelpers.FingerPosition();
         Vector3 worldPos = _PlanTimer.SceneCamera.ScreenToWorldPoint(new Vector3(fingerPos.x, fingerPos.y, _fZDistToCam));
         _TrCharbon.position = worldPos;
     }

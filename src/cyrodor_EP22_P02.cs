@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Single swipe scene: one swipe on the tractor completes it.
 /// </summary>
-public class cyrodor_EP22_P02 : cyrodorVC_Interaction {
+public class cyrodor_EP22_P02 : mtaVC_Interaction {
 
     public string _SecondaryState;
     public float _WaitForExit = 1f;
@@ -28,7 +28,7 @@ public class cyrodor_EP22_P02 : cyrodorVC_Interaction {
     }
 
     public override bool IsMyTurn() {
-        return (cyrodorHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _SecondaryStateHash) || base.IsMyTurn());
+        return (mtaHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _SecondaryStateHash) || base.IsMyTurn());
     }
 
     public void cyrodor_ET_SwipeTractor() {

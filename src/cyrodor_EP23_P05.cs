@@ -5,7 +5,7 @@ using System.Collections;
 /// Rubbing scene: the finger moves a checker collider, and each active probe child it covers counts
 /// once toward the goal.
 /// </summary>
-public class cyrodor_EP23_P05 : cyrodorVC_Interaction {
+public class cyrodor_EP23_P05 : mtaVC_Interaction {
 
     public string _SecondaryState;
     public float _WaitForExit;
@@ -17,7 +17,7 @@ public class cyrodor_EP23_P05 : cyrodorVC_Interaction {
     private int _SecondaryStateHash;
     public Transform _MasterProbe;
     public Transform _ProbeChecker;
-    public cyrodorTexturePaint _TexPaint;
+    public mtaTexturePaint _TexPaint;
     private cyrodorFMODEventPlayer _RubSoundEvent;
 
     private BoxCollider _ProbeCheckerCollider;
@@ -35,14 +35,14 @@ public class cyrodor_EP23_P05 : cyrodorVC_Interaction {
         // rubbing.
         _RubSoundEvent._FirstVariableValue = 0;
 
-        if (cyrodorHelpers.IsFingerDown()) {
+        if (mtaHelpers.IsFingerDown()) {
 
             _RubSoundEvent._FirstVariableValue = 1;
 
             // Until the delayed flag is set, this starts a new coroutine every frame the finger is
             // down.
             if (!_bHasInteracetd) { StartCoroutine(__LateNext()); }
-            Vector3 fingerPos = cyrodorHelpers.FingerPosition();
+            Vector3 fingerPos = mtaHelpers.FingerPosition();
             Vector3 worldPos = _PlanTimer.SceneCamera.ScreenToWorldPoint(new Vector3(fingerPos.x, fingerPos.y, _fZDistToCam));
             _ProbeChecker.position = worldPos;
 
@@ -93,6 +93,6 @@ public class cyrodor_EP23_P05 : cyrodorVC_Interaction {
     }
 
     public override bool IsMyTurn() {
-        return (cyrodorHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _SecondaryStateHash) || base.IsMyTurn());
+        return (mtaHelpers.IsAnimatorStateAt(_PlanTimer.MainAnimator, _SecondaryStateHash) || base.IsMyTurn());
     }
 }

@@ -72,7 +72,7 @@ public class mtaEpisodeManger : MonoBehaviour {
             mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = false;
             if (ep != null)
             {
-                mtaDebug.Assert(iPeriod != -1, "Invalid period in the Badge Collection");
+                cyrodorDebug.Assert(iPeriod != -1, "Invalid period in the Badge Collection");
                 if (ep.AllAchieved())
                 {
                     mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = true;
@@ -126,7 +126,7 @@ public class mtaEpisodeManger : MonoBehaviour {
            mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = false;
            if (ep != null)
            {
-               mtaDebug.Assert(iPeriod != -1, "Invalid period in the Badge Collection");
+               cyrodorDebug.Assert(iPeriod != -1, "Invalid period in the Badge Collection");
                if (ep.AllAchieved())
                {
                    mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = true;

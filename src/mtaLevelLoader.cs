@@ -142,7 +142,7 @@ public class mtaLevelLoader : mtaSingleton<mtaLevelLoader>
 
     IEnumerator __Async_PreLoadLevel(string strLevelName)  // LoadLevelAsync
     {
-        mtaDebug.Log("ASYNCLOAD: About to load: " + strLevelName);
+        cyrodorDebug.Log("ASYNCLOAD: About to load: " + strLevelName);
         _AsyncLevelLoad = Application.LoadLevelAsync(strLevelName);
         // Holds the loaded scene back so it cannot replace the current one before
         // ActivateLoadedLevel. While held, Unity stops progress at 0.9.

@@ -7,7 +7,7 @@ using UnityEngine;
 public class mtaTexturePaint : MonoBehaviour {
 	
 	// config variables
-	public	mtaC_PlanTimer 	_PlanTimer;
+	public	cyrodorC_PlanTimer 	_PlanTimer;
 	public	Texture2D 		_BrushTexture;
 	public	Camera			_Camera;
 	public	int				_ExecutionOrder		= -1;
@@ -31,8 +31,8 @@ public class mtaTexturePaint : MonoBehaviour {
 
 	void Start()
 	{
-		mtaDebug.Assert(!(_ExecutionOrder == -1), 	gameObject.name + " Specify the executio order");
-		mtaDebug.Assert(_PlanTimer != null, 		gameObject.name + " Specify the plantimer for this interaction");
+		cyrodorDebug.Assert(!(_ExecutionOrder == -1), 	gameObject.name + " Specify the executio order");
+		cyrodorDebug.Assert(_PlanTimer != null, 		gameObject.name + " Specify the plantimer for this interaction");
 	
 		Renderer	rend = renderer; // just to save
 		Texture2D	tex	= rend.material.mainTexture as Texture2D;

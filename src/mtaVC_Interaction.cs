@@ -39,7 +39,7 @@ public abstract class mtaVC_Interaction : MonoBehaviour
 
     public abstract bool HasInteracted();
     public abstract float InteractionProgression();
-    public mtaC_PlanTimer _PlanTimer;
+    public cyrodorC_PlanTimer _PlanTimer;
 
     public eInteractionType _Hinting = eInteractionType.InvalidHint;
     public eExecutionOrder _ExecutionOrder = eExecutionOrder.UnassignedOrder;
@@ -53,7 +53,7 @@ public abstract class mtaVC_Interaction : MonoBehaviour
         // Registers itself in the plan timer's slot for its order; _PlanTimer must be assigned
         // before Awake.
         _PlanTimer.Interactions()[GetOrder()] = this;
-        mtaDebug.Assert (GetOrder() != -1, this.gameObject.name + "The EXECUTION ORDER must be 1, 2 or 3");
+        cyrodorDebug.Assert (GetOrder() != -1, this.gameObject.name + "The EXECUTION ORDER must be 1, 2 or 3");
 
         // Hashed as a base-layer state, so _InteractionState must match the state name in the main
         // animator exactly.

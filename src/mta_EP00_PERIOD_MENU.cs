@@ -14,7 +14,7 @@ using UnityEngine.UI;
         public Animator _NuageAnimator;
         public float _AnimationLength;
         public Text _AgeUI;
-        public mtaValue _AgeValue;
+        public cyrodorValue _AgeValue;
         private Animator _FaderAnimator;
         public Animator _Night;
         public Transform _ScrubberParent;

@@ -63,7 +63,7 @@ public class mta_EP03_P05 : mtaVC_Interaction {
 		{
 			_bHasInteracted = true;
 			
-			_PlanTimer.MainAnimator.SetBool(mtaC_PlanTimer.TR_ON_INT, true);
+			_PlanTimer.MainAnimator.SetBool(cyrodorC_PlanTimer.TR_ON_INT, true);
 		}
 		
 		Vector2 rotatorScreen 	= _PlanTimer.SceneCamera.WorldToScreenPoint(_Rotator.position);

@@ -59,7 +59,7 @@ public class mta_EP04_P02 : mtaVC_Interaction {
         // Once the plan timer's next flag is seen, this latches and the scene stays
         // non-interactive from then on.
         if (!_bIsNonInteractive)
-            _bIsNonInteractive = _PlanTimer.MainAnimator.GetBool(mtaC_PlanTimer.TR_ON_NEXT);
+            _bIsNonInteractive = _PlanTimer.MainAnimator.GetBool(cyrodorC_PlanTimer.TR_ON_NEXT);
 
         if (_bIsNonInteractive) {
             // Mirrors the latched flag back onto both animators every frame, so the cloud keeps

@@ -90,7 +90,7 @@ public class mta_EP07_P02 : mtaVC_Interaction {
     {
         if (!IsMyTurn()) return;
 
-        _PlanTimer.MainAnimator.SetBool(mtaC_PlanTimer.TR_ON_INT, true);
+        _PlanTimer.MainAnimator.SetBool(cyrodorC_PlanTimer.TR_ON_INT, true);
         _bHasInteracted = true;
 
         // The index starts at 0, so the first drag fires the "TO_1" trigger, then "TO_2" and

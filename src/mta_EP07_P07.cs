@@ -44,7 +44,7 @@ public class mta_EP07_P07 : mtaVC_Interaction {
         if (!IsMyTurn()) return;
 
         _bHasInteracted = true;
-        _PlanTimer.MainAnimator.SetBool(mtaC_PlanTimer.TR_ON_INT, true);
+        _PlanTimer.MainAnimator.SetBool(cyrodorC_PlanTimer.TR_ON_INT, true);
 
         _bHasInteracted = true;
 

@@ -17,7 +17,7 @@ public class mta_EP10_P05 : mtaVC_Interaction {
 
     int _PlantingStateHash;
     bool _bPlantEm;
-    mtaDragObject _ReachedPlant;
+    cyrodorDragObject _ReachedPlant;
     Transform _ReachedHole;
     float _fProgression;
     bool _bHasInteracted;
@@ -37,7 +37,7 @@ public class mta_EP10_P05 : mtaVC_Interaction {
             {
                 for(int i=0; i<_Plants.Length; i++)
                 {
-                    _Plants[i].GetComponent<mtaDragObject>().Draggable = true;
+                    _Plants[i].GetComponent<cyrodorDragObject>().Draggable = true;
                 }
 
                 _bPlantEm = true;
@@ -48,7 +48,7 @@ public class mta_EP10_P05 : mtaVC_Interaction {
             {
                 for (int i = 0; i < _Plants.Length; i++)
                 {
-                    mtaDragObject drago = _Plants[i].GetComponent<mtaDragObject>();
+                    cyrodorDragObject drago = _Plants[i].GetComponent<cyrodorDragObject>();
 
                     if(drago.IsDragging)
                     {
@@ -127,7 +127,7 @@ public class mta_EP10_P05 : mtaVC_Interaction {
             {
                 for (int i = 0; i < _Plants.Length; i++)
                 {
-                    _Plants[i].GetComponent<mtaDragObject>().Draggable = false;
+                    _Plants[i].GetComponent<cyrodorDragObject>().Draggable = false;
                 }
 
                 _bPlantEm = false;

@@ -21,7 +21,7 @@ public class mta_EP12_P03 : mtaVC_Interaction {
 		_PlanTimer.MainAnimator.SetBool("ON_INT", true);
 		// The tap count starts at 1, so subtracting one makes the third real tap read as 3. Only
 		// the exact value 3 counts, so further taps on the same object add nothing.
-		int iTapCount = go.GetComponent<mtaTouchToChange>().GetTapCount() - 1; // To abtain 3 interactions (starts at 1)
+		int iTapCount = go.GetComponent<cyrodorTouchToChange>().GetTapCount() - 1; // To abtain 3 interactions (starts at 1)
 		if (iTapCount == 3)
 			++_iInteractionCount;
 		// Checked on every tap, so any later tap while the count stays at 3 starts the ending

@@ -11,7 +11,7 @@ public class mta_EP15_P03_a : mtaVC_Interaction {
 	public float _MinClearancePercentage;
 	public Animator[] _TreeZoneAnimator;
 
-	mtaTouchToChange[] _TappableTrees;
+	cyrodorTouchToChange[] _TappableTrees;
 	bool _bNewInteraction;
 	int _iMinClearnaceCnt;
 	int _iTotalFallenTrees;
@@ -20,7 +20,7 @@ public class mta_EP15_P03_a : mtaVC_Interaction {
 	public override void Awake() {
 		base.Awake();
 		_SecondaryStateHash = Animator.StringToHash("Base Layer." + _SecondaryState);
-		_TappableTrees = _TreesRoot.GetComponentsInChildren<mtaTouchToChange>();
+		_TappableTrees = _TreesRoot.GetComponentsInChildren<cyrodorTouchToChange>();
 		// Truncated, e.g. 7 trees at 50% gives 3. If the result is 0, the scene completes on the
 		// first release.
 		_iMinClearnaceCnt = (int)(_TappableTrees.Length * _MinClearancePercentage/100f); // The amount of trees that must fall down.
@@ -44,7 +44,7 @@ public class mta_EP15_P03_a : mtaVC_Interaction {
 			// The first interaction is recorded only after more than two trees have fallen.
 			if (!_bHasInteracted && _iTotalFallenTrees > 2) {
 				_bHasInteracted = true;
-				_PlanTimer.MainAnimator.SetBool(mtaC_PlanTimer.TR_ON_INT, true);
+				_PlanTimer.MainAnimator.SetBool(cyrodorC_PlanTimer.TR_ON_INT, true);
 			}
 			// This guard is not latched, so every later release at or above the threshold starts
 			// the ending and the fall animations again.

@@ -36,7 +36,7 @@ public class mta_EP18_P05 :  MonoBehaviour
         RaycastHit mAnimHit;
         if (Physics.Raycast(mAnimOrigine, hit.direction, out mAnimHit))
         {
-            mtaTouchToBehave mAnim = mAnimHit.collider.gameObject.GetComponent<mtaTouchToBehave>();
+            cyrodorTouchToBehave mAnim = mAnimHit.collider.gameObject.GetComponent<cyrodorTouchToBehave>();
             if (mAnim == null)
                 return;
             // Both the touch target and the scene's dummy interaction must exist, or the touch
@@ -44,7 +44,7 @@ public class mta_EP18_P05 :  MonoBehaviour
             mtaC_DummyInteraction mSceneBehave = TexturePaintObject._PlanTimer.gameObject.GetComponent<mtaC_DummyInteraction>();
             if (mSceneBehave == null)
                 return;
-            mAnim.mta_OnTouch();
+            mAnim.cyrodor_OnTouch();
             mSceneBehave.mta_ET_MultipleObjects(mAnimHit.collider.gameObject);
         }
     }

@@ -32,7 +32,7 @@ public class mta_HUD : MonoBehaviour
     public  GameObject[]                _HintingIcons;
 	
 	private GameObject					_goNextBtn;
-	private	mtaC_PlanStitcher 			_PlanStitcher;
+	private	cyrodorC_PlanStitcher 			_PlanStitcher;
 	
 	private	GameObject					_CurrHinting;
 	
@@ -46,13 +46,13 @@ public class mta_HUD : MonoBehaviour
 	
 	void Start()
 	{
-		_PlanStitcher		= FindObjectOfType(typeof(mtaC_PlanStitcher)) as mtaC_PlanStitcher;
+		_PlanStitcher		= FindObjectOfType(typeof(cyrodorC_PlanStitcher)) as cyrodorC_PlanStitcher;
 	
 		// No plan stitcher means this is not an episode scene; a plan timer without a stitcher is
 		// treated as a trailer, neither as the trophy room.
 		if(!_PlanStitcher)
 		{
-			if(!FindObjectOfType(typeof(mtaC_PlanTimer))) // we are in a trophy room
+			if(!FindObjectOfType(typeof(cyrodorC_PlanTimer))) // we are in a trophy room
 			{
 				_Trophee.SetActive(true);
 				_Carte.SetActive(false);
@@ -218,7 +218,7 @@ public class mta_HUD : MonoBehaviour
 		StartCoroutine( FaderToScene(mtaLevelLoader._sStrMenuName) );
 
 		// Analytics tag example: chapter tag "C" and episode 2 give "C::Episode_2::Menu".
-		mtaC_PlanStitcher	pss = _PlanStitcher;	
+		cyrodorC_PlanStitcher	pss = _PlanStitcher;	
 		if (pss)
 		{
 			int iEpisodeNumber = pss.EpisodeId;
@@ -313,7 +313,7 @@ public class mta_HUD : MonoBehaviour
 	
 	void	InGameClicksAnalytics(string sClick)
 	{
-		mtaC_PlanStitcher	pss = _PlanStitcher;	
+		cyrodorC_PlanStitcher	pss = _PlanStitcher;	
 		if (pss)
 		{
 			mtaVC_Interaction	vci	= _PlanStitcher.GetCurrentPlanTimer().GetCurrentInteractable();
