@@ -110,6 +110,7 @@ public class EasyTouch : MonoBehaviour
 
     void Update()
     {
+        if (_instance == null) _instance = this;
         if (_instance != this) return;
         int n = Input.touchCount;
         var seen = new HashSet<int>();
