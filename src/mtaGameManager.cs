@@ -41,7 +41,8 @@ public class mtaGameManager : MonoBehaviour
         set;
     }
 
-    // One flag per period (eEpisodePeriod order), set by mtaEpisodeManger, read by the trophy room.
+    // One flag per mtaEpisodeManger.Period (AgeDeGlace 0 .. NouvelAlliance 5): an episode of that
+    // period has all its achievements. Set by mtaEpisodeManger, read by the trophy room.
     public bool[] PeriodProgression = new bool[6];
 
     bool _bPaused = false;
