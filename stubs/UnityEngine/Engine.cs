@@ -105,7 +105,7 @@ namespace UnityEngine
             object r;
             try { r = mi.Invoke(m, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return; }
-            if (r is IEnumerator routine) StartCoroutine(m, routine, mi.Name);
+            if (r is IEnumerator routine) StartCoroutine(m, routine, null);
         }
         internal static void Call(MonoBehaviour m, string name)
         {

@@ -66,12 +66,12 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(components[0])) return components[0];
                 var old = transform;   // a RectTransform replaces the Transform
                 var t = (Transform)Activator.CreateInstance(type, true);
-                t.go = this; components[0] = t; t.CopyFrom(old);
+                t.go = this; t.isAsset = isAsset; components[0] = t; t.CopyFrom(old);
                 old.destroyed = true;
                 return t;
             }
             var c = (Component)Activator.CreateInstance(type, true);
-            c.go = this;
+            c.go = this; c.isAsset = isAsset;
             components.Add(c);
             return c;
         }

@@ -25,7 +25,7 @@ namespace UnityEngine
         }
         public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-        public override bool Equals(object o) { return this == (o as Object); }
+        public override bool Equals(object o) { return o is Object x ? this == x : o == null && !Alive(this); }
         public override int GetHashCode() { return id; }
 
         static bool Alive(Object o) { return (object)o != null && !o.destroyed; }
