@@ -51,7 +51,7 @@ namespace UnityEngine
         public void SetParent(Transform parent) { SetParent(parent, true); }
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            if (parent == parentField) return;
+            if (ReferenceEquals(parent, parentField)) return;
             for (Transform t = parent; t != null; t = t.parentField) if (t == this) return;
             Vector3 p = position, s = lossyScale;
             Quaternion r = rotation;
