@@ -88,11 +88,17 @@ public class EasyTouch : MonoBehaviour
             {
                 best = hit.collider.gameObject; bestDist = hit.distance; cam = c;
             }
-            Collider2D c2 = Physics2D.OverlapPoint(c.ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0f)));
-            if (c2 != null)
+            // 2D colliders: where the ray crosses the plane (z) of each one.
+            if (ray.direction.z == 0f) continue;
+            var depths = new HashSet<float>();
+            foreach (Collider2D c2 in FindObjectsOfType<Collider2D>())
+                if (c2.isActiveAndEnabled) depths.Add(c2.transform.position.z);
+            foreach (float z in depths)
             {
-                float d = Vector3.Dot(c2.transform.position - ray.origin, ray.direction);
-                if (d < bestDist) { best = c2.gameObject; bestDist = d; cam = c; }
+                float d = (z - ray.origin.z) / ray.direction.z;
+                if (d < 0f || d >= bestDist) continue;
+                Collider2D c2 = Physics2D.OverlapPoint(ray.GetPoint(d));
+                if (c2 != null && c2.transform.position.z == z) { best = c2.gameObject; bestDist = d; cam = c; }
             }
         }
         return best;
