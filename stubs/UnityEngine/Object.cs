@@ -62,14 +62,9 @@ namespace UnityEngine
                 && (o is GameObject g ? g.activeInHierarchy : o is Component c ? c.gameObject.activeInHierarchy : false)).ToArray();
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Instantiate(original);
-            Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
-        public static Object Instantiate(Object original)
+        public static Object Instantiate(Object original) { return Clone(original, null, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
+        static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -80,8 +75,8 @@ namespace UnityEngine
             {
                 root = CloneTree(srcGo.transform, null, map);
                 root.name = srcGo.name + "(Clone)";
-                root.transform.localPosition = srcGo.transform.position;
-                root.transform.localRotation = srcGo.transform.rotation;
+                root.transform.localPosition = position ?? srcGo.transform.position;
+                root.transform.localRotation = rotation ?? srcGo.transform.rotation;
                 foreach (var pair in map)
                     if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map, 0);
             });
