@@ -25,17 +25,7 @@ namespace UnityEngine
         int stateHash;
         float stateTime;
 
-        // Parameters are runtime values: a copy made by Instantiate starts with none of its own.
-        Dictionary<int, object> parms;
-        Animator parmsOwner;
-        Dictionary<int, object> Params
-        {
-            get
-            {
-                if (!ReferenceEquals(parmsOwner, this)) { parms = new Dictionary<int, object>(); parmsOwner = this; }
-                return parms;
-            }
-        }
+        readonly Dictionary<int, object> Params = new Dictionary<int, object>();
 
         // CRC-32 (IEEE) of the UTF-8 bytes, as a signed int.
         public static int StringToHash(string name)

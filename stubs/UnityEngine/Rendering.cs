@@ -54,7 +54,6 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position)
         {
             if (index >= positions.Length) Array.Resize(ref positions, index + 1);
-            else positions = (Vector3[])positions.Clone();   // copies made by Instantiate keep their own points
             positions[index] = position;
         }
         public Vector3 GetPosition(int index) => positions[index];

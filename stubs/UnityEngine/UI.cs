@@ -7,6 +7,7 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
+    [Serializable]   // Instantiate gives a copy its own listener list
     public class UnityEvent
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
@@ -45,7 +46,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent { }
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
