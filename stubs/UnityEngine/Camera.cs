@@ -2,7 +2,6 @@
 // cameras from the camera transform (looking along its forward, +z by default). The viewport is the
 // whole screen (Screen.width x Screen.height pixels, origin bottom-left). Nothing is drawn.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -13,8 +12,6 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
         public float aspect => (float)Screen.width / Screen.height;
@@ -27,18 +24,6 @@ namespace UnityEngine
                 foreach (Camera c in Object.FindObjectsOfType<Camera>())
                     if (c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera")) return c;
                 return null;
-            }
-        }
-
-        public static Camera[] allCameras
-        {
-            get
-            {
-                var list = new List<Camera>();
-                foreach (Camera c in Object.FindObjectsOfType<Camera>())
-                    if (c.enabled && c.gameObject.activeInHierarchy) list.Add(c);
-                list.Sort((a, b) => a.depth.CompareTo(b.depth));
-                return list.ToArray();
             }
         }
 

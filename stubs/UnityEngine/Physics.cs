@@ -53,7 +53,7 @@ namespace UnityEngine
     public sealed class BoxCollider2D : Collider2D
     {
         public Vector2 center { get; set; } = Vector2.zero;
-        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 size { get; set; } = new Vector2(1, 1);
         internal override Bounds LocalBox => new Bounds(center, size);
     }
 
@@ -79,7 +79,7 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
-        public float maxAngularVelocity { get; set; } = 7f;
+        const float maxAngularVelocity = 7f;   // Unity's default cap (rad/s)
         Vector3 accel, angAccel;
 
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
@@ -180,7 +180,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 
         public static bool Raycast(Vector3 origin, Vector3 direction) =>
@@ -210,27 +209,26 @@ namespace UnityEngine
             {
                 if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 Bounds b = c.bounds;
-                if (!HitBox(b, ray, out float t, out int axis) || t > maxDistance) continue;
-                Vector3 p = ray.GetPoint(t), n = Vector3.zero;
-                n[axis] = ray.direction[axis] > 0 ? -1f : 1f;
-                hits.Add(new RaycastHit { collider = c, point = p, distance = t, normal = n, textureCoord = FaceUV(c, p) });
+                if (!HitBox(b, ray, out float t) || t > maxDistance) continue;
+                Vector3 p = ray.GetPoint(t);
+                hits.Add(new RaycastHit { collider = c, point = p, distance = t, textureCoord = FaceUV(c, p) });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
 
-        static bool HitBox(Bounds b, Ray ray, out float t, out int axis)
+        static bool HitBox(Bounds b, Ray ray, out float t)
         {
             float tin = float.NegativeInfinity, tout = float.PositiveInfinity;
             Vector3 lo = b.min, hi = b.max;
-            t = 0; axis = 0;
+            t = 0;
             for (int i = 0; i < 3; i++)
             {
                 float o = ray.origin[i], d = ray.direction[i];
                 if (Math.Abs(d) < 1e-9f) { if (o < lo[i] || o > hi[i]) return false; continue; }
                 float t1 = (lo[i] - o) / d, t2 = (hi[i] - o) / d;
                 if (t1 > t2) (t1, t2) = (t2, t1);
-                if (t1 > tin) { tin = t1; axis = i; }
+                tin = Math.Max(tin, t1);
                 tout = Math.Min(tout, t2);
             }
             t = tin;
