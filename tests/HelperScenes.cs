@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using ET = EasyTouchTrigger;
 
 /// <summary>Scene pieces for the touch, trigger, animation-event, sound and localisation helpers.</summary>
@@ -89,6 +90,33 @@ static class HelperScenes
         On(game.swipe.gameObject, ET.EventName.On_TouchStart, "TouchStart", ET.ParameterKind.None, false);
         On(game.swipe.gameObject, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.SwipeVector, false);
         On(game.swipe.gameObject, ET.EventName.On_TouchUp, "TouchEnd", ET.ParameterKind.None, false);
+        return game;
+    });
+
+    // cyrodor_EP05_GAMEPLAY: camera, bird, one intro text, HUD texts and sounds, one tree prefab, and the
+    // first decor piece holding a target trigger for droppings ("Cible" at (3,0)).
+    public static cyrodor_EP05_GAMEPLAY EP05() => Build(() =>
+    {
+        UnityHost.RegisterScene("META_HUD", () => { });
+        var game = Add<cyrodor_EP05_GAMEPLAY>("GAMEPLAY");
+        game.myCamTr = Cam().transform; game.myCamTr.camera.orthographic = true;
+        game.oiseau = Add<Rigidbody2D>("Bird"); game.oiseau.gameObject.AddComponent<CircleCollider2D>(); Anim(Go("Anim", 0, 0, 0, game.oiseau.transform));
+        game.spawnPoint = game.decor = game.rootMunitions = game.elementsDefaultRoot = game.transform;
+        game.munitionPrefab = UnityHost.Prefab(() => new GameObject("Crotte"));
+        game.arbresPrefabs = new[] { UnityHost.Prefab(() => { var t = new GameObject("Arbre"); t.AddComponent<Animator>(); return t; }) };
+        game.decorPrefabs = new GameObject[0];
+        game.accueilTextes = new[] { Go("Intro") };
+        game.inGameHUD_root = Go("HUD"); game.accueil_root = Go("Accueil");
+        game.textArbres = Add<Text>("Arbres");
+        game.textMunitions = game.textDistance = game.recordArbres = game.recordM = Add<Text>("Texts");
+        game.audioMange = game.audioChie = game.audioPousse = game.audioMeurt = Add<cyrodorFMODOneShot>("Sounds");
+        game.audioPousse._OneShotSound = Asset("pousse");
+        game.audioPlonge = Build(() => { var g = Go("Plonge"); g.AddComponent<FMOD_StudioEventEmitter>().asset = Asset("plonge"); return g.AddComponent<cyrodorFMODEventPlayer>(); });
+        var d = game.initialDecor = Add<cyrodor_EP05_GP_BRIQUE_DECOR>("DECOR");
+        d.isFirst = true; d.debut = d.fin = d.transform; d.trajectoireRoot = Go("Trajectoire", 0, 0, 0, d.transform).transform; d.trajectoirePoints = new List<Vector3>();
+        var c = Go("Cible", 3, 0, 0, d.transform); c.AddComponent<BoxCollider2D>().isTrigger = true; Anim(c);
+        var t = c.AddComponent<cyrodorVC_Gameplay_Trigger2D>(); t.desactiveAfterEnter = true;
+        t.Enter = new() { fcName = "TriggerCible", triggerTag = "Crotte" }; t.Stay = new(); t.Exit = new();
         return game;
     });
 }

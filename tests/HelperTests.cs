@@ -72,6 +72,28 @@ public class HelperTests : WorldTest
     }
 
     [Fact]
+    public void DroppingOnATargetRelaysToTheGameWhichGrowsATree()
+    {
+        var game = EP05(); var t = Object.FindObjectOfType<cyrodorVC_Gameplay_Trigger2D>();
+        H.StepSeconds(5.5f);   // after the intro the first piece points its triggers at the game
+        Rigidbody2D Body(string n, string tag) { var b = Add<Rigidbody2D>(n, 8); b.isKinematic = true; b.gameObject.AddComponent<CircleCollider2D>(); b.tag = tag; return b; }
+        Rigidbody2D stone = Body("Stone", "Untagged"), drop = Body("Crotte", "Crotte");
+        stone.transform.position = t.transform.position; H.StepSeconds(0.05f);
+        stone.transform.position = Vector3.right * 8; H.StepSeconds(0.05f);   // exit without Exit.target
+        Assert.Null(t.otherTrigger);
+        drop.transform.position = t.transform.position; H.StepSeconds(0.05f);
+        Assert.Same(drop.gameObject, t.otherTrigger);
+        Assert.False(drop.gameObject.activeSelf || t.collider2D.enabled);
+        var tree = t.transform.GetChild(0).gameObject;
+        Assert.True(tree.activeSelf && tree.GetComponent<Animator>().GetBool("Pousse"));
+        Assert.Equal("X 1", game.textArbres.text);
+        Assert.Single(Shots);
+        t.Reset();
+        Assert.True(t.collider2D.enabled && t.otherTrigger == null && Is(t.GetComponent<Animator>(), "IDLE"));
+        Assert.DoesNotContain(H.Log, l => l.StartsWith("E"));
+    }
+
+    [Fact]
     public void AnimationEventRelayCallsTheEventOrItsOwnMethodOnTheTarget()
     {
         var ps = Add<ParticleSystem>("Fire"); ps.enableEmission = false; ps.gameObject.AddComponent<cyrodorTouchToEmit>();
