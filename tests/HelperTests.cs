@@ -38,7 +38,10 @@ public class HelperTests : WorldTest
         H.Step();
         Assert.Equal(0f, s.deltaSwipe);
         Assert.Equal(336f, game.Cube.transform.eulerAngles.y, 2);
+        H.TouchMove(new Vector2(102, 700)); H.Step(2);   // x part 2: too small to turn the cube
+        Assert.Equal(2f, s.deltaSwipe);
         H.TouchUp(); H.Step();
+        Assert.Equal(0f, s.deltaSwipe);
         s.SendMessage("Swipe", new Vector2(50, 0));   // after TouchEnd: ignored
         Assert.Equal(0f, s.deltaSwipe);
     }
@@ -119,9 +122,9 @@ public class HelperTests : WorldTest
         bool Whole(string f) { float v = a.GetFloat(f); return v == (int)v && v >= 0 && v <= 3; }
         H.Step();
         Assert.True(Whole("BlendIDL"));
-        a.SetFloat("BlendFF", 0.5f);
+        a.SetFloat("BlendFF", 0.5f); float sp = a.speed;
         H.TouchDown(Scr(0, 0)); H.Step();
-        Assert.True(a.GetBool("ON_TAP") && Whole("BlendFF") && Whole("BlendIDL") && a.speed >= 0.6f && a.speed <= 1);
+        Assert.True(a.GetBool("ON_TAP") && Whole("BlendFF") && Whole("BlendIDL") && a.speed != sp && a.speed >= 0.6f && a.speed <= 1);
         a.Play("FLY"); H.Step();
         Assert.False(a.GetBool("ON_TAP"));
     }
@@ -196,8 +199,15 @@ public class HelperTests : WorldTest
             g.AddComponent<cyrodorPinchToChange>()._PinchableState = "GROW"; return Anim(g, "GROW");
         });
         float Time() => a.GetCurrentAnimatorStateInfo(0).normalizedTime;
-        for (int i = 0; i < 3; i++) { var ph = i == 0 ? TouchPhase.Began : TouchPhase.Moved; H.SetTouches(T(0, 462 - 50 * i, 384, ph), T(1, 562 + 50 * i, 384, ph)); H.Step(); }
-        H.SetTouches(T(0, 362, 384, TouchPhase.Ended), T(1, 662, 384, TouchPhase.Ended)); H.Step();
+        void Pinch(params int[] half)   // two fingers at 512 -/+ half; then lifted
+        {
+            for (int i = 0; i <= half.Length; i++)
+            {
+                var ph = i == 0 ? TouchPhase.Began : i < half.Length ? TouchPhase.Moved : TouchPhase.Ended; int h = half[System.Math.Min(i, half.Length - 1)];
+                H.SetTouches(T(0, 512 - h, 384, ph), T(1, 512 + h, 384, ph)); H.Step();
+            }
+        }
+        Pinch(50, 100, 150);   // deltas 100, 100
         Assert.True(a.GetBool("ON_TAP"));
         Assert.Equal(0.5f + H.FrameTime, Time(), 3);   // replayed at 0.5, then one frame played
         H.TouchDown(new Vector2(512, 384)); H.Step();
@@ -207,6 +217,8 @@ public class HelperTests : WorldTest
         H.TouchMove(new Vector2(512, 400)); H.Step();   // delta 10 adds 1: past 0.95
         float t = Time(); H.Step(6);
         Assert.Equal(t + 6 * H.FrameTime, Time(), 3);
+        H.TouchUp(); H.Step(); Pinch(300, 100);   // -400 takes 1 off the clamped 1.7
+        Assert.Equal(0.7f + H.FrameTime, Time(), 3);
     }
 
     [Fact]
@@ -392,8 +404,8 @@ public class HelperTests : WorldTest
         var i = Build(() =>
         {
             var plan = Plan(); var cam = Cam(); var g = Go("Painting"); g.transform.localScale = new Vector3(4, 4, 1);
-            g.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(64, 64) };
-            g.AddComponent<MeshCollider>(); Add<BoxCollider>("Other", 5);
+            var mat = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(64, 64) };
+            foreach (var q in new[] { g, Go("Other", 5) }) { q.AddComponent<MeshRenderer>().sharedMaterial = mat; q.AddComponent<MeshCollider>(); }
             p = g.AddComponent<mtaTexturePaint>(); p._PlanTimer = plan._PlanTimer; p._ExecutionOrder = 0; p._BrushTexture = new Texture2D(16, 16); p._Camera = cam;
             return plan;
         });
