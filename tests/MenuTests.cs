@@ -86,4 +86,301 @@ public class MenuTests : WorldTest
         host.gameObject.SetActive(true);
         Assert.True(x.enabled);
     }
+
+    [Fact]
+    public void GlobeMenuAnimationFollowsTheGlobe()
+    {
+        GM.ScrubberPosition = 1620;
+        mta_EP00_MENU menu = null;
+        UnityHost.Build(() => { var cam = Cam(false); Globe(); menu = GlobeMenu(cam); });
+        var anim = menu.GetComponent<Animator>();
+        anim.Play("SPIN");
+        UnityHost.Step(2);
+        float dt = UnityHost.FrameTime;   // the Animator advances after Update
+        Assert.Equal(0.5f + dt, anim.GetCurrentAnimatorStateInfo(0).normalizedTime, 4);
+        Drag(new Vector2(512, 384), new Vector2(324, 0), 1);
+        UnityHost.Step();
+        Assert.Equal(0.6f + dt, anim.GetCurrentAnimatorStateInfo(0).normalizedTime, 4);
+        Assert.Equal(Animator.StringToHash("Base Layer.SPIN"), anim.GetCurrentAnimatorStateInfo(0).nameHash);
+        var fader = menu.transform.Find("FADE_IN_OUT").GetComponent<Animator>();
+        Assert.Equal(Animator.StringToHash("Base Layer.FADE_IN"), fader.GetCurrentAnimatorStateInfo(0).nameHash);
+        Object.Destroy(anim);
+        UnityHost.Step(2);
+        Assert.False(Threw());
+    }
+
+    [Fact]
+    public void GlobeMenuBadgeTapFadesOutAndLoadsItsLevel()
+    {
+        int loads = 0;
+        UnityHost.RegisterScene("LEVEL_A", () => loads++);
+        UnityHost.RegisterScene("LEVEL_B", () => loads += 100);
+        Camera cam = null;
+        mta_EP00_MENU menu = null;
+        GameObject front = null, back = null;
+        UnityHost.Build(() =>
+        {
+            cam = Cam(false); Globe(); menu = GlobeMenu(cam);
+            front = Badge(menu, "LEVEL_A", 3, 1.5f);
+            back = Badge(menu, "LEVEL_B", -3, 1.4f);
+        });
+        UnityHost.Step();
+        var fader = menu.transform.Find("FADE_IN_OUT").GetComponent<Animator>();
+        UnityHost.Tap(Px(cam, back.transform));
+        UnityHost.Step();
+        Assert.False(fader.GetBool("Fade_OUT"));
+        UnityHost.Tap(Px(cam, front.transform));
+        UnityHost.Tap(Px(cam, front.transform));   // while loading: ignored
+        fader.SetBool("Fade_OUT", false);
+        UnityHost.Step();
+        Assert.True(fader.GetBool("Fade_OUT"));
+        Assert.Equal(0, loads);
+        fader.Play("FADE_OUT", 0, 0.6f);
+        UnityHost.Step();
+        Assert.Equal(1, loads);
+    }
+
+    [Fact]
+    public void GlobeTurnsWithTheFingerFadesWhenIdleAndStretchesPastItsStart()
+    {
+        mta_TIME_LAPSE globe = null;
+        UnityHost.Build(() => { var cam = Cam(false); globe = Globe(); GlobeMenu(cam); });
+        UnityHost.Step();
+        Drag(new Vector2(900, 700), new Vector2(100, 0), 3); Up();   // off the globe
+        Assert.Equal(0f, globe.GetAngle());
+        Drag(new Vector2(512, 384), new Vector2(100, 0), 3); Up();
+        Assert.Equal(300f, globe.GetAngle());
+        Assert.Equal(360 - (140 + 300f / 3), globe.transform.eulerAngles.y, 3);
+        Assert.Equal(300f / 3240, globe.GetScrubDelta(), 5);
+        Assert.Equal(300f, GM.ScrubberPosition);
+        UnityHost.StepSeconds(5.1f);
+        Assert.Equal(0f, globe._ShadowSpriteRenderer.material.color.a);
+        Assert.Equal(0f, globe.renderer.material.color.a);
+        Drag(new Vector2(512, 384), new Vector2(-400, 0), 1);   // to -100: step scaled by 1 - 100/300, doubled
+        Assert.Equal(1f, globe.renderer.material.color.a);
+        float past = 2 * 400 * (2f / 3) - 300;
+        Assert.Equal(-past, globe.GetAngle(), 3);
+        Assert.Equal(-9 * past / 2700, globe.transform.parent.position.x, 4);
+    }
+
+    [Fact]
+    public void MapElementsFollowTheGlobeAngleAndTimeFollowsTheFinger()
+    {
+        GM.ScrubberPosition = 150;
+        Animator a = null;
+        UnityHost.Build(() =>
+        {
+            var cam = Cam(false); Globe();
+            var map = Add<mtaMapLapse>("MAP");
+            map._SceneCamera = cam;
+            a = Add<Animator>("A", map.transform);
+            map._ElementKeys = new[] { new mtaMapLapse.ElementKey { Element = a, StartFrame = 100, EndFrame = 200 } };
+        });
+        UnityHost.Step();
+        Assert.True(a.GetBool("ON_ENTER"));
+        Assert.False(a.GetBool("ON_EXIT"));
+        Drag(new Vector2(512, 384), new Vector2(4, 0), 25);   // to 250
+        Assert.Equal(4f, Time.timeScale);
+        Assert.True(a.GetBool("ON_EXIT"));
+        Assert.False(a.GetBool("ON_ENTER"));
+        UnityHost.Step();
+        Assert.Equal(0f, Time.timeScale);   // held still
+        Up();
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void PeriodMapFollowsTheRingScrubber()
+    {
+        Camera cam = null;
+        mta_EP00_PERIOD_MENU m = null;
+        UnityHost.Build(() => { cam = Cam(true); m = PeriodMenu(cam); });
+        m._AgeValue.Value = 12.1f;
+        m._AgeUI.color = new Color(1, 1, 1, 0);
+        UnityHost.Step(8);
+        var ring = Object.FindObjectOfType<mtaRingScrubber>();
+        Turn(Px(cam, ring.transform), 150, 5);   // 225 of 360
+        UnityHost.Step();
+        float dt = UnityHost.FrameTime;   // the Animators advance after Update
+        Assert.Equal(1f, m._CarteAnimator.speed);
+        Assert.Equal(0.625f + dt, m._CarteAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
+        Assert.Equal(0.5f + dt, m._NuageAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
+        Assert.Equal("13", m._AgeUI.text);
+        Assert.Equal(ring.ScrubberAlpha, m._AgeUI.color.a);
+        Up();
+        UnityHost.Step();
+        Assert.Equal(0f, m._CarteAnimator.speed);
+        Assert.Equal(0.625f, m._CarteAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
+
+        Restart();   // no age text
+        UnityHost.Build(() => { m = PeriodMenu(Cam(true)); m._AgeUI = null; });
+        UnityHost.Step(2);
+        Assert.False(Threw());
+    }
+
+    [Fact]
+    public void PeriodMapElementsSwitchByScrubPosition()
+    {
+        UnityHost.SetScreen(640, 1136, 326);   // the cylinder scrubber
+        Camera cam = null;
+        Animator mob = null, bare = null, temp = null;
+        GameObject trees = null;
+        UnityHost.Build(() =>
+        {
+            cam = Cam(true);
+            var m = PeriodMenu(cam);
+            trees = Go("ARBRES", m.transform);
+            trees.SetActive(false);
+            mob = Add<Animator>("MOB", trees.transform);
+            bare = Add<Animator>("BARE", trees.transform);
+            temp = Add<Animator>("TEMP", m.transform);
+            mob.runtimeAnimatorController = temp.runtimeAnimatorController = new RuntimeAnimatorController();
+            m._MobileElements = new[] { Key(mob, 30, 60), Key(bare, 30, 60) };
+            m._TemporalElements = new[] { Key(temp, 0, 120) };
+        });
+        UnityHost.Step();
+        Assert.True(trees.activeSelf);
+        var at = Drag(Px(cam, Object.FindObjectOfType<mtaCylScrubber>().transform), new Vector2(10, 0), 33);   // 110 of 360
+        Assert.True(mob.GetBool("IN"));
+        Assert.False(mob.GetBool("OUT"));
+        Assert.False(bare.GetBool("IN"));
+        Assert.Equal(5f, temp.speed);
+        Move(at, new Vector2(10, 0), 33);   // 220 of 360
+        Assert.True(mob.GetBool("OUT"));
+        Assert.False(mob.GetBool("IN"));
+        Up();
+        UnityHost.Step();
+        Assert.Equal(1f, temp.speed);
+    }
+
+    [Fact]
+    public void PeriodMenuEpisodeBadgeTapFadesOutAndLoadsTheEpisode()
+    {
+        int loads = 0;
+        UnityHost.RegisterScene("EP_A_MAIN", () => loads++);
+        UnityHost.RegisterScene("EP_B_MAIN", () => loads += 100);
+        Camera cam = null;
+        mta_EP00_PERIOD_MENU m = null;
+        Animator open = null, locked = null, other = null;
+        Animator Badge(string parent, float x)
+        {
+            var b = Add<Animator>("BADGE", Go(parent, m.transform, x, 0).transform);
+            b.gameObject.AddComponent<BoxCollider>();
+            On(b.gameObject, E.On_SimpleTap, "mta_ET_OnClikedBadge", K.PickedObject, m.gameObject);
+            return b;
+        }
+        UnityHost.Build(() =>
+        {
+            cam = Cam(true); m = PeriodMenu(cam);
+            open = Badge("EP_A_MAIN", -3); locked = Badge("EP_B_MAIN", 0); other = Badge("EP_C", 3);
+        });
+        open.SetBool("TO_ENABLE", true);
+        other.SetBool("TO_NEXT", true);
+        UnityHost.Step();
+        UnityHost.Tap(Px(cam, locked.transform));
+        UnityHost.Tap(Px(cam, other.transform));
+        UnityHost.StepSeconds(1.1f);
+        Assert.False(locked.GetBool("ON_PRESS") || other.GetBool("ON_PRESS") || Fader(m).GetBool("Fade_OUT"));
+        UnityHost.Tap(Px(cam, open.transform));
+        Assert.True(open.GetBool("ON_PRESS"));
+        UnityHost.StepSeconds(1.1f);
+        Assert.True(Fader(m).GetBool("Fade_OUT"));
+        Assert.Equal(0, loads);
+        Fader(m).Play("FADE_OUT", 0, 0.6f);
+        UnityHost.Step();
+        Assert.Equal(1, loads);
+    }
+
+    [Fact]
+    public void PeriodMenuFullLotTapLoadsItsGame()
+    {
+        int loads = 0;
+        UnityHost.RegisterScene("GAME_0", () => loads += 100);
+        UnityHost.RegisterScene("GAME_1", () => loads++);
+        Player((1, eEpisodePeriod.Lot2, true, true, true), (2, eEpisodePeriod.Lot2, true, true, true), (3, eEpisodePeriod.Lot2, true, true, true));
+        Camera cam = null;
+        mta_EP00_PERIOD_MENU m = null;
+        UnityHost.Build(() => { cam = Cam(true); m = PeriodMenu(cam); Fader(m).gameObject.SetActive(false); });
+        UnityHost.Step(5);
+        UnityHost.Tap(Px(cam, m.GameLots[0].transform));   // score below its maximum
+        Assert.Equal(0, loads);
+        UnityHost.Tap(Px(cam, m.GameLots[1].transform));   // inactive fader: loads at once
+        Assert.Equal(1, loads);
+    }
+
+    [Fact]
+    public void PeriodMenuShowsLotScoresAndStars()
+    {
+        Player((1, eEpisodePeriod.Lot2, true, true, true), (2, eEpisodePeriod.Lot2, true, true, true));
+        mta_EP00_PERIOD_MENU m = null;
+        UnityHost.Build(() => m = PeriodMenu(Cam(true)));
+        UnityHost.Step(5);
+        var lots = m.GameLots;
+        string Score(int i) => lots[i].GetComponentInChildren<Text>().text;
+        Assert.True(lots[1].GetBool("GO"));
+        Assert.Equal(6f / 9, lots[1].GetFloat("STARS"), 4);
+        Assert.Equal("6/9", Score(1));
+        Assert.False(lots[1].GetBool("PLAYABLE"));
+        Assert.Equal("0/27", Score(0));
+        Assert.Equal("0/18", Score(2));
+        Assert.False(lots[0].GetBool("GO") || lots[2].GetBool("GO"));
+
+        Restart();   // no player data
+        UnityHost.Build(() => m = PeriodMenu(Cam(true)));
+        UnityHost.Step(5);
+        Assert.Equal("", m.GameLots[0].GetComponentInChildren<Text>().text);
+    }
+
+    [Fact]
+    public void PeriodMenuPicksRingOrCylinderByScreenSize()
+    {
+        UnityHost.SetScreen(1536, 2048, 264);
+        Camera cam = null;
+        mta_EP00_PERIOD_MENU m = null;
+        UnityHost.Build(() => { cam = Cam(true); m = PeriodMenu(cam); });
+        UnityHost.Step();
+        var ring = Object.FindObjectOfType<mtaRingScrubber>();
+        Assert.Null(Object.FindObjectOfType<mtaCylScrubber>());
+        Assert.Same(m._ScrubberParent, ring.transform.parent);
+        Near(m._ScrubberParent.position, ring.transform.position);
+        Assert.Same(cam, ring.SceneCamera);
+        Assert.Equal(Animator.StringToHash("Base Layer.FADE_IN"), Fader(m).GetCurrentAnimatorStateInfo(0).nameHash);
+
+        Restart();   // small screen, no fader
+        UnityHost.SetScreen(640, 1136, 326);
+        UnityHost.Build(() => m = PeriodMenu(Cam(true), false));
+        UnityHost.Step();
+        Assert.Null(Object.FindObjectOfType<mtaRingScrubber>());
+        Assert.Same(m._ScrubberParent, Object.FindObjectOfType<mtaCylScrubber>().transform.parent);
+        Assert.False(Threw());
+    }
+
+    [Fact]
+    public void RingScrubberTurnsWithTheFinger()
+    {
+        UnityHost.SetScreen(1000, 1000, 132);
+        Player();
+        mtaRingScrubber ring = null;
+        UnityHost.Build(() =>
+        {
+            var cam = Cam(true);
+            ring = ((GameObject)Object.Instantiate(RingPrefab())).GetComponent<mtaRingScrubber>();
+            ring.SceneCamera = cam;
+        });
+        UnityHost.Step();
+        Drag(new Vector2(500, 300), new Vector2(-200, 200), 1);   // knob, then left of the centre (500,500)
+        Assert.Equal(90f, ring.GetTotalDelta(), 3);
+        Assert.Equal(270f, ring.transform.eulerAngles.z, 3);
+        Assert.Equal(0.25f, ring.GetScrubDelta(), 5);
+        Assert.True(ring.IsDragging);
+        Assert.Equal(90f, GM.ScrubberPosition, 3);
+        Assert.Equal(1f, ring._Arrows.material.color.a);
+        Up();
+        UnityHost.StepSeconds(5.1f);
+        Assert.Equal(0f, ring._Arrows.material.color.a);
+        Assert.Equal(0f, ring._RingSpriteRenderer.material.color.a);
+        var at = Drag(new Vector2(300, 500), new Vector2(150, 0), 1);   // 0.5 from the centre: ignored
+        Move(at, new Vector2(50, 200), 1);
+        Assert.Equal(90f, ring.GetTotalDelta(), 3);
+    }
 }
