@@ -141,6 +141,26 @@ public static class MenuScenes
 
     public static Animator Fader(Component menu) => menu.transform.Find("FADE_IN_OUT").GetComponent<Animator>();
 
+    /// <summary>A badge for mtaEpisodeManger: child 0 holds the badge Animator on its child; child 1
+    /// holds three stars, each an Animator on its child.</summary>
+    public static mtaEpisodeManger.BadgeID EpisodeBadge(Transform parent, int id, mtaEpisodeManger.Period period)
+    {
+        var b = Go("BADGE_" + id, parent);
+        Add<Animator>("ANIM", Go("BADGE", b.transform).transform);
+        var stars = Go("STARS", b.transform);
+        for (int j = 0; j < 3; j++)
+            Add<Animator>("ANIM", Go("STAR_" + j, stars.transform).transform);
+        return new mtaEpisodeManger.BadgeID { Badge = b, SceneId = id, Period = period };
+    }
+
+    public static mtaEpisodeManger Episodes(params (int id, mtaEpisodeManger.Period period)[] badges)
+    {
+        var man = Add<mtaEpisodeManger>("EPISODES");
+        foreach (var b in badges)
+            man._BadgeCollection.Add(EpisodeBadge(man.transform, b.id, b.period));
+        return man;
+    }
+
     public static Vector2 Px(Camera cam, Transform t) => cam.WorldToScreenPoint(t.position);
 
     /// <summary>Finger down at from, then one frame per step, each moved by delta (finger stays down).</summary>

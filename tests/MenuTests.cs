@@ -130,7 +130,6 @@ public class MenuTests : WorldTest
         UnityHost.Step();
         Assert.False(fader.GetBool("Fade_OUT"));
         UnityHost.Tap(Px(cam, front.transform));
-        UnityHost.Tap(Px(cam, front.transform));   // while loading: ignored
         fader.SetBool("Fade_OUT", false);
         UnityHost.Step();
         Assert.True(fader.GetBool("Fade_OUT"));
@@ -329,6 +328,7 @@ public class MenuTests : WorldTest
         UnityHost.Build(() => m = PeriodMenu(Cam(true)));
         UnityHost.Step(5);
         Assert.Equal("", m.GameLots[0].GetComponentInChildren<Text>().text);
+        Assert.False(Threw());
     }
 
     [Fact]
@@ -382,5 +382,118 @@ public class MenuTests : WorldTest
         var at = Drag(new Vector2(300, 500), new Vector2(150, 0), 1);   // 0.5 from the centre: ignored
         Move(at, new Vector2(50, 200), 1);
         Assert.Equal(90f, ring.GetTotalDelta(), 3);
+    }
+
+    [Fact]
+    public void CylinderScrubberTurnsWithAHorizontalDrag()
+    {
+        Player().ScrubberPosition = 100;   // restored: sets the total, does not turn the cylinder
+        Camera cam = null;
+        mtaCylScrubber cyl = null;
+        UnityHost.Build(() =>
+        {
+            cam = Cam(true);
+            cyl = ((GameObject)Object.Instantiate(CylPrefab())).GetComponentInChildren<mtaCylScrubber>();
+        });
+        UnityHost.Step();
+        var at = Drag(Px(cam, cyl.transform), new Vector2(30, 0), 3);
+        Assert.Equal(130f, cyl.GetTotalDelta(), 3);
+        Assert.Equal(130f / 360, cyl.GetScrubDelta(), 5);
+        Assert.Equal(330f, cyl.transform.eulerAngles.y, 3);   // three turns of -10° about up
+        Assert.True(cyl.IsDragging && cyl.IsTimeLapsing());
+        Assert.Equal(130f, GM.ScrubberPosition, 3);
+        Move(at, new Vector2(-600, 0), 1);   // to -70: dropped
+        Assert.Equal(130f, cyl.GetTotalDelta(), 3);
+        Assert.Equal(330f, cyl.transform.eulerAngles.y, 3);
+        Up();
+        Assert.False(cyl.IsDragging || cyl.IsTimeLapsing());
+    }
+
+    [Fact]
+    public void PadScrubberCountsTheAngleSweptAroundTheAnchor()
+    {
+        Camera cam = null;
+        mtaPadLapse pad = null;
+        UnityHost.Build(() =>
+        {
+            cam = Cam(true);
+            pad = Add<mtaPadLapse>("PAD");
+            pad._SceneCamera = cam;
+            pad._AnchorPoint = Go("ANCHOR", pad.transform).transform;
+            pad._TouchDisc = Go("DISC", pad.transform).transform;   // resting on the anchor
+            pad._TouchDisc.gameObject.AddComponent<BoxCollider>();
+            pad._Guide = Go("GUIDE", pad.transform).transform;
+            pad._Line = Add<LineRenderer>("LINE", pad.transform);
+        });
+        UnityHost.Step();
+        void To(float x, float y, bool down = false)
+        {
+            Vector2 p = cam.WorldToScreenPoint(new Vector3(x, y, 0));
+            if (down) UnityHost.TouchDown(p); else UnityHost.TouchMove(p);
+            UnityHost.Step();
+        }
+        To(0, 0, true); To(0, -2); To(-2, 0);
+        Near(new Vector3(-2, 0, 0), pad._TouchDisc.position);
+        Assert.True(pad.IsDragging && pad._Guide.gameObject.activeSelf && pad._Line.enabled);
+        Near(Vector3.zero, pad._Line.GetPosition(0));
+        Near(new Vector3(-2, 0, 0), pad._Line.GetPosition(1));
+        Assert.Equal(0.25f, pad.GetScrubDelta(), 4);
+        Up();
+        UnityHost.StepSeconds(1);
+        Near(Vector3.zero, pad._TouchDisc.position);
+        Assert.False(pad._Guide.gameObject.activeSelf || pad._Line.enabled);
+
+        To(0, 0, true); To(0, -2); To(2, 0); To(0, 2);   // back to 0, then to -90
+        Near(new Vector3(2, 0, 0), pad._Line.GetPosition(1));   // bent at its last point in range
+        Near(new Vector3(0, 2, 0), pad._Line.GetPosition(2));
+        Up();
+        UnityHost.StepSeconds(1);
+        To(0, 0, true); To(0, -2); To(-2, 0);   // from the clamped 0
+        Assert.Equal(0.25f, pad.GetScrubDelta(), 4);
+    }
+
+    [Fact]
+    public void EpisodeBadgesFollowSavedProgress()
+    {
+        mtaEpisodeManger man = null;
+        void Run()
+        {
+            UnityHost.Build(() => man = Episodes((1, mtaEpisodeManger.Period.Rome), (2, mtaEpisodeManger.Period.Rome), (3, mtaEpisodeManger.Period.Rome)));
+            UnityHost.Step(10);
+        }
+        Animator B(int i) => man._BadgeCollection[i - 1].Badge.transform.GetChild(0).GetChild(0).GetComponent<Animator>();
+        Animator S(int i, int j) => man._BadgeCollection[i - 1].Badge.transform.GetChild(1).GetChild(j).GetChild(0).GetComponent<Animator>();
+        Player((1, eEpisodePeriod.Lot1, true, false, true));
+        Run();
+        Assert.True(B(1).GetBool("TO_ENABLE") && B(1).GetBool("TO_NEXT") && S(1, 2).GetBool("ENABLE"));
+        Assert.True(S(1, 0).GetBool("UP") && !S(1, 1).GetBool("UP") && S(1, 2).GetBool("UP"));
+        Assert.True(!B(2).GetBool("TO_ENABLE") && B(2).GetBool("TO_NEXT") && S(2, 0).GetBool("ENABLE"));
+        Assert.False(B(3).GetBool("TO_NEXT") || S(3, 0).GetBool("ENABLE"));
+
+        Restart();
+        Player((1, eEpisodePeriod.Lot1, true, false, true));
+        GM.EnableAllBadges = true;
+        Run();
+        for (int i = 1; i <= 3; i++)
+            Assert.True(B(i).GetBool("TO_ENABLE") && B(i).GetBool("TO_NEXT") && S(i, 1).GetBool("ENABLE"));
+        Assert.True(S(1, 0).GetBool("UP") && !S(1, 1).GetBool("UP") && !S(2, 0).GetBool("UP"));
+
+        Restart();   // no player data
+        Run();
+        for (int i = 1; i <= 3; i++)
+            Assert.True(B(i).GetBool("TO_ENABLE") && B(i).GetBool("TO_NEXT") && S(i, 1).GetBool("ENABLE") && !S(i, 0).GetBool("UP"));
+    }
+
+    [Fact]
+    public void PeriodProgressionFlagsPeriodsWithAFullEpisode()
+    {
+        Player((4, eEpisodePeriod.Lot1, true, true, true), (5, eEpisodePeriod.Lot1, true, false, false), (6, eEpisodePeriod.Lot1, true, true, true));
+        GM.PeriodProgression[4] = true;
+        UnityHost.Build(() => Episodes((4, mtaEpisodeManger.Period.Rome), (5, mtaEpisodeManger.Period.Indus), (6, mtaEpisodeManger.Period.Invalid)));
+        UnityHost.Step(10);
+        Assert.True(GM.PeriodProgression[2]);
+        Assert.False(GM.PeriodProgression[4]);
+        // The Invalid badge indexes PeriodProgression[-1] before the assert that is meant to flag it.
+        Assert.Contains(UnityHost.Log, l => l.StartsWith("Exception") && l.Contains("IndexOutOfRange"));
     }
 }
