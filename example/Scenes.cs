@@ -88,6 +88,7 @@ public static class Scenes
         for (int i = 0; i < images.Length; i++)
         {
             var pick = UI<Button>("GALLERY_" + i, edit.transform);
+            pick.transform.localPosition = new Vector3(100 * i, -200, 0);
             var sprite = new GameObject("SPRITE").AddComponent<SpriteRenderer>();
             sprite.transform.SetParent(pick.transform, false);
             sprite.sprite = images[i];
@@ -98,8 +99,11 @@ public static class Scenes
             var a = add[i].gameObject; var v = avatars[i].gameObject;
             Click(a.GetComponent<Button>(), () => screen.mta_InitiateAddUser(a));
             Click(v.GetComponent<Button>(), () => screen.mta_StartToPlay(v));
+            Click(UI<Button>("EDIT_BTN", v.transform), () => screen.mta_EditAvatar(v));
         }
         Click(credits, screen.mta_LaunchCredits);
+        var tipi = UI<Animator>("TIPI", root.transform).gameObject;
+        Click(tipi.AddComponent<Button>(), () => screen.mta_EnableAllBadges(tipi));
         screen._Camera = cam;
         screen._NuitAnimator = new GameObject("NUIT").AddComponent<Animator>();
         screen._Fader = new GameObject("FADER").AddComponent<Animator>();

@@ -246,9 +246,12 @@ public class mtaUserScreen : MonoBehaviour
 
     public void mta_ValidateAddUser()
     {
-        // An empty name closes the panel without saving anything.
+        // An empty name closes the panel without saving anything, ending the pending add or edit.
         if (NameInputField.text.Length == 0)
         {
+            _iUserIndex = -1;
+            _bEditMode = false;
+            DeleteButton.interactable = true;
             EditManagement.SetActive(false);
             UserManagementActive(true);
             return;

@@ -132,7 +132,10 @@ namespace UnityEngine
     {
         public Font() { }
         public Font(string name) { this.name = name; }
-        public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
+        readonly List<(string characters, int size, FontStyle style)> requests = new List<(string, int, FontStyle)>();
+        public void RequestCharactersInTexture(string characters, int size, FontStyle style) => requests.Add((characters, size, style));
+        // Stand-in only (not Unity API): the RequestCharactersInTexture calls, in order.
+        public IReadOnlyList<(string characters, int size, FontStyle style)> requestedCharacters => requests;
     }
 
     public sealed class ParticleSystem : Component
