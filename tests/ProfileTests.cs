@@ -190,11 +190,11 @@ public class ProfileTests : WorldTest
         var s = Profile();
         UnityHost.SetGyro(new Vector3(0, 1, 0));
         UnityHost.Step();
-        Vector3 p1 = s._Camera.transform.position;
-        UnityHost.Step();
-        Vector3 p2 = s._Camera.transform.position;
-        Assert.Equal(new Vector3(p1.x, 0, -10), p1);
-        Assert.True(p1.x > 0 && p2.x > p1.x && p2.y == 0);
+        Assert.Equal(0.00206f, s._Camera.transform.position.x, 5);
+        UnityHost.Step();   // added again, smoothed from a zero velocity
+        Vector3 p = s._Camera.transform.position;
+        Assert.Equal(new Vector3(p.x, 0, -10), p);
+        Assert.Equal(0.00618f, p.x, 5);
         UnityHost.StepSeconds(1);
         Assert.Equal(new Vector3(0.25f, 0, -10), s._Camera.transform.position);
     }
@@ -372,7 +372,8 @@ public class ProfileTests : WorldTest
         c._CreditsAnim.Play("FADE_OUT");
         UnityHost.TouchDown(new Vector2(100, 100));
         UnityHost.Step();   // outside the credits state the finger changes nothing
-        Assert.True(space.EnabledGame && c._CreditsAnim.speed < 0.375f);
+        Assert.True(space.EnabledGame);
+        Assert.Equal(0.3747f, c._CreditsAnim.speed, 3);
         space.EnabledGame = false;
         UnityHost.Step();
         Assert.False(space.EnabledGame);
