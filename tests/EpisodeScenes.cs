@@ -71,6 +71,15 @@ public static class Ep
         return s;
     }
 
+    /// <summary>A one-plan episode "EP_P01" (interactions as for Plan), running two frames.</summary>
+    public static cyrodorC_PlanStitcher One(params string[] ints)
+    {
+        Game(); Plan("EP_P01", false, 0, ints);
+        var s = Episode(null, "EP_P01");
+        UnityHost.Step(2);
+        return s;
+    }
+
     /// <summary>Plays the current plan to a state, then steps a frame.</summary>
     public static void Go(string state, int frames = 1) { Timer.MainAnimator.Play(state); UnityHost.Step(frames); }
 
