@@ -28,6 +28,12 @@ public static class Ep
         UnityHost.Step();
         if (player) GM.LoadPlayerData("Ana");
         UnityHost.RegisterScene("META_HUD", HudScene);
+        UnityHost.RegisterScene("MENU", () => new GameObject("MENU"));
+        UnityHost.RegisterScene("META_WAIT_SCREEN", () =>
+        {
+            var w = new GameObject("WAIT").AddComponent<mtaWaitScreen>();
+            w.MenuName = "MENU"; w._LoadAnims.Add(Child("ANIM", w.gameObject));
+        });
     }
 
     /// <summary>Registers plan scene <paramref name="name"/>; ints[k] is the state of the interaction of order k (null: none).</summary>
@@ -80,12 +86,21 @@ public static class Ep
         return s;
     }
 
+    /// <summary>Plan "P" loaded on its own (a trailer: no stitcher), after one frame.</summary>
+    public static cyrodorC_PlanTimer Trailer(params string[] ints)
+    {
+        Game(); Plan("P", false, 0, ints);
+        UnityHost.LoadScene("P");
+        UnityHost.Step();
+        return UnityEngine.Object.FindObjectOfType<cyrodorC_PlanTimer>();
+    }
+
     /// <summary>Plays the current plan to a state, then steps a frame.</summary>
     public static void Go(string state, int frames = 1) { Timer.MainAnimator.Play(state); UnityHost.Step(frames); }
 
     public static mtaC_DummyInteraction Int(int order) => (mtaC_DummyInteraction)Timer.Interactions()[order];
 
-    public static void Touch(mtaVC_Interaction i) => UnityHost.Tap(Camera.main.WorldToScreenPoint(i.transform.position));
+    public static void Touch(mtaVC_Interaction i) { UnityHost.Tap(Camera.main.WorldToScreenPoint(i.transform.position)); UnityHost.Step(); }
 
     public static void Click(string path) => GameObject.Find(path).GetComponent<Button>().onClick.Invoke();
 
