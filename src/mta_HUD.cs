@@ -122,9 +122,10 @@ public class mta_HUD : MonoBehaviour
 	
 	void Update() 
 	{
+		if(_PlanStitcher == null)
+			return;
+		
 		Color	col				= _NextBtnImage.color;
-		// _PlanStitcher is used unchecked here, so in scenes without one (trophy room, trailer)
-		// this throws every frame.
 		col.a					= _PlanStitcher.GetNextBtnAlpha();
 		_NextBtnImage.color		= col;
 		

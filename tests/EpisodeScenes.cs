@@ -14,6 +14,7 @@ public static class Ep
     public static mtaGameManager GM => mtaSingleton<mtaGameManager>.Instance;
     public static mtaLocalization Loc => mtaSingleton<mtaLocalization>.Instance;
     public static cyrodorC_PlanTimer Timer => GM.CurrentPlanStitcher.GetCurrentPlanTimer();
+    public static Animator[] Badges => UnityEngine.Object.FindObjectOfType<mtaUI_BadgeManager>()._AchievementsTors;
     public static mta_HUD Hud => UnityEngine.Object.FindObjectOfType<mta_HUD>();
 
     // Plan states and their types (scene data); S0 opens a plan, END closes it.
@@ -28,7 +29,7 @@ public static class Ep
         UnityHost.Step();
         if (player) GM.LoadPlayerData("Ana");
         UnityHost.RegisterScene("META_HUD", HudScene);
-        UnityHost.RegisterScene("MENU", () => new GameObject("MENU"));
+        foreach (var n in new[] { "MENU", "USER_SCREEN", "TROPHY_SCREEN" }) UnityHost.RegisterScene(n, () => new GameObject(n));
         UnityHost.RegisterScene("META_WAIT_SCREEN", () =>
         {
             var w = new GameObject("WAIT").AddComponent<mtaWaitScreen>();
@@ -86,6 +87,14 @@ public static class Ep
         return s;
     }
 
+    /// <summary>A scene with "META_HUD" but neither stitcher nor plan timer (as the period menu), after one frame.</summary>
+    public static void Menu(bool player = true)
+    {
+        Game(player);
+        UnityHost.LoadScene("META_HUD");
+        UnityHost.Step();
+    }
+
     /// <summary>Plan "P" loaded on its own (a trailer: no stitcher), after one frame.</summary>
     public static cyrodorC_PlanTimer Trailer(params string[] ints)
     {
@@ -108,6 +117,9 @@ public static class Ep
 
     /// <summary>Whether an analytics event ("Kind: tag") was pumped.</summary>
     public static bool Sent(string e) => UnityHost.Log.Contains("Log: ANALYTICS " + e);
+
+    /// <summary>The tags pumped as analytics events of one kind, in order.</summary>
+    public static string[] Pumped(string kind) => UnityHost.Log.Where(l => l.StartsWith("Log: ANALYTICS " + kind + ": ")).Select(l => l.Substring(17 + kind.Length)).ToArray();
 
     public static bool Threw => UnityHost.Log.Any(l => l.StartsWith("Exception"));
 
