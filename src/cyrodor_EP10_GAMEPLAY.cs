@@ -277,13 +277,14 @@ public class cyrodor_EP10_GAMEPLAY : MonoBehaviour {
 	
 	private IEnumerator Fin_3(){
 		yield return new WaitForSeconds(6f);
-		// With two or more hits, ID 1 is inserted first and so ranks first. Otherwise ID 0 does.
+		// With two or more hits, the player (ID adversaires.Length) is inserted first and so ranks
+		// first. Otherwise ID 0 does.
 		if(currentSacsReussis > 1){
-			classementEpreuve.Add(1, currentSacsReussis.ToString()+" cibles");
+			classementEpreuve.Add(adversaires.Length, currentSacsReussis.ToString()+" cibles");
 			classementEpreuve.Add(0, "1 cible");
 		} else {
 			classementEpreuve.Add(0, "1 cible");
-			classementEpreuve.Add(1, currentSacsReussis.ToString()+" cible");
+			classementEpreuve.Add(adversaires.Length, currentSacsReussis.ToString()+" cible");
 		}
 
 		int i=0;

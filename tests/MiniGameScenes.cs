@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using ET = EasyTouchTrigger;
+
+/// <summary>Scenes of the mini-games, built as their scene files hold them.</summary>
+static class MG
+{
+    public static GameObject Go(string n, Transform p = null, float x = 0, float y = 0, float z = 0)
+    {
+        var g = new GameObject(n);
+        if (p != null) g.transform.parent = p;
+        g.transform.position = new Vector3(x, y, z);
+        return g;
+    }
+    public static T Add<T>(string n, Transform p = null, float x = 0, float y = 0, float z = 0) where T : Component => Go(n, p, x, y, z).AddComponent<T>();
+    public static Text Txt(string n, Transform p = null) => Add<Text>(n, p);
+    public static Animator Anim(string n, Transform p = null) => Add<Animator>(n, p);
+
+    /// <summary>An EasyTouchTrigger receiver on g: event to method with parameter (on g unless rcv).</summary>
+    public static ET Touch(GameObject g, ET.EventName e, string method, ET.ParameterKind k = ET.ParameterKind.None, GameObject rcv = null, bool onlyOnMe = true)
+    {
+        var t = g.GetComponent<ET>() ?? g.AddComponent<ET>();
+        t.receivers.Add(new ET.Receiver { eventName = e, methodName = method, parameter = k, receiver = rcv, onlyOnMe = onlyOnMe });
+        return t;
+    }
+    /// <summary>Orthographic main camera looking down +z, 100 px per unit on a 1000x1000 screen.</summary>
+    public static Camera Cam(float x = 0, float y = 0)
+    {
+        UnityHost.SetScreen(1000, 1000, 132);
+        var c = Add<Camera>("Main Camera", null, x, y, -10);
+        c.orthographic = true; c.orthographicSize = 5; c.tag = "MainCamera";
+        return c;
+    }
+    public static Vector2 Px(float x, float y) => new Vector2(500 + x * 100, 500 + y * 100);
+
+    public static cyrodor_EP10_GAMEPLAY Tourney()
+    {
+        var m = Add<cyrodor_EP10_GAMEPLAY>("GAMEPLAY");
+        var t = m.transform;
+        m.Epreuves = new cyrodor_EP10_GAMEPLAY.Epreuve[5];
+        for (int i = 0; i < 5; i++)
+            m.Epreuves[i] = new cyrodor_EP10_GAMEPLAY.Epreuve { gameplay = Go("EP" + i, t), hud = Go("HUD" + i, t), titre = "Epreuve " + i };
+        m.adversaires = new cyrodor_EP10_GAMEPLAY.Adversaire[5];
+        for (int i = 0; i < 5; i++) m.adversaires[i] = new cyrodor_EP10_GAMEPLAY.Adversaire { ID = i };
+        m.banqueNoms = new[] { "Aulus", "Brutus", "Cato", "Decius", "Ennius", "Flavius" };
+        m.Sacs_3 = new Rigidbody[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var b = Add<Rigidbody>("Sac" + i, t, -3, 3, 0);
+            b.gameObject.AddComponent<BoxCollider>();
+            var l = b.gameObject.AddComponent<cyrodorVC_Gameplay_Launch>();
+            l.StartPoint = Go("StartPoint", b.transform, -3, 0, 0).transform;
+            l.Target = m.gameObject;
+            l.fcNameLimite = "Mordu"; l.fcNameLancer = "Lancer"; l.fcNameReussite = "Reussi"; l.fcNameReady = "Ready"; l.fcNameImpact = "Impact";
+            Touch(b.gameObject, ET.EventName.On_Drag, "DragObjet", ET.ParameterKind.Gesture);
+            Touch(b.gameObject, ET.EventName.On_DragEnd, "DragObjetEnd", ET.ParameterKind.Gesture);
+            m.Sacs_3[i] = b;
+        }
+        m.HudEp3 = Anim("HudEp3", t); m.essaisRestants_3 = Txt("essais", t); m.readyText = Txt("ready", t);
+        m.monCheval = Anim("cheval", t);
+        m.cavaliers_4 = new Animator[5]; m.courses = new RuntimeAnimatorController[5];
+        for (int i = 0; i < 5; i++) { m.cavaliers_4[i] = Anim("cavalier" + i, t); m.courses[i] = new RuntimeAnimatorController { name = "course" + i }; }
+        m.jauge_4 = Jauge("jauge_4", t, m.gameObject, "");
+        m.HudEp4 = Anim("HudEp4", t); m.Clock4 = Txt("Clock4", t); m.Class4 = Txt("Class4", t);
+        m.choix = Go("choix", t); m.accueil = Anim("accueil", t);
+        var hud = Go("Classements", t).transform;
+        m.classementGenHUD = Table("Gen", hud); m.classementEpreuveHUD = Table("Ep", hud);
+        m.nextEpText = Txt("next", hud); m.currentEpText = Txt("current", hud);
+        Button(hud, "LaunchEpreuve", m.LaunchEpreuve); Button(hud, "Restart", m.Restart); Button(hud, "GoToMenu", m.GoToMenu);
+        Button(hud, "GoToGeneral", m.GoToGeneral); Button(hud, "ShowClassementGen", m.ShowClassementGen); Button(hud, "Go_4", m.Go_4);
+        return m;
+    }
+    public static void Button(Transform p, string n, UnityEngine.Events.UnityAction a) => Add<Button>(n, p).onClick.AddListener(a);
+    public static void Click(string n) => GameObject.Find(n).GetComponent<Button>().onClick.Invoke();
+    /// <summary>Row i of a ranking table as "name|score".</summary>
+    public static string Row(GameObject table, int i)
+    {
+        var r = table.transform.Find("rows/row" + i);
+        return r.GetChild(0).GetComponent<Text>().text + "|" + r.GetChild(1).GetComponent<Text>().text;
+    }
+    static GameObject Table(string n, Transform p)
+    {
+        var g = Go(n, p);
+        var rows = Add<VerticalLayoutGroup>("rows", g.transform).transform;
+        for (int i = 0; i < 6; i++) { var r = Go("row" + i, rows).transform; Txt("nom", r); Txt("score", r); }
+        return g;
+    }
+    public static cyrodorVC_Gameplay_Jauge Jauge(string n, Transform p, GameObject target, string fc, bool mid = false)
+    {
+        var j = Add<cyrodorVC_Gameplay_Jauge>(n, p);
+        j.BG_Sprite = Add<SpriteRenderer>("BG", j.transform);
+        j.FG_Sprite = Go("FG", j.transform).transform;
+        Add<SpriteRenderer>("sprite", j.FG_Sprite);
+        j.cursor = Go("cursor", j.transform);
+        j.cursor.AddComponent<Rigidbody2D>().gravityScale = 0;
+        j.target = target; j.fcName = fc; j.force = 50;
+        if (mid) { j.MidZone = Go("MidZone", j.transform, 0, 0.4f); j.InColor = Color.green; j.AboveColor = Color.red; }
+        return j;
+    }
+}
