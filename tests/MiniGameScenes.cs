@@ -80,6 +80,14 @@ static class MG
         var r = table.transform.Find("rows/row" + i);
         return r.GetChild(0).GetComponent<Text>().text + "|" + r.GetChild(1).GetComponent<Text>().text;
     }
+    /// <summary>Bag toss thrown out (the bags' three Lancer messages), ranking shown, next event launched.</summary>
+    public static void ToRace(cyrodor_EP10_GAMEPLAY m)
+    {
+        Click("LaunchEpreuve");
+        for (int i = 0; i < 3; i++) m.SendMessage("Lancer");
+        UnityHost.StepSeconds(6.1f);
+        Click("LaunchEpreuve");
+    }
     static GameObject Table(string n, Transform p)
     {
         var g = Go(n, p);

@@ -27,4 +27,52 @@ public class MiniGameTests : WorldTest
         Assert.Equal("Epreuve 3", m.nextEpText.text);
         Assert.True(m.classementGenHUD.activeSelf);
     }
+
+    [Fact]
+    public void TournamentStartsEachEventInTurn()
+    {
+        cyrodor_EP10_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Tourney());
+        UnityHost.Step();
+        Assert.All(m.Epreuves, e => Assert.False(e.gameplay.activeSelf || e.hud.activeSelf));
+        Assert.Equal(5, new System.Collections.Generic.HashSet<string>(System.Array.ConvertAll(m.adversaires, a => a.nom)).Count);
+        Assert.All(m.Sacs_3, b => Assert.False(b.useGravity));
+        Assert.False(m.jauge_4.gameObject.activeSelf);
+        Assert.Equal("5", m.monCheval.name);
+        Assert.Equal(Animator.StringToHash("Base Layer.START"), m.accueil.GetCurrentAnimatorStateInfo(0).nameHash);
+        MG.ToRace(m);
+        Assert.False(m.classementGenHUD.activeSelf);
+        Assert.True(m.Epreuves[3].gameplay.activeSelf);
+        UnityHost.StepSeconds(2);
+        Assert.True(m.HudEp4.GetBool("LAUNCH"));
+        MG.Click("Restart");
+        Assert.False(m.Epreuves[3].gameplay.activeSelf);
+        Assert.True(m.Epreuves[2].hud.activeSelf);
+        Assert.Equal(-25, Physics.gravity.y);
+        MG.Click("GoToMenu");
+        Assert.Contains("Log: Go back to main menu", UnityHost.Log);
+    }
+
+    [Fact]
+    public void TournamentHorseRaceIsTimedAndTheFirstArrivalWins()
+    {
+        cyrodor_EP10_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Tourney());
+        UnityHost.Step();
+        MG.ToRace(m);
+        UnityHost.StepSeconds(2);
+        Assert.Equal(5, new System.Collections.Generic.HashSet<object>(System.Array.ConvertAll(m.cavaliers_4, c => (object)c.runtimeAnimatorController)).Count);
+        Assert.Equal("01234", string.Concat(System.Linq.Enumerable.OrderBy(System.Array.ConvertAll(m.cavaliers_4, c => c.name), n => n)));
+        MG.Click("Go_4");
+        Assert.True(m.jauge_4.gameObject.activeSelf && m.Clock4.gameObject.activeSelf);
+        Assert.Equal("6e / 6", m.Class4.text);
+        UnityHost.Tap(new Vector2(10, 10));
+        Assert.True(m.jauge_4.cursor.GetComponent<Rigidbody2D>().velocity.y > 0);
+        UnityHost.StepSeconds(6);
+        Assert.Equal("06:00", m.Clock4.text);
+        Assert.True(m.monCheval.GetBool("OVER") && m.monCheval.GetBool("WIN"));
+        Assert.True(m.HudEp4.GetBool("OVER") && m.HudEp4.GetBool("WIN"));
+        Assert.True(m.cavaliers_4[0].GetBool("OVER"));
+        Assert.False(m.cavaliers_4[0].GetBool("WIN"));
+    }
 }
