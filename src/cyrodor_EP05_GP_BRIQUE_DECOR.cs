@@ -90,7 +90,7 @@ public class cyrodor_EP05_GP_BRIQUE_DECOR : MonoBehaviour {
 
 		for(int arbreIndex = 0; arbreIndex < randomA; arbreIndex++)
 		{
-			PlacerArbre(manager.arbresPool[arbreIndex], arbreIndex);
+			PlacerArbre(manager.arbresPool[0], 0);
 			
 		}
 	}

@@ -107,4 +107,76 @@ static class MG
         if (mid) { j.MidZone = Go("MidZone", j.transform, 0, 0.4f); j.InColor = Color.green; j.AboveColor = Color.red; }
         return j;
     }
+
+    public static cyrodorFMODOneShot Snd(string n, Transform p)
+    {
+        var o = Add<cyrodorFMODOneShot>(n, p);
+        o._OneShotSound = new FMODAsset { path = "event:/" + n };
+        return o;
+    }
+    /// <summary>A decor piece 10 long: start, end, camera-path points at y 1, tree slots, a target and a fruit.</summary>
+    static cyrodor_EP05_GP_BRIQUE_DECOR Piece(string n, Transform p, bool first, int slots)
+    {
+        var b = Add<cyrodor_EP05_GP_BRIQUE_DECOR>(n, p);
+        var t = b.transform;
+        b.isFirst = first; b.trajectoirePoints = new List<Vector3>();
+        b.debut = Go("debut", t).transform; b.fin = Go("fin", t, 10).transform;
+        b.trajectoireRoot = Go("trajectoire", t).transform;
+        for (int i = 0; i <= 2; i++) Go("p" + i, b.trajectoireRoot, i * 5, 1);
+        b.arbresRoot = Go("arbres", t).transform;
+        for (int i = 0; i < slots; i++) Go("slot" + i, b.arbresRoot, i * 0.5f, 0);
+        Trig("cible", t, 5, -3, "TriggerCible", "Crotte");
+        Trig("sol", t, 5, -40, "TriggerSol", "Crotte").gameObject.GetComponent<BoxCollider2D>().size = new Vector2(10, 1);
+        Trig("fruit", t, 5, 0, "TriggerFruit", "Player").gameObject.AddComponent<Animator>();
+        return b;
+    }
+    static cyrodorVC_Gameplay_Trigger2D Trig(string n, Transform p, float x, float y, string fc, string tag)
+    {
+        var g = Go(n, p, x, y);
+        g.AddComponent<BoxCollider2D>().isTrigger = true;
+        var tr = g.AddComponent<cyrodorVC_Gameplay_Trigger2D>();
+        tr.Enter = new cyrodorVC_Gameplay_Trigger2D.TriggerOption { fcName = fc, triggerTag = tag };
+        tr.Stay = new cyrodorVC_Gameplay_Trigger2D.TriggerOption(); tr.Exit = new cyrodorVC_Gameplay_Trigger2D.TriggerOption();
+        return tr;
+    }
+    /// <summary>The bird game: a tall view (100 units), the first piece from x -10, two pooled pieces of the given slot count.</summary>
+    public static cyrodor_EP05_GAMEPLAY Bird(int slots = 4)
+    {
+        UnityHost.RegisterScene("META_HUD", () => Go("META_HUD"));
+        UnityHost.SetScreen(1000, 1000, 132);
+        var m = Add<cyrodor_EP05_GAMEPLAY>("GAMEPLAY");
+        var t = m.transform;
+        var cam = Add<Camera>("Camera", t, 0, 1, -10);
+        cam.orthographic = true; cam.orthographicSize = 50; cam.tag = "MainCamera";
+        m.myCamTr = cam.transform; m.xOffset = 3;
+        m.decor = Go("decor", t).transform; m.BG = Go("BG", t).transform;
+        m.oiseau = Add<Rigidbody2D>("oiseau", t, -8, 20);
+        m.oiseau.tag = "Player";
+        m.oiseau.gameObject.AddComponent<CircleCollider2D>();
+        Anim("oiseau_anim", m.oiseau.transform);
+        m.spawnPoint = Go("spawn", t, 0, 1).transform;
+        m.rootMunitions = Go("munitions", m.oiseau.transform).transform;
+        m.munitionPrefab = UnityHost.Prefab(() => { var c = Go("crotte"); c.tag = "Crotte"; c.AddComponent<Rigidbody2D>(); c.AddComponent<CircleCollider2D>().radius = 0.2f; return c; });
+        m.decorPrefabs = new[] { UnityHost.Prefab(() => Piece("A", null, false, slots).gameObject), UnityHost.Prefab(() => Piece("B", null, false, slots).gameObject) };
+        m.initialDecor = Piece("initial", m.decor, true, 0);
+        m.initialDecor.transform.position = new Vector3(-10, 0, 0);
+        m.elementsDefaultRoot = Go("elements", t).transform;
+        m.arbresPrefabs = new[] { UnityHost.Prefab(() => Go("arbre").AddComponent<Animator>().gameObject) };
+        m.inGameHUD_root = Go("HUD", t); m.accueil_root = Go("accueil", t);
+        m.accueilTextes = new[] { Go("texte1", m.accueil_root.transform), Go("texte2", m.accueil_root.transform) };
+        var h = m.inGameHUD_root.transform;
+        m.textMunitions = Txt("munit", h); m.textArbres = Txt("arbres", h); m.textDistance = Txt("distance", h);
+        m.recordArbres = Txt("recordArbres", h); m.recordM = Txt("recordM", h);
+        m.audioMange = Snd("mange", t); m.audioChie = Snd("chie", t); m.audioPousse = Snd("pousse", t); m.audioMeurt = Snd("meurt", t);
+        m.audioPlonge = Add<cyrodorFMODEventPlayer>("plonge", t);
+        m.audioPlonge.gameObject.AddComponent<FMOD_StudioEventEmitter>().asset = new FMODAsset { path = "event:/plonge" };
+        m.Episode = Anim("Episode", t);
+        return m;
+    }
+    public static void Player(string game0)
+    {
+        var gm = mtaSingleton<mtaGameManager>.Instance;
+        gm.LoadPlayerData("Ana");
+        gm.GetPlayerData().SetGameData(0, game0);
+    }
 }

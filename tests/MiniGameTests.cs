@@ -75,4 +75,30 @@ public class MiniGameTests : WorldTest
         Assert.True(m.cavaliers_4[0].GetBool("OVER"));
         Assert.False(m.cavaliers_4[0].GetBool("WIN"));
     }
+
+    [Fact]
+    public void BirdRoundShowsIntroAndRecordsThenChainsTheTrack()
+    {
+        MG.Player("125$3");
+        cyrodor_EP05_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Bird(30));
+        UnityHost.Step();
+        Assert.NotNull(GameObject.Find("META_HUD"));
+        Assert.Equal(new Vector2(0, -9.81f), Physics2D.gravity);
+        Assert.True(m.accueilTextes[0].activeSelf);
+        UnityHost.StepSeconds(2.7f);
+        Assert.True(m.accueilTextes[1].activeSelf && !m.accueilTextes[0].activeSelf);
+        UnityHost.StepSeconds(2.7f + 2.1f);
+        var bird = m.oiseau.transform.GetChild(0).GetComponent<Animator>();
+        Assert.Equal(Animator.StringToHash("Base Layer.BIRD_INTRO"), bird.GetCurrentAnimatorStateInfo(0).nameHash);
+        UnityHost.StepSeconds(0.2f);
+        Assert.Equal(m.spawnPoint.position, m.oiseau.transform.position);
+        Assert.Equal("125 m|X 3", m.recordM.text + "|" + m.recordArbres.text);
+        UnityHost.StepSeconds(1.5f);
+        Assert.Equal(1.5f, m.oiseau.velocity.x);
+        UnityHost.FrameTime = 0.1f;
+        UnityHost.StepSeconds(22);
+        var xs = System.Linq.Enumerable.Select(m.decor.GetComponentsInChildren<cyrodor_EP05_GP_BRIQUE_DECOR>(), b => b.debut.position.x);
+        Assert.Equal("-10 0 10", string.Join(" ", System.Linq.Enumerable.OrderBy(xs, x => x)));
+    }
 }
