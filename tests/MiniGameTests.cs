@@ -101,4 +101,30 @@ public class MiniGameTests : WorldTest
         var xs = System.Linq.Enumerable.Select(m.decor.GetComponentsInChildren<cyrodor_EP05_GP_BRIQUE_DECOR>(), b => b.debut.position.x);
         Assert.Equal("-10 0 10", string.Join(" ", System.Linq.Enumerable.OrderBy(xs, x => x)));
     }
+
+    [Fact]
+    public void MonsterGoesToTheChosenTargetWhichThenDisappears()
+    {
+        MainTest1 mo = null; GameObject t1 = null, t2 = null;
+        UnityHost.Build(() =>
+        {
+            MG.Cam();
+            mo = MG.Add<MainTest1>("monstre", MG.Go("parent").transform);
+            mo.gameObject.AddComponent<Animator>(); mo.gameObject.AddComponent<BoxCollider>();
+            MG.Touch(mo.gameObject, ET.EventName.On_SimpleTap, "OnSelectMonster");
+            foreach (var t in new[] { t1 = MG.Go("cible1", null, 4, 2), t2 = MG.Go("cible2", null, -3, -3) })
+            { t.AddComponent<BoxCollider>(); MG.Touch(t, ET.EventName.On_SimpleTap, "OnChooseTarget", ET.ParameterKind.PickedObject, mo.gameObject); }
+        });
+        var an = mo.GetComponent<Animator>();
+        UnityHost.Tap(MG.Px(0, 0));
+        Assert.True(an.GetBool("isSelec"));
+        UnityHost.Tap(MG.Px(4, 2));
+        Assert.True(an.GetBool("Target"));
+        Assert.Contains(an.GetFloat("Rand"), new[] { 0f, 1f });
+        UnityHost.Tap(MG.Px(-3, -3));
+        UnityHost.StepSeconds(2);
+        Assert.Equal(new Vector3(4, 2, 0), mo.transform.parent.position);
+        Assert.True(t1 == null && t2 != null);
+        Assert.False(an.GetBool("Target"));
+    }
 }
