@@ -127,4 +127,30 @@ public class MiniGameTests : WorldTest
         Assert.True(t1 == null && t2 != null);
         Assert.False(an.GetBool("Target"));
     }
+
+    [Fact]
+    public void MilkingPullsTheNearestTeatJointDownOnly()
+    {
+        cyrodor_EP06_GAMEPLAY_PIS pis = null; Transform j1 = null;
+        UnityHost.Build(() =>
+        {
+            MG.Cam();
+            var root = MG.Add<cyrodor_EP06_GAMEPLAY>("GAMEPLAY").transform;
+            pis = MG.Add<cyrodor_EP06_GAMEPLAY_PIS>("pis", MG.Go("pis_parent", root).transform, 0, -1);
+            pis.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1, 4);
+            pis.firstJoint = MG.Add<SpringJoint2D>("joint0", pis.transform);
+            j1 = MG.Add<SpringJoint2D>("joint1", pis.transform, 0, -1).transform;
+            MG.Add<SpringJoint2D>("joint2", pis.transform, 0, -3);
+            MG.Touch(pis.gameObject, ET.EventName.On_DragStart, "OnDragStart", ET.ParameterKind.Gesture);
+            MG.Touch(pis.gameObject, ET.EventName.On_Drag, "OnDrag", ET.ParameterKind.Gesture);
+            MG.Touch(pis.gameObject, ET.EventName.On_DragEnd, "OnDragEnd");
+        });
+        UnityHost.TouchDown(MG.Px(0, -0.9f)); UnityHost.Step();
+        float[] fingerY = { -1, -1.3f, -0.9f, -1.2f, -2.2f }, jointY = { -1, -1.3f, -1.3f, -1.6f, -1.85f };
+        for (int i = 0; i < fingerY.Length; i++)
+        {
+            UnityHost.TouchMove(MG.Px(0, fingerY[i])); UnityHost.Step();
+            Assert.Equal(jointY[i], j1.position.y, 3);
+        }
+    }
 }
