@@ -179,4 +179,33 @@ static class MG
         gm.LoadPlayerData("Ana");
         gm.GetPlayerData().SetGameData(0, game0);
     }
+
+    /// <summary>The rocks game: two rocks at x -3 and 3 (tap to select), each with its gauge; the cow with gauge 2.</summary>
+    public static cyrodor_EP07_GAMEPLAY Rocks()
+    {
+        Cam();
+        var m = Add<cyrodor_EP07_GAMEPLAY>("GAMEPLAY");
+        var t = m.transform;
+        m.boeuf1 = Go("boeuf1", t); m.harnais = Go("harnais", t); m.startBoeufPosition = Go("startBoeuf", t, 0, -4).transform;
+        m.rochers = new cyrodor_EP07_GAMEPLAY.EP07_rocher[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var r = Go("rocher" + i, t, i * 6 - 3, 0);
+            r.AddComponent<Animator>(); r.AddComponent<BoxCollider>();
+            Touch(r, ET.EventName.On_SimpleTap, "SelectRocher", ET.ParameterKind.PickedObject, m.gameObject);
+            var c = Go("champs" + i, t); c.SetActive(false);
+            m.rochers[i] = new cyrodor_EP07_GAMEPLAY.EP07_rocher { rocher = r, repereBoeuf = Go("repere", r.transform, i * 6 - 3, -1).transform,
+                rocherHL = Add<SpriteRenderer>("HL", r.transform), jaugeAsso = Jauge("jauge" + i, t, m.gameObject, "Deraciner"), champsAsso = c };
+        }
+        m.partie1A = Anim("partie1", t); m.cameraA = Anim("camera", t);
+        m.jauge2 = Jauge("jauge2", t, m.gameObject, "OnMidEnterJauge2", true);
+        m.boeuf2 = Anim("boeuf2", t);
+        m.boeuf2.gameObject.AddComponent<BoxCollider>().center = new Vector3(0, -3, 0);
+        Touch(m.boeuf2.gameObject, ET.EventName.On_SimpleTap, "ClicVache", ET.ParameterKind.None, m.gameObject);
+        m.sacs = new GameObject[0]; m.sacsFailed_root = Go("sacsFailed", t).transform;
+        m.heure = Add<Image>("heure", t); m.GameOverHUD = Go("GameOver", t);
+        m.accueil_root = Go("accueil", t); m.accueilTextes = new[] { Go("texte", m.accueil_root.transform) };
+        m.accueil_root2 = Go("accueil2", t); m.accueilTextes2 = new[] { Go("texte2", m.accueil_root2.transform) };
+        return m;
+    }
 }

@@ -153,4 +153,24 @@ public class MiniGameTests : WorldTest
             Assert.Equal(jointY[i], j1.position.y, 3);
         }
     }
+
+    [Fact]
+    public void RocksClockFillsForAHundredSecondsThenEndsTheGame()
+    {
+        cyrodor_EP07_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Rocks());
+        UnityHost.FrameTime = 0.1f;
+        UnityHost.StepSeconds(50);
+        Assert.Equal(0.5f, m.heure.fillAmount, 2);
+        Assert.False(m.GameOverHUD.activeSelf);
+        UnityHost.StepSeconds(51);
+        Assert.True(m.GameOverHUD.activeSelf);
+        Assert.Equal(0, m.heure.fillAmount);
+        m.partie1A.Play("IDLE");
+        UnityHost.Tap(MG.Px(-3, 0));
+        UnityHost.Tap(MG.Px(0, -3));
+        Assert.False(m.rochers[0].rocher.GetComponent<Animator>().GetBool("ON_SELECT"));
+        Assert.Equal(Vector2.zero, m.jauge2.cursor.GetComponent<Rigidbody2D>().velocity);
+        Assert.Equal(0, m.heure.fillAmount);
+    }
 }
