@@ -173,4 +173,34 @@ public class MiniGameTests : WorldTest
         Assert.Equal(Vector2.zero, m.jauge2.cursor.GetComponent<Rigidbody2D>().velocity);
         Assert.Equal(0, m.heure.fillAmount);
     }
+
+    [Fact]
+    public void RocksAreSelectedPumpedAndUprootedOneAtATime()
+    {
+        cyrodor_EP07_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Rocks());
+        UnityHost.StepSeconds(2.6f);
+        var r0 = m.rochers[0].rocher.GetComponent<Animator>();
+        Assert.True(r0.GetBool("ON_IDLE"));
+        m.partie1A.Play("IDLE");
+        UnityHost.Tap(MG.Px(-3, 0));
+        UnityHost.Tap(MG.Px(3, 0));
+        Assert.True(r0.GetBool("ON_SELECT") && m.rochers[0].jaugeAsso.gameObject.activeSelf && m.harnais.activeSelf);
+        Assert.False(m.rochers[1].rocher.GetComponent<Animator>().GetBool("ON_SELECT"));
+        Assert.Equal(1, m.partie1A.GetInteger("Rocher"));
+        Assert.Equal(new Vector3(-3, -1, 0), m.boeuf1.transform.position);
+        m.partie1A.Play("IDLE_Rocher");
+        UnityHost.Tap(MG.Px(-3, 0)); UnityHost.Step(10);
+        var st = m.partie1A.GetCurrentAnimatorStateInfo(0);
+        Assert.Equal(Animator.StringToHash("Base Layer.ACTION"), st.nameHash);
+        Assert.True(m.rochers[0].jaugeAsso.facteur > 0);
+        Assert.Equal(m.rochers[0].jaugeAsso.facteur + UnityHost.FrameTime, st.normalizedTime, 4);
+        m.rochers[0].jaugeAsso.SendMessage("OnTriggerEnd");
+        Assert.Equal(Animator.StringToHash("Base Layer.DEPART"), m.partie1A.GetCurrentAnimatorStateInfo(0).nameHash);
+        Assert.True(m.partie1A.GetInteger("Rocher") == 0 && !r0.gameObject.activeSelf && m.rochers[0].champsAsso.activeSelf && !m.harnais.activeSelf);
+        m.partie1A.Play("IDLE");
+        UnityHost.Tap(MG.Px(3, 0));
+        m.rochers[1].jaugeAsso.SendMessage("OnTriggerEnd");
+        Assert.Equal(Animator.StringToHash("Base Layer.2"), m.cameraA.GetCurrentAnimatorStateInfo(0).nameHash);
+    }
 }
