@@ -171,6 +171,7 @@ static class MG
         m.audioPlonge = Add<cyrodorFMODEventPlayer>("plonge", t);
         m.audioPlonge.gameObject.AddComponent<FMOD_StudioEventEmitter>().asset = new FMODAsset { path = "event:/plonge" };
         m.Episode = Anim("Episode", t);
+        Button(h, "Fly", m.ClickOnFly);
         return m;
     }
     public static void Player(string game0)

@@ -203,4 +203,25 @@ public class MiniGameTests : WorldTest
         m.rochers[1].jaugeAsso.SendMessage("OnTriggerEnd");
         Assert.Equal(Animator.StringToHash("Base Layer.2"), m.cameraA.GetCurrentAnimatorStateInfo(0).nameHash);
     }
+
+    [Fact]
+    public void BirdFlapsOnATapOnceLaunchedAndTheCameraFollows()
+    {
+        cyrodor_EP05_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Bird());
+        var app = m.oiseau.transform.GetChild(0).GetComponent<Animator>();
+        UnityHost.StepSeconds(8);
+        MG.Click("Fly");
+        Assert.False(app.GetBool("App"));
+        UnityHost.StepSeconds(2);
+        Assert.True(m.oiseau.velocity.y < -0.25f);
+        Assert.Equal(0.005f, m.oiseau.gravityScale);
+        MG.Click("Fly");
+        Assert.True(app.GetBool("App"));
+        UnityHost.Step(2);
+        Assert.Equal(0.1f, m.oiseau.gravityScale);
+        Assert.True(m.oiseau.velocity.y > 0);
+        Assert.Equal(m.oiseau.transform.position.x + 3, m.myCamTr.position.x, 4);
+        Assert.Equal("1 m", m.textDistance.text);
+    }
 }
