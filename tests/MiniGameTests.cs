@@ -1,0 +1,227 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using ET = EasyTouchTrigger;
+
+public class MiniGameTests : WorldTest
+{
+    [Fact]
+    public void TournamentRankingsScoreTheBagTossThenTheGeneralRanking()
+    {
+        cyrodor_EP10_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Tourney());
+        UnityHost.Step();
+        MG.Click("LaunchEpreuve");
+        foreach (var msg in new[] { "Reussi", "Lancer", "Reussi", "Lancer", "Lancer" }) m.SendMessage(msg);
+        UnityHost.StepSeconds(6.1f);
+        string n0 = m.adversaires[0].nom;
+        Assert.False(m.Epreuves[2].gameplay.activeSelf);
+        Assert.Equal("Epreuve 2 - Classement", m.currentEpText.text);
+        Assert.Equal("1. Maximus|2 cibles", MG.Row(m.classementEpreuveHUD, 0));
+        Assert.Equal("2. " + n0 + "|1 cible", MG.Row(m.classementEpreuveHUD, 1));
+        Assert.True(m.classementEpreuveHUD.activeSelf);
+        MG.Click("GoToGeneral");
+        Assert.False(m.classementEpreuveHUD.activeSelf);
+        Assert.Equal("1. Maximus|8 pts", MG.Row(m.classementGenHUD, 0));
+        Assert.Equal("2. " + n0 + "|5 pts", MG.Row(m.classementGenHUD, 1));
+        Assert.Equal("Epreuve 3", m.nextEpText.text);
+        Assert.True(m.classementGenHUD.activeSelf);
+    }
+
+    [Fact]
+    public void TournamentStartsEachEventInTurn()
+    {
+        cyrodor_EP10_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Tourney());
+        UnityHost.Step();
+        Assert.All(m.Epreuves, e => Assert.False(e.gameplay.activeSelf || e.hud.activeSelf));
+        Assert.Equal(5, new System.Collections.Generic.HashSet<string>(System.Array.ConvertAll(m.adversaires, a => a.nom)).Count);
+        Assert.All(m.Sacs_3, b => Assert.False(b.useGravity));
+        Assert.False(m.jauge_4.gameObject.activeSelf);
+        Assert.Equal("5", m.monCheval.name);
+        Assert.Equal(Animator.StringToHash("Base Layer.START"), m.accueil.GetCurrentAnimatorStateInfo(0).nameHash);
+        MG.ToRace(m);
+        Assert.False(m.classementGenHUD.activeSelf);
+        Assert.True(m.Epreuves[3].gameplay.activeSelf);
+        UnityHost.StepSeconds(2);
+        Assert.True(m.HudEp4.GetBool("LAUNCH"));
+        MG.Click("Restart");
+        Assert.False(m.Epreuves[3].gameplay.activeSelf);
+        Assert.True(m.Epreuves[2].hud.activeSelf);
+        Assert.Equal(-25, Physics.gravity.y);
+        MG.Click("GoToMenu");
+        Assert.Contains("Log: Go back to main menu", UnityHost.Log);
+    }
+
+    [Fact]
+    public void TournamentHorseRaceIsTimedAndTheFirstArrivalWins()
+    {
+        cyrodor_EP10_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Tourney());
+        UnityHost.Step();
+        MG.ToRace(m);
+        UnityHost.StepSeconds(2);
+        Assert.Equal(5, new System.Collections.Generic.HashSet<object>(System.Array.ConvertAll(m.cavaliers_4, c => (object)c.runtimeAnimatorController)).Count);
+        Assert.Equal("01234", string.Concat(System.Linq.Enumerable.OrderBy(System.Array.ConvertAll(m.cavaliers_4, c => c.name), n => n)));
+        MG.Click("Go_4");
+        Assert.True(m.jauge_4.gameObject.activeSelf && m.Clock4.gameObject.activeSelf);
+        Assert.Equal("6e / 6", m.Class4.text);
+        UnityHost.Tap(new Vector2(10, 10));
+        Assert.True(m.jauge_4.cursor.GetComponent<Rigidbody2D>().velocity.y > 0);
+        UnityHost.StepSeconds(6);
+        Assert.Equal("06:00", m.Clock4.text);
+        Assert.True(m.monCheval.GetBool("OVER") && m.monCheval.GetBool("WIN"));
+        Assert.True(m.HudEp4.GetBool("OVER") && m.HudEp4.GetBool("WIN"));
+        Assert.True(m.cavaliers_4[0].GetBool("OVER"));
+        Assert.False(m.cavaliers_4[0].GetBool("WIN"));
+    }
+
+    [Fact]
+    public void BirdRoundShowsIntroAndRecordsThenChainsTheTrack()
+    {
+        MG.Player("125$3");
+        cyrodor_EP05_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Bird(30));
+        UnityHost.Step();
+        Assert.NotNull(GameObject.Find("META_HUD"));
+        Assert.Equal(new Vector2(0, -9.81f), Physics2D.gravity);
+        Assert.True(m.accueilTextes[0].activeSelf);
+        UnityHost.StepSeconds(2.7f);
+        Assert.True(m.accueilTextes[1].activeSelf && !m.accueilTextes[0].activeSelf);
+        UnityHost.StepSeconds(2.7f + 2.1f);
+        var bird = m.oiseau.transform.GetChild(0).GetComponent<Animator>();
+        Assert.Equal(Animator.StringToHash("Base Layer.BIRD_INTRO"), bird.GetCurrentAnimatorStateInfo(0).nameHash);
+        UnityHost.StepSeconds(0.2f);
+        Assert.Equal(m.spawnPoint.position, m.oiseau.transform.position);
+        Assert.Equal("125 m|X 3", m.recordM.text + "|" + m.recordArbres.text);
+        UnityHost.StepSeconds(1.5f);
+        Assert.Equal(1.5f, m.oiseau.velocity.x);
+        UnityHost.FrameTime = 0.1f;
+        UnityHost.StepSeconds(22);
+        var xs = System.Linq.Enumerable.Select(m.decor.GetComponentsInChildren<cyrodor_EP05_GP_BRIQUE_DECOR>(), b => b.debut.position.x);
+        Assert.Equal("-10 0 10", string.Join(" ", System.Linq.Enumerable.OrderBy(xs, x => x)));
+    }
+
+    [Fact]
+    public void MonsterGoesToTheChosenTargetWhichThenDisappears()
+    {
+        MainTest1 mo = null; GameObject t1 = null, t2 = null;
+        UnityHost.Build(() =>
+        {
+            MG.Cam();
+            mo = MG.Add<MainTest1>("monstre", MG.Go("parent").transform);
+            mo.gameObject.AddComponent<Animator>(); mo.gameObject.AddComponent<BoxCollider>();
+            MG.Touch(mo.gameObject, ET.EventName.On_SimpleTap, "OnSelectMonster");
+            foreach (var t in new[] { t1 = MG.Go("cible1", null, 4, 2), t2 = MG.Go("cible2", null, -3, -3) })
+            { t.AddComponent<BoxCollider>(); MG.Touch(t, ET.EventName.On_SimpleTap, "OnChooseTarget", ET.ParameterKind.PickedObject, mo.gameObject); }
+        });
+        var an = mo.GetComponent<Animator>();
+        UnityHost.Tap(MG.Px(0, 0));
+        Assert.True(an.GetBool("isSelec"));
+        UnityHost.Tap(MG.Px(4, 2));
+        Assert.True(an.GetBool("Target"));
+        Assert.Contains(an.GetFloat("Rand"), new[] { 0f, 1f });
+        UnityHost.Tap(MG.Px(-3, -3));
+        UnityHost.StepSeconds(2);
+        Assert.Equal(new Vector3(4, 2, 0), mo.transform.parent.position);
+        Assert.True(t1 == null && t2 != null);
+        Assert.False(an.GetBool("Target"));
+    }
+
+    [Fact]
+    public void MilkingPullsTheNearestTeatJointDownOnly()
+    {
+        cyrodor_EP06_GAMEPLAY_PIS pis = null; Transform j1 = null;
+        UnityHost.Build(() =>
+        {
+            MG.Cam();
+            var root = MG.Add<cyrodor_EP06_GAMEPLAY>("GAMEPLAY").transform;
+            pis = MG.Add<cyrodor_EP06_GAMEPLAY_PIS>("pis", MG.Go("pis_parent", root).transform, 0, -1);
+            pis.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1, 4);
+            pis.firstJoint = MG.Add<SpringJoint2D>("joint0", pis.transform);
+            j1 = MG.Add<SpringJoint2D>("joint1", pis.transform, 0, -1).transform;
+            MG.Add<SpringJoint2D>("joint2", pis.transform, 0, -3);
+            MG.Touch(pis.gameObject, ET.EventName.On_DragStart, "OnDragStart", ET.ParameterKind.Gesture);
+            MG.Touch(pis.gameObject, ET.EventName.On_Drag, "OnDrag", ET.ParameterKind.Gesture);
+            MG.Touch(pis.gameObject, ET.EventName.On_DragEnd, "OnDragEnd");
+        });
+        UnityHost.TouchDown(MG.Px(0, -0.9f)); UnityHost.Step();
+        float[] fingerY = { -1, -1.3f, -0.9f, -1.2f, -2.2f }, jointY = { -1, -1.3f, -1.3f, -1.6f, -1.85f };
+        for (int i = 0; i < fingerY.Length; i++)
+        {
+            UnityHost.TouchMove(MG.Px(0, fingerY[i])); UnityHost.Step();
+            Assert.Equal(jointY[i], j1.position.y, 3);
+        }
+    }
+
+    [Fact]
+    public void RocksClockFillsForAHundredSecondsThenEndsTheGame()
+    {
+        cyrodor_EP07_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Rocks());
+        UnityHost.FrameTime = 0.1f;
+        UnityHost.StepSeconds(50);
+        Assert.Equal(0.5f, m.heure.fillAmount, 2);
+        Assert.False(m.GameOverHUD.activeSelf);
+        UnityHost.StepSeconds(51);
+        Assert.True(m.GameOverHUD.activeSelf);
+        Assert.Equal(0, m.heure.fillAmount);
+        m.partie1A.Play("IDLE");
+        UnityHost.Tap(MG.Px(-3, 0));
+        UnityHost.Tap(MG.Px(0, -3));
+        Assert.False(m.rochers[0].rocher.GetComponent<Animator>().GetBool("ON_SELECT"));
+        Assert.Equal(Vector2.zero, m.jauge2.cursor.GetComponent<Rigidbody2D>().velocity);
+        Assert.Equal(0, m.heure.fillAmount);
+    }
+
+    [Fact]
+    public void RocksAreSelectedPumpedAndUprootedOneAtATime()
+    {
+        cyrodor_EP07_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Rocks());
+        UnityHost.StepSeconds(2.6f);
+        var r0 = m.rochers[0].rocher.GetComponent<Animator>();
+        Assert.True(r0.GetBool("ON_IDLE"));
+        m.partie1A.Play("IDLE");
+        UnityHost.Tap(MG.Px(-3, 0));
+        UnityHost.Tap(MG.Px(3, 0));
+        Assert.True(r0.GetBool("ON_SELECT") && m.rochers[0].jaugeAsso.gameObject.activeSelf && m.harnais.activeSelf);
+        Assert.False(m.rochers[1].rocher.GetComponent<Animator>().GetBool("ON_SELECT"));
+        Assert.Equal(1, m.partie1A.GetInteger("Rocher"));
+        Assert.Equal(new Vector3(-3, -1, 0), m.boeuf1.transform.position);
+        m.partie1A.Play("IDLE_Rocher");
+        UnityHost.Tap(MG.Px(-3, 0)); UnityHost.Step(10);
+        var st = m.partie1A.GetCurrentAnimatorStateInfo(0);
+        Assert.Equal(Animator.StringToHash("Base Layer.ACTION"), st.nameHash);
+        Assert.True(m.rochers[0].jaugeAsso.facteur > 0);
+        Assert.Equal(m.rochers[0].jaugeAsso.facteur + UnityHost.FrameTime, st.normalizedTime, 4);
+        m.rochers[0].jaugeAsso.SendMessage("OnTriggerEnd");
+        Assert.Equal(Animator.StringToHash("Base Layer.DEPART"), m.partie1A.GetCurrentAnimatorStateInfo(0).nameHash);
+        Assert.True(m.partie1A.GetInteger("Rocher") == 0 && !r0.gameObject.activeSelf && m.rochers[0].champsAsso.activeSelf && !m.harnais.activeSelf);
+        m.partie1A.Play("IDLE");
+        UnityHost.Tap(MG.Px(3, 0));
+        m.rochers[1].jaugeAsso.SendMessage("OnTriggerEnd");
+        Assert.Equal(Animator.StringToHash("Base Layer.2"), m.cameraA.GetCurrentAnimatorStateInfo(0).nameHash);
+    }
+
+    [Fact]
+    public void BirdFlapsOnATapOnceLaunchedAndTheCameraFollows()
+    {
+        cyrodor_EP05_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Bird());
+        var app = m.oiseau.transform.GetChild(0).GetComponent<Animator>();
+        UnityHost.StepSeconds(8);
+        MG.Click("Fly");
+        Assert.False(app.GetBool("App"));
+        UnityHost.StepSeconds(2);
+        Assert.True(m.oiseau.velocity.y < -0.25f);
+        Assert.Equal(0.005f, m.oiseau.gravityScale);
+        MG.Click("Fly");
+        Assert.True(app.GetBool("App"));
+        UnityHost.Step(2);
+        Assert.Equal(0.1f, m.oiseau.gravityScale);
+        Assert.True(m.oiseau.velocity.y > 0);
+        Assert.Equal(m.oiseau.transform.position.x + 3, m.myCamTr.position.x, 4);
+        Assert.Equal("1 m", m.textDistance.text);
+    }
+}
