@@ -45,6 +45,7 @@ public class mta_EP10_P03 : mtaVC_Interaction {
             // rotation exceeds 288.
             float fProgress = _fTotalRotation / 360.0f;
             float fStatePos = Mathf.Clamp(fProgress, 0.0f, 1.0f);
+            _fProgression = fStatePos;
             
 
             if (fProgress > 0.8f)
@@ -60,8 +61,6 @@ public class mta_EP10_P03 : mtaVC_Interaction {
 
 
             mtaHelpers.PlayCurrAnimInState(_PlanTimer.MainAnimator, fStatePos);
-
-            _fProgression = fStatePos;
         }
     }
 

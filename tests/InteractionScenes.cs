@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using K = EasyTouchTrigger.ParameterKind;
+using E = EasyTouchTrigger.EventName;
+
+/// <summary>One plan as its scene holds it: a camera tagged MainCamera at the origin looking along +z,
+/// the plan object (main Animator, plan timer) and its interaction in Base Layer.INT.</summary>
+static class IScene
+{
+    public static Animator Main;
+    public static cyrodorC_PlanTimer Timer;
+
+    // Builds the plan; `set` adds the scene's other objects and inspector values, inside the build.
+    public static T Plan<T>(Action<T> set = null, string second = "SEC") where T : mtaVC_Interaction
+    {
+        T it = null;
+        UnityHost.Build(() =>
+        {
+            new GameObject("Camera").AddComponent<Camera>().tag = "MainCamera";
+            var p = new GameObject("Plan");
+            Main = p.AddComponent<Animator>();
+            Timer = p.AddComponent<cyrodorC_PlanTimer>();
+            Timer._firstStateName = "FIRST"; Timer._lastStateName = "LAST";
+            Timer._lstStateInfos = new List<StateInfo>();
+            it = p.AddComponent<T>();
+            it._PlanTimer = Timer; it._InteractionState = "INT";
+            it._ExecutionOrder = mtaVC_Interaction.eExecutionOrder.FirstInteraction;
+            var f = typeof(T).GetField("_SecondaryState");
+            if (f != null) f.SetValue(it, second);
+            set?.Invoke(it);
+        });
+        Main.Play("INT");
+        UnityHost.Step();
+        return it;
+    }
+
+    // A scene object at pos with a BoxCollider (size s) and an Animator.
+    public static Animator Obj(string name, Vector3 pos, float s = 1f, Transform parent = null)
+    {
+        var g = new GameObject(name);
+        g.transform.parent = parent;
+        g.transform.position = pos;
+        g.AddComponent<BoxCollider>().size = Vector3.one * s;
+        return g.AddComponent<Animator>();
+    }
+
+    // An EasyTouchTrigger entry on go calling method on the plan object (or on go when own).
+    public static void On(Component c, E e, string method, K k = K.None, bool onlyOnMe = true, bool own = false)
+    {
+        var t = c.GetComponent<EasyTouchTrigger>() ?? c.gameObject.AddComponent<EasyTouchTrigger>();
+        t.receivers.Add(new EasyTouchTrigger.Receiver { eventName = e, methodName = method, parameter = k,
+            onlyOnMe = onlyOnMe, receiver = own ? null : Timer.gameObject });
+    }
+
+    public static Vector2 Scr(Vector3 world) { Vector3 v = Camera.main.WorldToScreenPoint(world); return new Vector2(v.x, v.y); }
+
+    // Finger down at from, one frame per point, then lifted (unless hold).
+    public static void Drag(Vector2 from, IEnumerable<Vector2> to, bool hold = false)
+    {
+        UnityHost.TouchDown(from); UnityHost.Step();
+        foreach (Vector2 p in to) { UnityHost.TouchMove(p); UnityHost.Step(); }
+        if (!hold) { UnityHost.TouchUp(); UnityHost.Step(); }
+    }
+
+    // Finger down at from, then moved by d once per frame, n times.
+    public static void Move(Vector2 from, Vector2 d, int n, bool hold = false)
+    {
+        var l = new List<Vector2>();
+        for (int i = 1; i <= n; i++) l.Add(from + d * i);
+        Drag(from, l, hold);
+    }
+}
