@@ -59,6 +59,7 @@ public class cyrodor_EP19_P05 : mtaVC_Interaction {
         if (!IsMyTurn()) { return; }
 
         _PlanTimer.MainAnimator.SetBool("ON_INT", true);
+        _bHasInteracted = true;
         _Chaudiere.SetBool("OVER", true);
         _Charbon.SetBool("ON_DRAG", true);
     }
