@@ -59,4 +59,81 @@ public class InteractionTests : WorldTest
         UnityHost.StepSeconds(1f);
         Assert.True(it.IsInteractionComplete); Assert.Equal(new Vector3(-3, 0, 10), coal.transform.position);
     }
+
+    [Fact]
+    public void ThreeStrikesLightTheFire()
+    {
+        Animator fire = null;
+        var it = Plan<mta_EP03_P03>(i => { i._LightFireState = "FIRE"; i._FireAnimator = fire = Obj("Fire", Vector3.zero);
+            On(fire, E.On_SwipeStart, "mta_ET_StrikeForFire", K.None, false); });
+        Main.Play("FIRST");
+        Move(C, new Vector2(50, 0), 1);
+        Assert.False(Main.GetBool("ON_INT")); Assert.False(it.HasInteracted());
+        Main.Play("FIRE");
+        for (int n = 1; n <= 3; n++) Move(C, new Vector2(50, 0), 1);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(fire.GetBool("ON_INT")); Assert.Equal(1f, it.InteractionProgression());
+        Assert.False(fire.GetBool("ON_LINEAR"));
+        UnityHost.StepSeconds(0.5f);
+        Assert.True(fire.GetBool("ON_LINEAR")); Assert.True(it.IsInteractionComplete);
+    }
+
+    [Fact]
+    public void OneSwipeSendsTheTractorOff()
+    {
+        var it = Plan<cyrodor_EP22_P02>(i => On(Obj("Tracteur", Vector3.zero), E.On_SwipeStart, "cyrodor_ET_SwipeTractor", K.None, false));
+        Assert.False(it.HasInteracted()); Assert.Equal(0f, it.InteractionProgression());
+        Move(C, new Vector2(50, 0), 1);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted()); Assert.Equal(1f, it.InteractionProgression());
+        UnityHost.StepSeconds(1f);
+        Assert.True(it.IsInteractionComplete); Assert.True(Main.GetBool("ON_EXIT"));
+        Main.Play("OUT"); UnityHost.StepSeconds(1f);
+        Assert.False(Main.GetBool("ON_INT")); Assert.False(Main.GetBool("ON_EXIT"));
+    }
+
+    [Fact]
+    public void TwoRightSwipesBlowTheWind()
+    {
+        var it = Plan<cyrodor_EP05_P09>(i => { i._WindLoopState = "WIND"; On(Obj("Vent", Vector3.zero), E.On_SwipeStart, "cyrodor_OnSwipeStart", K.SwipeVector, false); });
+        Move(C, new Vector2(10, 0), 1);
+        Assert.False(it.HasInteracted()); Assert.False(Main.GetBool("ON_INT"));
+        Move(C, new Vector2(20, 0), 1);
+        Assert.True(Main.GetBool("ON_INT")); Assert.Equal(0.5f, it.InteractionProgression());
+        Main.Play("WIND");
+        Move(C, new Vector2(20, 0), 1);
+        Assert.True(Main.GetBool("ON_INT2")); Assert.True(it.IsInteractionComplete); Assert.Equal(1f, it.InteractionProgression());
+    }
+
+    [Fact]
+    public void SwipingTwoBullsEndsThePlan()
+    {
+        Animator[] legs = new Animator[2];
+        var it = Plan<mta_EP07_P07>(i => { for (int n = 0; n < 2; n++) { var b = Obj("Bull" + n, new Vector3(4 * n - 2, 0, 10), 2);
+            var g = new GameObject("Leg"); g.transform.parent = b.transform; legs[n] = g.AddComponent<Animator>();
+            On(b, E.On_SwipeStart, "mta_ET_BullSwipe", K.PickedObject); } });
+        Vector2 b0 = Scr(new Vector3(-2, 0, 10)), b1 = Scr(new Vector3(2, 0, 10)), d = new Vector2(0, 10);
+        Move(b0, d, 1); Move(b0, d, 1);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(legs[0].GetBool("ON_INT")); Assert.Equal(0.5f, it.InteractionProgression());
+        Move(b1, d, 1);
+        Assert.True(legs[1].GetBool("ON_INT")); Assert.Equal(1f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(2f);
+        Assert.True(it.IsInteractionComplete);
+    }
+
+    [Fact]
+    public void TheWolfEatsTheMeatHeldCloseEnough()
+    {
+        Animator wolf = null, man = null; Transform meat = null;
+        var it = Plan<mta_EP01_P07>(i => { i._Loup = wolf = Obj("Loup", new Vector3(0, 0, 48)); i._Homme = man = Obj("Homme", new Vector3(0, 0, 40), 40);
+            var v = new GameObject("Viande"); v.AddComponent<Animator>(); i._Viande = meat = v.transform; On(man, E.On_TouchStart, "mta_ET_GrabViande"); });
+        UnityHost.TouchDown(Scr(new Vector3(6, 3, 10))); UnityHost.Step(2);
+        float dist = (Mathf.Sqrt(45 + 38 * 38) - 36) / 24;
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(wolf.GetBool("HOLD_MEAT")); Assert.True(it.HasInteracted());
+        Assert.Equal(dist, wolf.GetFloat("Distance"), 3); Assert.Equal(1 - dist, it.InteractionProgression(), 3);
+        UnityHost.TouchUp(); UnityHost.Step();
+        Assert.False(meat.gameObject.activeSelf); Assert.True(man.GetBool("ON_DROP")); Assert.False(wolf.GetBool("HOLD_MEAT"));
+        UnityHost.TouchDown(C); UnityHost.Step(2);
+        Assert.False(meat.gameObject.activeSelf); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(3f);
+        Assert.True(it.IsInteractionComplete);
+    }
 }
