@@ -70,4 +70,16 @@ static class IScene
         for (int i = 1; i <= n; i++) l.Add(from + d * i);
         Drag(from, l, hold);
     }
+
+    // Lists a main Animator state in the plan timer's _lstStateInfos.
+    public static void State(string name, StateInfo.eStateType type) =>
+        Timer._lstStateInfos.Add(new StateInfo(mtaHelpers.BaseLayerHash(name)) { StateType = type });
+
+    // Finger on a circle of 100 px round the screen centre: down at 0 degrees, then n steps of `step` degrees.
+    public static void Turn(float step, int n, bool hold = false)
+    {
+        var l = new List<Vector2>();
+        for (int i = 1; i <= n; i++) l.Add(new Vector2(512 + 100 * (float)Math.Cos(step * i * Math.PI / 180), 384 + 100 * (float)Math.Sin(step * i * Math.PI / 180)));
+        Drag(new Vector2(612, 384), l, hold);
+    }
 }

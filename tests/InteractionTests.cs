@@ -136,4 +136,28 @@ public class InteractionTests : WorldTest
         UnityHost.StepSeconds(3f);
         Assert.True(it.IsInteractionComplete);
     }
+
+    static Transform Wheel(string start, string turn)
+    {
+        var w = Obj("Roue", new Vector3(0, 0, 10));
+        On(w, E.On_TouchStart, start, K.Position, false); On(w, E.On_Drag, turn, K.Position, false);
+        return w.transform;
+    }
+
+    [Fact]
+    public void TurningTheWheelCounterclockwiseHeatsTheGlobe()
+    {
+        Animator clote = null;
+        var it = Plan<mta_EP03_P02>(i => { i._IceHeatState = "HEAT"; i._Clote = clote = Obj("Clote", new Vector3(0, 4, 10));
+            i._Rotator = Wheel("mta_ET_OnRotateWheelStart", "mta_ET_OnRotateWheel"); });
+        Main.Play("HEAT");
+        Turn(-30, 3);
+        Assert.True(it.HasInteracted()); Assert.True(Main.GetBool("ON_INT")); Assert.Equal(0f, it.InteractionProgression());
+        Turn(30, 18, true); UnityHost.Step();
+        Assert.Equal(0.5f, it.InteractionProgression(), 3); Assert.Equal(0.5f, Main.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
+        UnityHost.TouchUp(); UnityHost.Step(); Turn(30, 35, true); UnityHost.Step();
+        Assert.True(it.IsInteractionComplete); Assert.Equal(1f, it.InteractionProgression());
+        UnityHost.StepSeconds(4f);
+        Assert.True(clote.GetBool("ON_MELTED"));
+    }
 }
