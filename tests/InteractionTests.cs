@@ -160,4 +160,37 @@ public class InteractionTests : WorldTest
         UnityHost.StepSeconds(4f);
         Assert.True(clote.GetBool("ON_MELTED"));
     }
+
+    [Fact]
+    public void TurningTheWheelClockwiseScrubsThePlanTo60Percent()
+    {
+        var it = Plan<mta_EP03_P05>(i => i._Rotator = Wheel("mta_ET_OnRotateWheelStart", "mta_ET_OnRotateWheel"));
+        Main.Play("SEC");
+        Turn(30, 3);
+        Assert.True(it.HasInteracted()); Assert.True(Main.GetBool("ON_INT")); Assert.Equal(0f, it.InteractionProgression());
+        Turn(-30, 18, true); UnityHost.Step();
+        Assert.Equal(0.5f / 0.6f, it.InteractionProgression(), 3); Assert.Equal(0.5f, Main.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
+        Turn(-30, 22, true); UnityHost.Step(2);
+        Assert.Equal(1f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(2f);
+        Assert.True(it.IsInteractionComplete);
+    }
+
+    [Fact]
+    public void CirclingTheWheelThreeTimesEndsThePlan()
+    {
+        Transform w = null;
+        var it = Plan<mta_EP18_P1>(i => { i._TurnWheelStateName = "WHEEL"; State("WHEEL", StateInfo.eStateType.Interactive);
+            i._TurnableObject = w = Wheel("mta_ET_OnRotateWheelStart", "mta_ET_OnRotateWheel"); });
+        Main.Play("WHEEL");
+        Turn(30, 3);
+        Assert.True(it.HasInteracted()); Assert.True(Main.GetBool("ON_TOUCH_WHEEL")); Assert.Equal(0f, it.InteractionProgression());
+        Turn(-30, 15, true); UnityHost.Step();
+        Assert.Equal(450 / 1080f, it.InteractionProgression(), 3); Assert.InRange(Main.GetCurrentAnimatorStateInfo(0).normalizedTime, 0.25f, 0.3f);
+        Assert.Equal(Quaternion.AngleAxis(450, Vector3.up).eulerAngles.y, w.eulerAngles.y, 1);
+        Turn(-30, 22, true); UnityHost.Step(2);
+        Assert.True(it.IsInteractionComplete); Assert.Equal(1110 / 1080f, it.InteractionProgression(), 3); Assert.True(Main.GetBool("ON_EXIT"));
+        Main.Play("OUT"); UnityHost.StepSeconds(1f);
+        Assert.False(Main.GetBool("ON_EXIT"));
+    }
 }
