@@ -193,4 +193,38 @@ public class InteractionTests : WorldTest
         Main.Play("OUT"); UnityHost.StepSeconds(1f);
         Assert.False(Main.GetBool("ON_EXIT"));
     }
+
+    [Fact]
+    public void ThreeLeftDragsMoveThroughTheSeasons()
+    {
+        Animator[] s = null;
+        var it = Plan<mta_EP07_P02>(i => { i._SeasonsElements = s = new[] { Obj("Arbre", Vector3.zero), Obj("Ciel", Vector3.up) };
+            On(s[0], E.On_DragStart, "mta_ET_DragStart", K.None, false); On(s[0], E.On_Drag, "mta_ET_Dragging", K.Delta, false); On(s[0], E.On_DragEnd, "mta_ET_DragEnd", K.None, false); });
+        Main.Play("FIRST"); Move(C, new Vector2(-250, 0), 1);
+        Assert.False(it.HasInteracted()); Assert.False(s[0].GetBool("TO_1"));
+        Main.Play("INT"); s[0].Play("ETE");
+        Move(C, new Vector2(-250, 0), 1, true); UnityHost.Step();
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(s[1].GetBool("TO_1")); Assert.Equal(0.5f, s[1].GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
+        UnityHost.TouchUp(); UnityHost.Step(); Move(C, new Vector2(-250, 0), 1); Move(C, new Vector2(-250, 0), 1);
+        Assert.True(s[0].GetBool("TO_3")); Assert.Equal(1f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(3f);
+        Assert.True(it.IsInteractionComplete);
+    }
+
+    static void Taps(int n) { for (int i = 0; i < n; i++) { UnityHost.SetTouches(new Touch { fingerId = i, position = C, phase = TouchPhase.Began }); UnityHost.Step(); } UnityHost.SetTouches(); UnityHost.Step(); }
+
+    [Fact]
+    public void FastTapsPumpTheGauge()
+    {
+        var it = Plan<mta_EP11_P03>(i => { i._LoopIntState = "LOOP"; On(Obj("Jauge", Vector3.zero), E.On_TouchStart, "Tap", K.None, false); });
+        Assert.Equal(0.5f, it.InteractionProgression());
+        Taps(1); Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted());
+        UnityHost.StepSeconds(2f);
+        Assert.False(Main.GetBool("ON_INT")); Assert.True(mtaHelpers.IsAnimatorStateAt(Main, mtaHelpers.BaseLayerHash("LOOP")));
+        Assert.Equal(0.021f, it.InteractionProgression());
+        Taps(8);
+        Assert.True(mtaHelpers.IsAnimatorStateAt(Main, mtaHelpers.BaseLayerHash("SEC"))); Assert.False(it.IsInteractionComplete);
+        UnityHost.Step(11);
+        Assert.True(it.IsInteractionComplete); Assert.True(it.InteractionProgression() > 0.9f);
+    }
 }
