@@ -227,4 +227,51 @@ public class InteractionTests : WorldTest
         UnityHost.Step(11);
         Assert.True(it.IsInteractionComplete); Assert.True(it.InteractionProgression() > 0.9f);
     }
+
+    [Fact]
+    public void GrabbedHandleTurnsWithLeftFingerMoves()
+    {
+        Animator m = null;
+        var it = Plan<mta_EP13_P05>(i => { i._ManivelleAnimator = m = Obj("Manivelle", Vector3.zero); On(m, E.On_TouchStart, "mta_ET_GrabManivelle"); });
+        m.transform.position = new Vector3(0, 0, 10); m.Play("UP");
+        Move(C, new Vector2(-100, 0), 2);
+        Assert.True(m.GetBool("ON_UP")); Assert.True(Main.GetBool("ON_INT")); Assert.Equal(0.4f / 0.9f, it.InteractionProgression(), 3);
+        Move(C + new Vector2(200, 0), new Vector2(-100, 0), 2);
+        Assert.Equal(0.4f / 0.9f, it.InteractionProgression(), 3); Assert.Equal(0.4f, m.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
+        Move(C, new Vector2(-100, 0), 4, true); UnityHost.Step();
+        Assert.Equal(1f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(1f);
+        Assert.True(it.IsInteractionComplete);
+    }
+
+    [Fact]
+    public void DraggingLeftMovesTheSunAcross()
+    {
+        Animator sun = null;
+        UnityHost.SetScreen(1024, 660, 132);
+        var it = Plan<mta_EP14_P03>(i => { i._SunAnimator = sun = Obj("Soleil", new Vector3(0, 0, 10)); On(sun, E.On_Drag, "mta_ET_DragSun", K.Delta, false); });
+        sun.Play("DOWN");
+        Move(C, new Vector2(-60, 0), 1, true); UnityHost.Step();
+        Assert.True(sun.GetBool("ON_TAP")); Assert.True(Main.GetBool("ON_INT")); Assert.Equal(0.48f, it.InteractionProgression(), 3);
+        Assert.Equal(0.48f, sun.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
+        UnityHost.TouchUp(); UnityHost.Step(10);
+        Assert.InRange(it.InteractionProgression(), 0.1f, 0.3f);
+        Move(C, new Vector2(-60, 0), 2, true); UnityHost.Step();
+        Assert.True(it.IsInteractionComplete);
+    }
+
+    [Fact]
+    public void TouchedCubeTurnsOnceRoundWithLeftDrags()
+    {
+        var it = Plan<mta_EP04_P04>(i => { i._CubeTurnStateName = "CUBE"; State("CUBE", StateInfo.eStateType.Interactive); State("NEXT", StateInfo.eStateType.Next);
+            var c = Obj("Cube", new Vector3(0, 0, 10)); i._Cube = c.transform; On(c, E.On_TouchStart, "mta_ET_OnTouchCube"); On(c, E.On_Drag, "mta_ET_OnTurnCube", K.Delta); });
+        Main.Play("CUBE"); Move(C, new Vector2(-40, 0), 3);
+        Assert.False(it.HasInteracted()); Assert.False(Main.GetBool("ON_TOUCH"));
+        Main.Play("NEXT"); UnityHost.Step(); UnityHost.Tap(C);
+        Assert.True(Main.GetBool("ON_TOUCH")); Assert.True(it.HasInteracted());
+        Main.Play("CUBE"); UnityHost.Step(); Move(C, new Vector2(-40, 0), 18); UnityHost.Step();
+        Assert.Equal(0.5f, it.InteractionProgression(), 3); Assert.Equal(0.5f, Main.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
+        Move(C, new Vector2(-40, 0), 19); UnityHost.Step();
+        Assert.True(it.IsInteractionComplete); Assert.Equal(350 / 360f, it.InteractionProgression(), 3);
+    }
 }
