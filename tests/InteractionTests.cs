@@ -274,4 +274,64 @@ public class InteractionTests : WorldTest
         Move(C, new Vector2(-40, 0), 19); UnityHost.Step();
         Assert.True(it.IsInteractionComplete); Assert.Equal(350 / 360f, it.InteractionProgression(), 3);
     }
+
+    static Vector2 X(float x) => Scr(new Vector3(x, 0, 10));
+
+    [Fact]
+    public void TappingTreesClearsTheirZone()
+    {
+        Animator zone = null, tree = null;
+        var it = Plan<mta_EP11_P02>(i => { i._MinimumInteractionsCount = 3; zone = Obj("ZONE_N", new Vector3(0, 0, 30));
+            for (int n = 0; n < 3; n++) On(tree = Obj("Arbre", new Vector3(3 * n - 3, 0, 10), 1, zone.transform), E.On_SimpleTap, "mta_ET_MultipleObjects", K.PickedObject); });
+        UnityHost.Tap(X(-3)); UnityHost.Tap(X(-3)); UnityHost.Tap(X(0));
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted()); Assert.Equal(2 / 3f, it.InteractionProgression());
+        UnityHost.Tap(X(3));
+        Assert.Equal(1f, it.InteractionProgression()); Assert.False(zone.GetBool("ON_TAP"));
+        UnityHost.StepSeconds(1f);
+        Assert.True(zone.GetBool("ON_TAP")); Assert.True(tree.GetBool("ON_TAP")); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(2f);
+        Assert.True(it.IsInteractionComplete);
+    }
+
+    [Fact]
+    public void ThreeThingsTappedThreeTimesEndThePlan()
+    {
+        var it = Plan<mta_EP12_P03>(i => { for (int n = 0; n < 3; n++) { var o = Obj("Objet", new Vector3(3 * n - 3, 0, 10));
+            o.gameObject.AddComponent<cyrodorTouchToChange>()._Countable = true;
+            On(o, E.On_SimpleTap, "cyrodor_OnTouch", K.None, true, true); On(o, E.On_SimpleTap, "mta_ET_TapCount", K.PickedObject); } });
+        for (int n = 0; n < 4; n++) UnityHost.Tap(X(-3));
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted()); Assert.Equal(1 / 3f, it.InteractionProgression());
+        for (int n = 0; n < 3; n++) { UnityHost.Tap(X(0)); UnityHost.Tap(X(3)); }
+        Assert.Equal(1f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(1f);
+        Assert.True(it.IsInteractionComplete);
+    }
+
+    [Fact]
+    public void EnoughFelledTreesBringTheForestDown()
+    {
+        Animator zone = null, t0 = null;
+        var it = Plan<mta_EP15_P03_a>(i => { i._MinClearancePercentage = 75; i._TreeZoneAnimator = new[] { zone = Obj("Foret", Vector3.up) };
+            i._TreesRoot = new GameObject("Arbres"); for (int n = 0; n < 4; n++) { var t = Obj("Arbre", new Vector3(2 * n - 3, 0, 10), 1, i._TreesRoot.transform);
+            t.gameObject.AddComponent<cyrodorTouchToChange>()._BypassEasyTouch = true; if (n == 0) t0 = t; } });
+        UnityHost.Tap(X(-3)); UnityHost.Tap(X(-1));
+        Assert.False(it.HasInteracted()); Assert.Equal(2 / 3f, it.InteractionProgression()); Assert.False(t0.GetComponent<BoxCollider>().enabled);
+        UnityHost.Tap(X(1));
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(zone.GetBool("ON_FALL")); Assert.True(it.IsInteractionComplete); Assert.Equal(1f, it.InteractionProgression());
+    }
+
+    [Fact]
+    public void TheManPicksFourTappedFruits()
+    {
+        Animator man = null;
+        var it = Plan<cyrodor_EP05_P04>(i => { i._ManIdleState = "IDLE"; i._ManAnimator = man = Obj("Homme", new Vector3(0, -3, 10));
+            for (int n = 0; n < 5; n++) On(Obj(n == 4 ? "FAIL_1" : "FRUIT_" + n, new Vector3(1.5f * n - 3, 0, 10)), E.On_SimpleTap, "cyrodor_OnPickFruit", K.PickedObject); });
+        man.Play("IDLE");
+        UnityHost.Tap(X(3)); UnityHost.StepSeconds(0.5f);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(man.GetBool("FAIL_1")); Assert.True(it.HasInteracted()); Assert.Equal(0f, it.InteractionProgression());
+        for (int n = 0; n < 4; n++) UnityHost.Tap(X(1.5f * n - 3));
+        Assert.True(man.GetBool("FRUIT_3")); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(0.5f); UnityHost.Step();
+        Assert.Equal(1f, it.InteractionProgression()); Assert.True(it.IsInteractionComplete);
+    }
 }
