@@ -334,4 +334,24 @@ public class InteractionTests : WorldTest
         UnityHost.StepSeconds(0.5f); UnityHost.Step();
         Assert.Equal(1f, it.InteractionProgression()); Assert.True(it.IsInteractionComplete);
     }
+
+    [Fact]
+    public void RubbingSwitchesOffTheProbes()
+    {
+        Transform probes = null; cyrodorFMODEventPlayer rub = null;
+        var it = Plan<cyrodor_EP23_P05>(i => { i._MinimumToPass = 2; i._WaitForExit = 1; i._ProbeChecker = Obj("Checker", new Vector3(0, 0, 10)).transform;
+            i.gameObject.AddComponent<FMOD_StudioEventEmitter>().asset = new FMODAsset { path = "event:/rub" };
+            rub = i.gameObject.AddComponent<cyrodorFMODEventPlayer>(); rub._FirstVariableName = "RUB";
+            i._MasterProbe = probes = new GameObject("Probes").transform; for (int n = 0; n < 3; n++) Obj("Probe", new Vector3(3 * n - 3, 3 * (n % 2), 10), 0.1f, probes); });
+        UnityHost.TouchDown(X(-3)); UnityHost.Step(2);
+        Assert.Equal(1f, rub._FirstVariableValue); Assert.False(probes.GetChild(0).gameObject.activeSelf); Assert.Equal(0.5f, it.InteractionProgression());
+        Assert.False(it.HasInteracted()); Assert.False(Main.GetBool("ON_INT"));
+        UnityHost.StepSeconds(1f);
+        Assert.True(it.HasInteracted()); Assert.True(Main.GetBool("ON_INT")); Assert.Equal(0.5f, it.InteractionProgression());
+        UnityHost.TouchUp(); UnityHost.Step(); Assert.Equal(0f, rub._FirstVariableValue);
+        UnityHost.TouchDown(X(3)); UnityHost.Step(2);
+        Assert.Equal(1f, it.InteractionProgression()); Assert.True(probes.GetChild(1).gameObject.activeSelf); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(1f);
+        Assert.True(it.IsInteractionComplete);
+    }
 }
