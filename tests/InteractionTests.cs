@@ -354,4 +354,22 @@ public class InteractionTests : WorldTest
         UnityHost.StepSeconds(1f);
         Assert.True(it.IsInteractionComplete);
     }
+
+    [Fact]
+    public void ThreePoursLightThreeIngots()
+    {
+        Animator cr = null, lig = null;
+        var it = Plan<mta_EP12_P06>(i => { i._CreusetAnimName = "POUR"; i._Creuset = cr = Obj("Creuset", new Vector3(0, 0, 10)); i._Ligots = lig = Obj("Ligots", Vector3.up);
+            On(cr, E.On_Drag, "mta_ET_PourCreuset", K.Delta, false); On(cr, E.On_DragEnd, "mta_ET_ReleaseCreuset", K.None, false); });
+        cr.Play("POUR");
+        Move(C, new Vector2(0, -50), 2, true); UnityHost.Step();
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted()); Assert.Equal(0.5f / 3, it.InteractionProgression(), 3);
+        Assert.Equal(0.5f, cr.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
+        UnityHost.TouchUp(); UnityHost.Step(5);
+        Assert.InRange(it.InteractionProgression(), 0.01f, 0.1f); Assert.False(lig.GetBool("LIGOT_1"));
+        UnityHost.Step(60);
+        for (int n = 1; n <= 3; n++) { Move(C, new Vector2(0, -50), 4); Assert.True(lig.GetBool("LIGOT_" + n)); Assert.Equal(n / 3f, it.InteractionProgression(), 3); }
+        UnityHost.StepSeconds(3.9f); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(0.1f); Assert.True(it.IsInteractionComplete);
+    }
 }
