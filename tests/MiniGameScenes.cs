@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ET = EasyTouchTrigger;
@@ -119,7 +118,7 @@ static class MG
     {
         var b = Add<cyrodor_EP05_GP_BRIQUE_DECOR>(n, p);
         var t = b.transform;
-        b.isFirst = first; b.trajectoirePoints = new List<Vector3>();
+        b.isFirst = first;
         b.debut = Go("debut", t).transform; b.fin = Go("fin", t, 10).transform;
         b.trajectoireRoot = Go("trajectoire", t).transform;
         for (int i = 0; i <= 2; i++) Go("p" + i, b.trajectoireRoot, i * 5, 1);

@@ -73,7 +73,22 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this; c.isAsset = isAsset;
             components.Add(c);
+            if (c is MonoBehaviour && type.Assembly != typeof(Object).Assembly) EmptyLists(c);
             return c;
+        }
+        // Unity's serializer never leaves a serialized array or List<T> field of a script null: it gets an empty one.
+        static void EmptyLists(Component c)
+        {
+            for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType, e = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()
+                        : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+                    if (e == null || f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                        || f.GetValue(c) != null || !(e.IsPrimitive || e.IsEnum || e == typeof(string) || typeof(Object).IsAssignableFrom(e)
+                        || e.IsValueType && e.Assembly == typeof(Object).Assembly || e.IsDefined(typeof(SerializableAttribute), false))) continue;
+                    f.SetValue(c, ft.IsArray ? Array.CreateInstance(e, 0) : Activator.CreateInstance(ft));
+                }
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
