@@ -113,7 +113,7 @@ static class MG
         o._OneShotSound = new FMODAsset { path = "event:/" + n };
         return o;
     }
-    /// <summary>A decor piece 10 long: start, end, camera-path points at y 1, tree slots, a target and a fruit.</summary>
+    /// <summary>A decor piece 10 long: start, end, camera-path points at y 1, tree slots, a target and two fruits.</summary>
     static cyrodor_EP05_GP_BRIQUE_DECOR Piece(string n, Transform p, bool first, int slots)
     {
         var b = Add<cyrodor_EP05_GP_BRIQUE_DECOR>(n, p);
@@ -125,8 +125,9 @@ static class MG
         b.arbresRoot = Go("arbres", t).transform;
         for (int i = 0; i < slots; i++) Go("slot" + i, b.arbresRoot, i * 0.5f, 0);
         Trig("cible", t, 5, -3, "TriggerCible", "Crotte");
-        Trig("sol", t, 5, -40, "TriggerSol", "Crotte").gameObject.GetComponent<BoxCollider2D>().size = new Vector2(10, 1);
+        Trig("sol", t, 5, -40, "TriggerSol", "Crotte").gameObject.GetComponent<BoxCollider2D>().size = new Vector2(20, 1);
         Trig("fruit", t, 5, 0, "TriggerFruit", "Player").gameObject.AddComponent<Animator>();
+        Trig("fruit2", t, 7, 0, "TriggerFruit", "Player");
         return b;
     }
     static cyrodorVC_Gameplay_Trigger2D Trig(string n, Transform p, float x, float y, string fc, string tag)
@@ -154,7 +155,7 @@ static class MG
         m.oiseau.gameObject.AddComponent<CircleCollider2D>();
         Anim("oiseau_anim", m.oiseau.transform);
         m.spawnPoint = Go("spawn", t, 0, 1).transform;
-        m.rootMunitions = Go("munitions", m.oiseau.transform).transform;
+        m.rootMunitions = Go("munitions", m.oiseau.transform, -8, 20).transform;
         m.munitionPrefab = UnityHost.Prefab(() => { var c = Go("crotte"); c.tag = "Crotte"; c.AddComponent<Rigidbody2D>(); c.AddComponent<CircleCollider2D>().radius = 0.2f; return c; });
         m.decorPrefabs = new[] { UnityHost.Prefab(() => Piece("A", null, false, slots).gameObject), UnityHost.Prefab(() => Piece("B", null, false, slots).gameObject) };
         m.initialDecor = Piece("initial", m.decor, true, 0);
@@ -170,7 +171,7 @@ static class MG
         m.audioPlonge = Add<cyrodorFMODEventPlayer>("plonge", t);
         m.audioPlonge.gameObject.AddComponent<FMOD_StudioEventEmitter>().asset = new FMODAsset { path = "event:/plonge" };
         m.Episode = Anim("Episode", t);
-        Button(h, "Fly", m.ClickOnFly);
+        Button(h, "Fly", m.ClickOnFly); Button(h, "Chier", m.ClickOnChier);
         return m;
     }
     public static void Player(string game0)

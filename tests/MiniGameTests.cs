@@ -224,4 +224,26 @@ public class MiniGameTests : WorldTest
         Assert.Equal(m.oiseau.transform.position.x + 3, m.myCamTr.position.x, 4);
         Assert.Equal("1 m", m.textDistance.text);
     }
+
+    [Fact]
+    public void BirdEatsFruitAndDropsOnATargetToGrowATree()
+    {
+        cyrodor_EP05_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Bird());
+        UnityHost.StepSeconds(9.2f);
+        var c = m.rootMunitions.GetChild(0).gameObject;
+        MG.Click("Chier");
+        Assert.False(c.activeSelf);
+        while (m.textMunitions.text != "X 1") UnityHost.Step();
+        Assert.Contains(m.decor.GetComponentsInChildren<Animator>(), a => a.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer.MANGER"));
+        MG.Click("Chier"); UnityHost.Step(2);
+        Assert.True(c.activeSelf && m.textMunitions.text == "X 0");
+        Assert.Equal(-0.15f, c.rigidbody2D.velocity.x, 3);
+        while (m.textArbres.text != "X 1") UnityHost.Step();
+        var tree = System.Array.Find(Object.FindObjectsOfType<Animator>(), a => a.GetBool("Pousse"));
+        Assert.True(!c.activeSelf && tree.transform.parent.name == "cible");
+        while (m.textMunitions.text != "X 1") UnityHost.Step();
+        MG.Click("Chier"); UnityHost.Step(200);
+        Assert.True(!c.activeSelf && m.textArbres.text == "X 1" && c.transform.localPosition == Vector3.zero);
+    }
 }
