@@ -103,7 +103,15 @@ static class MG
         j.cursor = Go("cursor", j.transform);
         j.cursor.AddComponent<Rigidbody2D>().gravityScale = 0;
         j.target = target; j.fcName = fc; j.force = 50;
-        if (mid) { j.MidZone = Go("MidZone", j.transform, 0, 0.4f); j.InColor = Color.green; j.AboveColor = Color.red; }
+        if (mid)   // the cursor (kinematic until a tap, light gravity) crosses the zone y 0.3-0.5, which relays enter/exit to the gauge
+        {
+            var rb = j.cursor.GetComponent<Rigidbody2D>(); rb.isKinematic = true; rb.gravityScale = 0.1f;
+            j.cursor.AddComponent<CircleCollider2D>().radius = 0.05f;
+            j.MidZone = Go("MidZone", j.transform, 0, 0.4f); j.InColor = Color.green; j.AboveColor = Color.red;
+            var z = Trig("MidZone", j.MidZone.transform, 0, 0.4f, "OnMidEnter", null);
+            z.GetComponent<BoxCollider2D>().size = new Vector2(1, 0.2f);
+            z.Enter.target = z.Exit.target = j.gameObject; z.Exit.fcName = "OnMidExit";
+        }
         return j;
     }
 

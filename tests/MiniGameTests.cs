@@ -266,4 +266,24 @@ public class MiniGameTests : WorldTest
         UnityHost.StepSeconds(3.8f);
         Assert.Equal("12 m|X 1|0 m", m.recordM.text + "|" + m.recordArbres.text + "|" + m.textDistance.text);
     }
+
+    [Fact]
+    public void RocksCowTapsKeepTheSecondGaugeInItsMiddleZone()
+    {
+        cyrodor_EP07_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Rocks());
+        var j = m.jauge2; var fg = j.FG_Sprite.GetChild(0).GetComponent<SpriteRenderer>();
+        UnityHost.Tap(MG.Px(0, -3)); UnityHost.StepSeconds(0.5f);
+        Assert.Equal(j.cursor.transform.localPosition.y, j.FG_Sprite.localScale.y, 3);
+        Assert.Equal(Color.green, fg.color);
+        UnityHost.StepSeconds(1.5f);
+        Assert.True(j.cursor.transform.position.y < 0.25f && fg.color == Color.white);
+        Assert.DoesNotContain("Log: Ca va tomber", UnityHost.Log);
+        for (int i = 0; i < 5; i++) UnityHost.Tap(MG.Px(0, -3));
+        UnityHost.StepSeconds(0.5f);
+        Assert.True(j.cursor.transform.position.y > 0.55f && fg.color == Color.red);
+        Assert.Contains("Log: Ca va tomber", UnityHost.Log);
+        UnityHost.StepSeconds(4);
+        Assert.Contains("Log: Un sac tombe", UnityHost.Log);
+    }
 }
