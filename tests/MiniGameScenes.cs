@@ -217,4 +217,30 @@ static class MG
         m.accueil_root2 = Go("accueil2", t); m.accueilTextes2 = new[] { Go("texte2", m.accueil_root2.transform) };
         return m;
     }
+
+    /// <summary>Scratchable bark (a 2x2 quad at z 0, 4x4 white texture; its lower-left pixel cleared) painted under plan timer t.</summary>
+    public static mtaTexturePaint Bark(cyrodorC_PlanTimer t)
+    {
+        var g = Go("bouleau"); g.transform.localScale = new Vector3(2, 2, 1);
+        var tex = new Texture2D(4, 4); tex.SetPixel(0, 0, new Color(1, 1, 1, 0));
+        g.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { mainTexture = tex };
+        g.AddComponent<MeshCollider>();
+        var p = g.AddComponent<mtaTexturePaint>();
+        p._PlanTimer = t; p._ExecutionOrder = 0; p._Camera = Camera.main;
+        return p;
+    }
+    /// <summary>The moth scene (class T: mta_EP_18_P6 or EP18_P6_backup, its two tap handlers): wheel at x -3, moth at x 3.</summary>
+    public static dynamic Moth<T>(string roue, string phalene) where T : MonoBehaviour
+    {
+        Cam();
+        dynamic m = Add<T>("GAMEPLAY");
+        GameObject w = Go("roue", null, -3), ph = Go("phalene", null, 3);
+        foreach (var (g, fc) in new[] { (w, roue), (ph, phalene) }) { g.AddComponent<BoxCollider>(); Touch(g, ET.EventName.On_SimpleTap, fc, ET.ParameterKind.None, m.gameObject); }
+        m.Machinerie = Anim("Machinerie"); m.Fumee_cheminee = Add<ParticleSystem>("fumee");
+        m.Nuage_fumeeBG = Go("BG"); m.Nuage_fumeeFG = Go("FG");
+        m.Root_mouvement = Anim("Root"); m.Phalene_behaviour = Anim("Phalene"); m.Episode_behaviour = Anim("Episode");
+        m.Phalene_controller = Go("controller", ph.transform, 3, 0, -1).transform; m.Phalene_copine = Go("copine", null, 3).transform;
+        m.Bouleau_texture = Bark(null); m.Bouleau_texture.enabled = false;
+        return m;
+    }
 }

@@ -286,4 +286,34 @@ public class MiniGameTests : WorldTest
         UnityHost.StepSeconds(4);
         Assert.Contains("Log: Un sac tombe", UnityHost.Log);
     }
+
+    [Fact]
+    public void MothSceneWheelStopsTheFactoryAndTheMothReachesItsPartner()
+    {
+        foreach (bool backup in new[] { false, true })
+        {
+            Restart();
+            dynamic m = null;
+            UnityHost.Build(() => m = backup ? MG.Moth<EP18_P6_backup>("cyrodor_ET_OnTouchRoueB", "cyrodor_ET_OnTouchPhaleneB") : MG.Moth<mta_EP_18_P6>("mta_ET_OnTouchRoue", "mta_ET_OnTouchPhalene"));
+            Animator root = m.Root_mouvement, ph = m.Phalene_behaviour;
+            UnityHost.Tap(MG.Px(-3, 0));
+            Assert.True(!m.Nuage_fumeeBG.activeSelf && !m.Machinerie.enabled && m.Fumee_cheminee.emissionRate == 0 && !m.Bouleau_texture._RemainUnclean);
+            UnityHost.Tap(MG.Px(3, 0));
+            Assert.False(root.GetBool("On_MOVE"));
+            root.Play("ROOT_IDLE"); UnityHost.Tap(MG.Px(3, 0));
+            Assert.True(root.GetBool("On_MOVE"));
+            m.Phalene_controller.position = new Vector3(9, 0, -1); UnityHost.Step();
+            Assert.True(ph.GetBool("On_FAIL") && root.GetBool("On_FAIL"));
+            ph.Play("PHALENE_NEW"); UnityHost.Step();
+            Assert.True(root.GetBool("On_RESET") && !root.GetBool("On_MOVE") && !ph.GetBool("On_FAIL"));
+            m.Phalene_controller.position = new Vector3(3, 0, -1); ph.Play("PHALENE_IDLE");
+            root.Play("ROOT_IDLE"); UnityHost.Tap(MG.Px(3, 0));
+            root.Play("ROOT_HAPPY"); UnityHost.Step();
+            Assert.True(ph.GetBool("On_SUCCES"));
+            ph.Play("PHALENE_END"); UnityHost.Step();
+            Assert.True(!ph.GetBool("On_SUCCES") && m.Episode_behaviour.GetBool("ON_NEXT"));
+            UnityHost.Tap(MG.Px(-3, 0));
+            Assert.True(m.Nuage_fumeeFG.activeSelf && m.Fumee_cheminee.emissionRate == 10 && m.Bouleau_texture._RemainUnclean);
+        }
+    }
 }
