@@ -316,4 +316,26 @@ public class MiniGameTests : WorldTest
             Assert.True(m.Nuage_fumeeFG.activeSelf && m.Fumee_cheminee.emissionRate == 10 && m.Bouleau_texture._RemainUnclean);
         }
     }
+
+    [Fact]
+    public void TapReachesTheMothOnlyWhereTheBarkIsScratchedClear()
+    {
+        var t = Ep.Trailer();
+        mtaC_DummyInteraction d = null; Animator moth = null;
+        UnityHost.Build(() =>
+        {
+            d = Ep.Interaction(t.gameObject, t, 0, "INT"); d._MinimumInteractionsCount = 1; t.collider.enabled = false;
+            Camera.main.orthographic = true;
+            var bark = MG.Bark(t); bark._ExecutionOrder = 0;
+            bark.gameObject.AddComponent<mta_EP18_P05>()._SceneCam = Camera.main;
+            MG.Touch(bark.gameObject, ET.EventName.On_SimpleTap, "mta_OnTouchPhalene", ET.ParameterKind.Position);
+            moth = MG.Anim("phalene", null); moth.transform.position = new Vector3(0, 0, 2);
+            moth.gameObject.AddComponent<BoxCollider>().size = new Vector3(3, 3, 1); moth.gameObject.AddComponent<cyrodorTouchToBehave>();
+        });
+        UnityHost.Tap(Camera.main.WorldToScreenPoint(new Vector3(0.75f, 0.75f, 0)));
+        Assert.False(moth.GetBool("ON_TAP") || t.MainAnimator.GetBool("ON_INT"));
+        UnityHost.Tap(Camera.main.WorldToScreenPoint(new Vector3(-0.75f, -0.75f, 0)));
+        Assert.True(moth.GetBool("ON_TAP") && t.MainAnimator.GetBool("ON_INT") && d.IsInteractionComplete);
+        Assert.InRange(moth.GetFloat("BlendFF"), 0, 3); Assert.InRange(moth.speed, 0.6f, 1);
+    }
 }
