@@ -47,7 +47,7 @@ static class MG
         m.Sacs_3 = new Rigidbody[3];
         for (int i = 0; i < 3; i++)
         {
-            var b = Add<Rigidbody>("Sac" + i, t, -3, 3, 0);
+            var b = Add<Rigidbody>("Sac" + i, t, -3 - 2 * i, 3, 0);
             b.gameObject.AddComponent<BoxCollider>();
             var l = b.gameObject.AddComponent<cyrodorVC_Gameplay_Launch>();
             l.StartPoint = Go("StartPoint", b.transform, -3, 0, 0).transform;

@@ -338,4 +338,31 @@ public class MiniGameTests : WorldTest
         Assert.True(moth.GetBool("ON_TAP") && t.MainAnimator.GetBool("ON_INT") && d.IsInteractionComplete);
         Assert.InRange(moth.GetFloat("BlendFF"), 0, 3); Assert.InRange(moth.speed, 0.6f, 1);
     }
+
+    [Fact]
+    public void TournamentBagTossThrowsABagOntoTheTarget()
+    {
+        cyrodor_EP10_GAMEPLAY m = null; GameObject cible = null;
+        UnityHost.Build(() =>
+        {
+            MG.Cam(); m = MG.Tourney();
+            MG.Add<BoxCollider>("sol", null, -3, 0).size = new Vector3(4, 1, 1);
+            cible = MG.Go("cible", null, 0, 2); cible.tag = "Cible"; cible.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
+        });
+        UnityHost.Step();
+        MG.Click("LaunchEpreuve");
+        Assert.Equal(-25, Physics.gravity.y);
+        var bag = m.Sacs_3[0];
+        while (m.readyText.text != "1e essai") UnityHost.Step();
+        Assert.False(m.Sacs_3[1].useGravity);
+        Assert.Equal(Animator.StringToHash("Base Layer.ESSAI"), m.HudEp3.GetCurrentAnimatorStateInfo(0).nameHash);
+        UnityHost.TouchDown(MG.Px(bag.transform.position.x, bag.transform.position.y)); UnityHost.Step();
+        foreach (var p in new[] { 1, 2, 3 }) { UnityHost.TouchMove(MG.Px(p, p)); UnityHost.Step(); }
+        var v = bag.velocity;
+        UnityHost.TouchUp(); UnityHost.Step(2);
+        Assert.Equal("1 / 3", m.essaisRestants_3.text);
+        Assert.True(bag.velocity.x - v.x > 1 && bag.isKinematic);
+        UnityHost.StepSeconds(3);
+        Assert.True(!bag.gameObject.activeSelf && m.Sacs_3[1].useGravity);
+    }
 }
