@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ET = EasyTouchTrigger;
@@ -48,7 +47,7 @@ static class MG
         m.Sacs_3 = new Rigidbody[3];
         for (int i = 0; i < 3; i++)
         {
-            var b = Add<Rigidbody>("Sac" + i, t, -3, 3, 0);
+            var b = Add<Rigidbody>("Sac" + i, t, -3 - 2 * i, 3, 0);
             b.gameObject.AddComponent<BoxCollider>();
             var l = b.gameObject.AddComponent<cyrodorVC_Gameplay_Launch>();
             l.StartPoint = Go("StartPoint", b.transform, -3, 0, 0).transform;
@@ -104,7 +103,15 @@ static class MG
         j.cursor = Go("cursor", j.transform);
         j.cursor.AddComponent<Rigidbody2D>().gravityScale = 0;
         j.target = target; j.fcName = fc; j.force = 50;
-        if (mid) { j.MidZone = Go("MidZone", j.transform, 0, 0.4f); j.InColor = Color.green; j.AboveColor = Color.red; }
+        if (mid)   // the cursor (kinematic until a tap, light gravity) crosses the zone y 0.3-0.5, which relays enter/exit to the gauge
+        {
+            var rb = j.cursor.GetComponent<Rigidbody2D>(); rb.isKinematic = true; rb.gravityScale = 0.1f;
+            j.cursor.AddComponent<CircleCollider2D>().radius = 0.05f;
+            j.MidZone = Go("MidZone", j.transform, 0, 0.4f); j.InColor = Color.green; j.AboveColor = Color.red;
+            var z = Trig("MidZone", j.MidZone.transform, 0, 0.4f, "OnMidEnter", null);
+            z.GetComponent<BoxCollider2D>().size = new Vector2(1, 0.2f);
+            z.Enter.target = z.Exit.target = j.gameObject; z.Exit.fcName = "OnMidExit";
+        }
         return j;
     }
 
@@ -114,20 +121,21 @@ static class MG
         o._OneShotSound = new FMODAsset { path = "event:/" + n };
         return o;
     }
-    /// <summary>A decor piece 10 long: start, end, camera-path points at y 1, tree slots, a target and a fruit.</summary>
+    /// <summary>A decor piece 10 long: start, end, camera-path points at y 1, tree slots, a target and two fruits.</summary>
     static cyrodor_EP05_GP_BRIQUE_DECOR Piece(string n, Transform p, bool first, int slots)
     {
         var b = Add<cyrodor_EP05_GP_BRIQUE_DECOR>(n, p);
         var t = b.transform;
-        b.isFirst = first; b.trajectoirePoints = new List<Vector3>();
+        b.isFirst = first;
         b.debut = Go("debut", t).transform; b.fin = Go("fin", t, 10).transform;
         b.trajectoireRoot = Go("trajectoire", t).transform;
         for (int i = 0; i <= 2; i++) Go("p" + i, b.trajectoireRoot, i * 5, 1);
         b.arbresRoot = Go("arbres", t).transform;
         for (int i = 0; i < slots; i++) Go("slot" + i, b.arbresRoot, i * 0.5f, 0);
         Trig("cible", t, 5, -3, "TriggerCible", "Crotte");
-        Trig("sol", t, 5, -40, "TriggerSol", "Crotte").gameObject.GetComponent<BoxCollider2D>().size = new Vector2(10, 1);
+        Trig("sol", t, 5, -40, "TriggerSol", "Crotte").gameObject.GetComponent<BoxCollider2D>().size = new Vector2(20, 1);
         Trig("fruit", t, 5, 0, "TriggerFruit", "Player").gameObject.AddComponent<Animator>();
+        Trig("fruit2", t, 7, 0, "TriggerFruit", "Player");
         return b;
     }
     static cyrodorVC_Gameplay_Trigger2D Trig(string n, Transform p, float x, float y, string fc, string tag)
@@ -155,7 +163,7 @@ static class MG
         m.oiseau.gameObject.AddComponent<CircleCollider2D>();
         Anim("oiseau_anim", m.oiseau.transform);
         m.spawnPoint = Go("spawn", t, 0, 1).transform;
-        m.rootMunitions = Go("munitions", m.oiseau.transform).transform;
+        m.rootMunitions = Go("munitions", m.oiseau.transform, -8, 20).transform;
         m.munitionPrefab = UnityHost.Prefab(() => { var c = Go("crotte"); c.tag = "Crotte"; c.AddComponent<Rigidbody2D>(); c.AddComponent<CircleCollider2D>().radius = 0.2f; return c; });
         m.decorPrefabs = new[] { UnityHost.Prefab(() => Piece("A", null, false, slots).gameObject), UnityHost.Prefab(() => Piece("B", null, false, slots).gameObject) };
         m.initialDecor = Piece("initial", m.decor, true, 0);
@@ -171,7 +179,7 @@ static class MG
         m.audioPlonge = Add<cyrodorFMODEventPlayer>("plonge", t);
         m.audioPlonge.gameObject.AddComponent<FMOD_StudioEventEmitter>().asset = new FMODAsset { path = "event:/plonge" };
         m.Episode = Anim("Episode", t);
-        Button(h, "Fly", m.ClickOnFly);
+        Button(h, "Fly", m.ClickOnFly); Button(h, "Chier", m.ClickOnChier);
         return m;
     }
     public static void Player(string game0)
@@ -207,6 +215,32 @@ static class MG
         m.heure = Add<Image>("heure", t); m.GameOverHUD = Go("GameOver", t);
         m.accueil_root = Go("accueil", t); m.accueilTextes = new[] { Go("texte", m.accueil_root.transform) };
         m.accueil_root2 = Go("accueil2", t); m.accueilTextes2 = new[] { Go("texte2", m.accueil_root2.transform) };
+        return m;
+    }
+
+    /// <summary>Scratchable bark (a 2x2 quad at z 0, 4x4 white texture; its lower-left pixel cleared) painted under plan timer t.</summary>
+    public static mtaTexturePaint Bark(cyrodorC_PlanTimer t)
+    {
+        var g = Go("bouleau"); g.transform.localScale = new Vector3(2, 2, 1);
+        var tex = new Texture2D(4, 4); tex.SetPixel(0, 0, new Color(1, 1, 1, 0));
+        g.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { mainTexture = tex };
+        g.AddComponent<MeshCollider>();
+        var p = g.AddComponent<mtaTexturePaint>();
+        p._PlanTimer = t; p._ExecutionOrder = 0; p._Camera = Camera.main;
+        return p;
+    }
+    /// <summary>The moth scene (class T: mta_EP_18_P6 or EP18_P6_backup, its two tap handlers): wheel at x -3, moth at x 3.</summary>
+    public static dynamic Moth<T>(string roue, string phalene) where T : MonoBehaviour
+    {
+        Cam();
+        dynamic m = Add<T>("GAMEPLAY");
+        GameObject w = Go("roue", null, -3), ph = Go("phalene", null, 3);
+        foreach (var (g, fc) in new[] { (w, roue), (ph, phalene) }) { g.AddComponent<BoxCollider>(); Touch(g, ET.EventName.On_SimpleTap, fc, ET.ParameterKind.None, m.gameObject); }
+        m.Machinerie = Anim("Machinerie"); m.Fumee_cheminee = Add<ParticleSystem>("fumee");
+        m.Nuage_fumeeBG = Go("BG"); m.Nuage_fumeeFG = Go("FG");
+        m.Root_mouvement = Anim("Root"); m.Phalene_behaviour = Anim("Phalene"); m.Episode_behaviour = Anim("Episode");
+        m.Phalene_controller = Go("controller", ph.transform, 3, 0, -1).transform; m.Phalene_copine = Go("copine", null, 3).transform;
+        m.Bouleau_texture = Bark(null); m.Bouleau_texture.enabled = false;
         return m;
     }
 }

@@ -224,4 +224,145 @@ public class MiniGameTests : WorldTest
         Assert.Equal(m.oiseau.transform.position.x + 3, m.myCamTr.position.x, 4);
         Assert.Equal("1 m", m.textDistance.text);
     }
+
+    [Fact]
+    public void BirdEatsFruitAndDropsOnATargetToGrowATree()
+    {
+        cyrodor_EP05_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Bird());
+        UnityHost.StepSeconds(9.2f);
+        var c = m.rootMunitions.GetChild(0).gameObject;
+        MG.Click("Chier");
+        Assert.False(c.activeSelf);
+        while (m.textMunitions.text != "X 1") UnityHost.Step();
+        Assert.Contains(m.decor.GetComponentsInChildren<Animator>(), a => a.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer.MANGER"));
+        MG.Click("Chier"); UnityHost.Step(2);
+        Assert.True(c.activeSelf && m.textMunitions.text == "X 0");
+        Assert.Equal(-0.15f, c.rigidbody2D.velocity.x, 3);
+        while (m.textArbres.text != "X 1") UnityHost.Step();
+        var tree = System.Array.Find(Object.FindObjectsOfType<Animator>(), a => a.GetBool("Pousse"));
+        Assert.True(!c.activeSelf && tree.transform.parent.name == "cible");
+        while (m.textMunitions.text != "X 1") UnityHost.Step();
+        MG.Click("Chier"); UnityHost.Step(200);
+        Assert.True(!c.activeSelf && m.textArbres.text == "X 1" && c.transform.localPosition == Vector3.zero);
+    }
+
+    [Fact]
+    public void BirdDiesOffTheBottomAndKeepsABetterRecord()
+    {
+        MG.Player("10$0");
+        cyrodor_EP05_GAMEPLAY m = null;
+        UnityHost.Build(() => { m = MG.Bird(); m.myCamTr.camera.orthographicSize = 4.85f; });   // the glide leaves the bottom at 12 m
+        var an = m.oiseau.transform.GetChild(0).GetComponent<Animator>();
+        while (!an.GetBool("DEAD")) { UnityHost.Step(); if (m.textMunitions.text == "X 1") MG.Click("Chier"); }
+        Assert.Equal("12 m|X 1", m.textDistance.text + "|" + m.textArbres.text);
+        Assert.Contains(FMOD_StudioSystem.instance.OneShots, o => o.asset.path == "event:/meurt");
+        Assert.Equal(2, m.oiseau.gravityScale);
+        UnityHost.Step(2);
+        Assert.InRange(m.oiseau.velocity.y, 6, 6.5f);
+        Assert.Equal("12$1", mtaSingleton<mtaGameManager>.Instance.GetPlayerData().GetGameData(0));
+        UnityHost.StepSeconds(2);
+        Assert.Equal("X 0", m.textArbres.text);
+        UnityHost.StepSeconds(3.8f);
+        Assert.Equal("12 m|X 1|0 m", m.recordM.text + "|" + m.recordArbres.text + "|" + m.textDistance.text);
+    }
+
+    [Fact]
+    public void RocksCowTapsKeepTheSecondGaugeInItsMiddleZone()
+    {
+        cyrodor_EP07_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Rocks());
+        var j = m.jauge2; var fg = j.FG_Sprite.GetChild(0).GetComponent<SpriteRenderer>();
+        UnityHost.Tap(MG.Px(0, -3)); UnityHost.StepSeconds(0.5f);
+        Assert.Equal(j.cursor.transform.localPosition.y, j.FG_Sprite.localScale.y, 3);
+        Assert.Equal(Color.green, fg.color);
+        UnityHost.StepSeconds(1.5f);
+        Assert.True(j.cursor.transform.position.y < 0.25f && fg.color == Color.white);
+        Assert.DoesNotContain("Log: Ca va tomber", UnityHost.Log);
+        for (int i = 0; i < 5; i++) UnityHost.Tap(MG.Px(0, -3));
+        UnityHost.StepSeconds(0.5f);
+        Assert.True(j.cursor.transform.position.y > 0.55f && fg.color == Color.red);
+        Assert.Contains("Log: Ca va tomber", UnityHost.Log);
+        UnityHost.StepSeconds(4);
+        Assert.Contains("Log: Un sac tombe", UnityHost.Log);
+    }
+
+    [Fact]
+    public void MothSceneWheelStopsTheFactoryAndTheMothReachesItsPartner()
+    {
+        foreach (bool backup in new[] { false, true })
+        {
+            Restart();
+            dynamic m = null;
+            UnityHost.Build(() => m = backup ? MG.Moth<EP18_P6_backup>("cyrodor_ET_OnTouchRoueB", "cyrodor_ET_OnTouchPhaleneB") : MG.Moth<mta_EP_18_P6>("mta_ET_OnTouchRoue", "mta_ET_OnTouchPhalene"));
+            Animator root = m.Root_mouvement, ph = m.Phalene_behaviour;
+            UnityHost.Tap(MG.Px(-3, 0));
+            Assert.True(!m.Nuage_fumeeBG.activeSelf && !m.Machinerie.enabled && m.Fumee_cheminee.emissionRate == 0 && !m.Bouleau_texture._RemainUnclean);
+            UnityHost.Tap(MG.Px(3, 0));
+            Assert.False(root.GetBool("On_MOVE"));
+            root.Play("ROOT_IDLE"); UnityHost.Tap(MG.Px(3, 0));
+            Assert.True(root.GetBool("On_MOVE"));
+            m.Phalene_controller.position = new Vector3(9, 0, -1); UnityHost.Step();
+            Assert.True(ph.GetBool("On_FAIL") && root.GetBool("On_FAIL"));
+            ph.Play("PHALENE_NEW"); UnityHost.Step();
+            Assert.True(root.GetBool("On_RESET") && !root.GetBool("On_MOVE") && !ph.GetBool("On_FAIL"));
+            m.Phalene_controller.position = new Vector3(3, 0, -1); ph.Play("PHALENE_IDLE");
+            root.Play("ROOT_IDLE"); UnityHost.Tap(MG.Px(3, 0));
+            root.Play("ROOT_HAPPY"); UnityHost.Step();
+            Assert.True(ph.GetBool("On_SUCCES"));
+            ph.Play("PHALENE_END"); UnityHost.Step();
+            Assert.True(!ph.GetBool("On_SUCCES") && m.Episode_behaviour.GetBool("ON_NEXT"));
+            UnityHost.Tap(MG.Px(-3, 0));
+            Assert.True(m.Nuage_fumeeFG.activeSelf && m.Fumee_cheminee.emissionRate == 10 && m.Bouleau_texture._RemainUnclean);
+        }
+    }
+
+    [Fact]
+    public void TapReachesTheMothOnlyWhereTheBarkIsScratchedClear()
+    {
+        var t = Ep.Trailer();
+        mtaC_DummyInteraction d = null; Animator moth = null;
+        UnityHost.Build(() =>
+        {
+            d = Ep.Interaction(t.gameObject, t, 0, "INT"); d._MinimumInteractionsCount = 1; t.collider.enabled = false;
+            Camera.main.orthographic = true;
+            var bark = MG.Bark(t); bark._ExecutionOrder = 0;
+            bark.gameObject.AddComponent<mta_EP18_P05>()._SceneCam = Camera.main;
+            MG.Touch(bark.gameObject, ET.EventName.On_SimpleTap, "mta_OnTouchPhalene", ET.ParameterKind.Position);
+            moth = MG.Anim("phalene", null); moth.transform.position = new Vector3(0, 0, 2);
+            moth.gameObject.AddComponent<BoxCollider>().size = new Vector3(3, 3, 1); moth.gameObject.AddComponent<cyrodorTouchToBehave>();
+        });
+        UnityHost.Tap(Camera.main.WorldToScreenPoint(new Vector3(0.75f, 0.75f, 0)));
+        Assert.False(moth.GetBool("ON_TAP") || t.MainAnimator.GetBool("ON_INT"));
+        UnityHost.Tap(Camera.main.WorldToScreenPoint(new Vector3(-0.75f, -0.75f, 0)));
+        Assert.True(moth.GetBool("ON_TAP") && t.MainAnimator.GetBool("ON_INT") && d.IsInteractionComplete);
+        Assert.InRange(moth.GetFloat("BlendFF"), 0, 3); Assert.InRange(moth.speed, 0.6f, 1);
+    }
+
+    [Fact]
+    public void TournamentBagTossThrowsABagOntoTheTarget()
+    {
+        cyrodor_EP10_GAMEPLAY m = null; GameObject cible = null;
+        UnityHost.Build(() =>
+        {
+            MG.Cam(); m = MG.Tourney();
+            MG.Add<BoxCollider>("sol", null, -3, 0).size = new Vector3(4, 1, 1);
+            cible = MG.Go("cible", null, 0, 2); cible.tag = "Cible"; cible.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
+        });
+        UnityHost.Step();
+        MG.Click("LaunchEpreuve");
+        Assert.Equal(-25, Physics.gravity.y);
+        var bag = m.Sacs_3[0];
+        while (m.readyText.text != "1e essai") UnityHost.Step();
+        Assert.False(m.Sacs_3[1].useGravity);
+        Assert.Equal(Animator.StringToHash("Base Layer.ESSAI"), m.HudEp3.GetCurrentAnimatorStateInfo(0).nameHash);
+        UnityHost.TouchDown(MG.Px(bag.transform.position.x, bag.transform.position.y)); UnityHost.Step();
+        foreach (var p in new[] { 1, 2, 3 }) { UnityHost.TouchMove(MG.Px(p, p)); UnityHost.Step(); }
+        var v = bag.velocity;
+        UnityHost.TouchUp(); UnityHost.Step(2);
+        Assert.Equal("1 / 3", m.essaisRestants_3.text);
+        Assert.True(bag.velocity.x - v.x > 1 && bag.isKinematic);
+        UnityHost.StepSeconds(3);
+        Assert.True(!bag.gameObject.activeSelf && m.Sacs_3[1].useGravity);
+    }
 }
