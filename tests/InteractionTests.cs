@@ -372,4 +372,26 @@ public class InteractionTests : WorldTest
         UnityHost.StepSeconds(3.9f); Assert.False(it.IsInteractionComplete);
         UnityHost.StepSeconds(0.1f); Assert.True(it.IsInteractionComplete);
     }
+
+    static Vector2 XY(float x, float y) => Scr(new Vector3(x, y, 10));
+
+    [Fact]
+    public void DraggingTheCloudLeftMovesTheRocksToTheirEnd()
+    {
+        UnityHost.SetScreen(800, 600, 132);
+        Animator cl = null, ro = null;
+        var it = Plan<mta_EP04_P02>(i => { i._CloudSwipeStateName = "CLOUD"; i.NuageSwipeState = "NUAGE_DRAG_S2_LINEAR"; i._RocheAnimator = ro = Obj("Roche", Vector3.back);
+            i._CloudAnimator = cl = Obj("Nuage", new Vector3(0, 0, 10)); On(cl, E.On_TouchStart, "mta_ET_OnTouchCloud"); On(cl, E.On_Drag, "mta_ET_OnDragCloud", K.Delta); On(cl, E.On_TouchUp, "mta_ET_OnTouchCloudUp"); });
+        cl.Play("NUAGE_VISIBLE_S1"); ro.Play("S1_ROCHE_INITIALE_LOOP_1"); UnityHost.StepSeconds(2f);
+        UnityHost.TouchDown(XY(0, 0)); UnityHost.Step();
+        Assert.True(Main.GetBool("ON_TOUCH")); Assert.False(it.HasInteracted());
+        cl.Play("NUAGE_DRAG_S2_LINEAR"); UnityHost.TouchMove(XY(0, 0) + new Vector2(24, 0)); UnityHost.Step(2);
+        Assert.True(it.HasInteracted()); Assert.Equal(0f, cl.speed);
+        UnityHost.TouchMove(XY(0, 0)); UnityHost.StepSeconds(0.5f);
+        Assert.Equal(1f, cl.speed); Assert.Equal(0.25f, it.InteractionProgression(), 1);
+        cl.Play("NUAGE_DRAG_S3_LINEAR"); UnityHost.Step();
+        Assert.True(ro.GetBool("ON_NEXT_1")); Assert.False(it.IsInteractionComplete);
+        ro.Play("S3_ROCHE_END"); UnityHost.Step();
+        Assert.True(it.IsInteractionComplete);
+    }
 }
