@@ -394,4 +394,23 @@ public class InteractionTests : WorldTest
         ro.Play("S3_ROCHE_END"); UnityHost.Step();
         Assert.True(it.IsInteractionComplete);
     }
+
+    [Fact]
+    public void SwipedPlantsGrowAndEndThePlan()
+    {
+        var p = new Animator[2];
+        var it = Plan<mta_EP04_P03>(i => { for (int n = 0; n < 2; n++) { p[n] = Obj("Plante", new Vector3(3 * n, 0, 10));
+            var g = p[n].gameObject.AddComponent<mta_EP04_PlantGrowth>(); g._SwipeGrowthState = "GROW"; i._PlantGrowthComponent.Add(g);
+            On(p[n], E.On_Swipe, "mta_ET_SwipeToGrow", K.Delta, true, true); On(p[n], E.On_Swipe, "mta_ET_HasTouchedPlant", K.Delta); } });
+        Drag(X(-1), new[] { X(-.53f), X(-.52f) });   // onto the plant edge by 0.7 px
+        Assert.True(p[0].GetBool("ON_SWIPE")); Assert.False(Main.GetBool("ON_INT"));
+        Move(X(0), new Vector2(20, 0), 1); Move(X(3), new Vector2(20, 0), 1);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(p[1].GetBool("ON_SWIPE"));
+        p[0].Play("GROW"); p[1].Play("GROW"); UnityHost.Step(15);
+        Assert.False(it.HasInteracted()); Assert.Equal(0.5f, it.InteractionProgression(), 2);
+        p[0].Play("DONE"); UnityHost.Step();
+        Assert.True(it.HasInteracted()); Assert.False(it.IsInteractionComplete);
+        p[1].Play("DONE"); UnityHost.Step();
+        Assert.True(it.HasInteracted()); Assert.True(it.IsInteractionComplete); Assert.Equal(1f, it.InteractionProgression());
+    }
 }
