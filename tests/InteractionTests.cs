@@ -413,4 +413,26 @@ public class InteractionTests : WorldTest
         p[1].Play("DONE"); UnityHost.Step();
         Assert.True(it.HasInteracted()); Assert.True(it.IsInteractionComplete); Assert.Equal(1f, it.InteractionProgression());
     }
+
+    [Fact]
+    public void WipingClearsTheWaypointsInOrderAndFreesTheWorm()
+    {
+        Animator worm = null; var w = new Transform[2];
+        var it = Plan<mta_EP04_P05>(i => { i._WormAnimator = worm = Obj("Ver", Vector3.back);
+            var g = new GameObject("Boue"); g.transform.position = new Vector3(0, 0, 10); g.transform.localScale = new Vector3(4, 4, 1); g.AddComponent<MeshCollider>();
+            g.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(64, 64) };
+            var t = i._TexPaint = g.AddComponent<mtaTexturePaint>(); t._PlanTimer = Timer; t._ExecutionOrder = 0; t._BrushTexture = new Texture2D(16, 16);
+            i._WayPoints = new System.Collections.Generic.List<Transform>(); for (int n = 0; n < 2; n++) { i._WayPoints.Add(w[n] = new GameObject("WP").transform); w[n].position = new Vector3(2 * n - 1, 0, 5); } });
+        it._TexPaint._Camera = Camera.main;
+        void Rub(float x) { UnityHost.SetMouse(XY(x, 0), true); UnityHost.Step(); }
+        Rub(0.8f); Rub(1); UnityHost.Step(2);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(worm.GetBool("OUT")); Assert.True(it.HasInteracted());
+        Assert.True(w[1].gameObject.activeSelf); Assert.Equal(0f, it.InteractionProgression());
+        Rub(-1); UnityHost.Step();
+        Assert.False(w[0].gameObject.activeSelf); Assert.Equal(0.5f, it.InteractionProgression());
+        UnityHost.Step(2);
+        Assert.False(w[1].gameObject.activeSelf); Assert.True(worm.GetBool("EXIT")); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(2f);
+        Assert.True(it.IsInteractionComplete);
+    }
 }
