@@ -435,4 +435,21 @@ public class InteractionTests : WorldTest
         UnityHost.StepSeconds(2f);
         Assert.True(it.IsInteractionComplete);
     }
+
+    [Fact]
+    public void ThreeSeedlingsDroppedInHolesEndThePlan()
+    {
+        Animator gr = null; var p = new Animator[3]; var h = new Animator[3];
+        var it = Plan<mta_EP10_P05>(i => { i._GodRays = gr = Obj("Rayons", Vector3.back); i._Plants = new GameObject[3]; i._Holes = new GameObject[3];
+            for (int n = 0; n < 3; n++) { i._Holes[n] = (h[n] = Obj("Trou", new Vector3(3, 2 * n - 2, 10))).gameObject; i._Plants[n] = (p[n] = Obj("Plant", new Vector3(-3, 2 * n - 2, 10))).gameObject;
+                p[n].gameObject.AddComponent<cyrodorDragObject>(); On(p[n], E.On_Drag, "cyrodor_ET_DragObject", K.Gesture, true, true); On(p[n], E.On_DragEnd, "cyrodor_ET_DragObjetEnd", K.None, true, true); } });
+        Drag(XY(-3, -2), new[] { XY(-2.9f, -2), XY(0, -2) }, true); UnityHost.Step();
+        Assert.True(gr.GetBool("ON_GR")); Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted());
+        UnityHost.TouchUp(); UnityHost.Step(2);
+        Assert.False(gr.GetBool("ON_GR")); Assert.False(p[0].GetBool("ON_PLANT")); Assert.Equal(0f, it.InteractionProgression());
+        for (int n = 0; n < 3; n++) { Vector2 s = Scr(p[n].transform.position); Drag(s, new[] { s + new Vector2(10, 0), XY(3, 2 * n - 2) }); UnityHost.Step();
+            Assert.True(p[n].GetBool("ON_PLANT")); Assert.True(h[n].GetBool("DRAG")); Assert.Equal((n + 1) / 3f, it.InteractionProgression()); }
+        UnityHost.StepSeconds(1.4f); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(0.1f); Assert.True(it.IsInteractionComplete);
+    }
 }
