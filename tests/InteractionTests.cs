@@ -452,4 +452,22 @@ public class InteractionTests : WorldTest
         UnityHost.StepSeconds(1.4f); Assert.False(it.IsInteractionComplete);
         UnityHost.StepSeconds(0.1f); Assert.True(it.IsInteractionComplete);
     }
+
+    [Fact]
+    public void RaisedLeverSignalsAndTheRunningMillEndsThePlan()
+    {
+        Animator lev = null; Rigidbody R() => new GameObject("Moulin").AddComponent<Rigidbody>();
+        var it = Plan<mta_EP10_P08>(i => { lev = Obj("Manette", new Vector3(0, 0, 10)); var c = i._ManetteCtrl = lev.gameObject.AddComponent<mta_EP10_P08_MANETTE_CTRL>();
+            c._ManetteAnim = lev; c._ManetteCtrlState = "PULL"; On(lev, E.On_TouchStart, "mta_ET_FingerDown", K.None, true, true); On(lev, E.On_Drag, "mta_ET_DragManette", K.Delta, true, true);
+            i._WheatMillParts = new System.Collections.Generic.List<Rigidbody> { R() }; i._WheatMill = R(); i._WheatMillTrunk = R(); i._WheatMillPicots = R(); i._WheatMillCage = R(); });
+        lev.Play("PULL");
+        Move(C, new Vector2(0, 30), 1, true); UnityHost.Step(2);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(Main.GetBool("ON_DOWN")); Assert.True(lev.GetBool("ON_TAP")); Assert.Equal(0.6f, lev.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
+        UnityHost.TouchUp(); UnityHost.Step(3); UnityHost.TouchDown(C); UnityHost.Step(3);
+        Assert.False(Main.GetBool("ON_INT")); Assert.Equal(0f, lev.GetCurrentAnimatorStateInfo(0).normalizedTime, 1); Assert.False(it.HasInteracted());
+        Main.SendMessage("mta_EVT_TurnOnMill"); UnityHost.StepSeconds(2f);
+        Assert.True(it.HasInteracted()); Assert.Equal(2 / 6.5f, it.InteractionProgression(), 2);
+        UnityHost.StepSeconds(4.4f); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(0.2f); Assert.True(it.IsInteractionComplete);
+    }
 }
