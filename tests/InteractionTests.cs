@@ -470,4 +470,22 @@ public class InteractionTests : WorldTest
         UnityHost.StepSeconds(4.4f); Assert.False(it.IsInteractionComplete);
         UnityHost.StepSeconds(0.2f); Assert.True(it.IsInteractionComplete);
     }
+
+    [Fact]
+    public void HorsesDraggedIntoTheirPensEndThePlan()
+    {
+        var h = new Animator[2]; var pen = new mtaChevalHoldings[2];
+        var it = Plan<mta_EP11_P06>(i => { i._Holdings = pen; for (int n = 0; n < 2; n++) { var z = (mtaChevalHoldings.Zone)(2 * n);
+            pen[n] = Obj("Enclos", new Vector3(4 * n - 2, 3, 10)).gameObject.AddComponent<mtaChevalHoldings>(); pen[n]._Zone = z; pen[n]._ReplaceableSprite = pen[n].gameObject.AddComponent<SpriteRenderer>();
+            h[n] = Obj("Cheval", new Vector3(4 * n - 2, -2, 10)); h[n].gameObject.AddComponent<SpriteRenderer>();
+            var g = h[n].gameObject.AddComponent<mtaChevalGrab>(); g._MasterInteraction = i; g._IntendedZone = z; On(h[n], E.On_TouchStart, "mta_ET_GrabCheval", K.None, true, true); } });
+        Drag(XY(-2, -2), new[] { XY(2, 3) }, true);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted()); Assert.True(h[0].GetBool("DRAG")); Assert.True(h[0].GetBool("PAS_COOL"));
+        UnityHost.TouchUp(); UnityHost.Step(); h[0].Play("ANIM_BACK_TO_POSITION"); UnityHost.Step();
+        Assert.False(h[0].GetBool("PAS_COOL")); Assert.False(pen[1].IsOccupied()); Assert.Equal(new Vector3(-2, -2, 10), h[0].transform.position);
+        h[0].Play("IDLE");
+        for (int n = 0; n < 2; n++) { Drag(XY(4 * n - 2, -2), new[] { XY(4 * n - 2, 3) }); Assert.True(h[n].GetBool("COOL")); Assert.True(pen[n].IsOccupied()); }
+        Assert.Equal(0.5f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(2.1f); Assert.True(it.IsInteractionComplete);
+    }
 }
