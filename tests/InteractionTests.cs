@@ -488,4 +488,22 @@ public class InteractionTests : WorldTest
         Assert.Equal(0.5f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete);
         UnityHost.StepSeconds(2.1f); Assert.True(it.IsInteractionComplete);
     }
+
+    [Fact]
+    public void FiveFishPiecesServedOnFivePlatesEndThePlan()
+    {
+        var f = new Animator[5]; var pa = new Animator[5];
+        var it = Plan<mta_EP13_P03>(i => { for (int n = 0; n < 5; n++) { i._Assiettes.Add(Obj("Assiette", new Vector3(2 * n - 4, 3, 10)).GetComponent<BoxCollider>());
+            pa[n] = new GameObject("Poisson").AddComponent<Animator>(); f[n] = Obj("Morceau", new Vector3(2 * n - 4, -3, 10), 1, pa[n].transform);
+            On(f[n], E.On_TouchStart, "mta_ET_GrabFish", K.PickedObject); } });
+        Drag(XY(-4, -3), new[] { XY(0, 0) }, true);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted()); Assert.True(pa[0].GetBool("ON_DRAG"));
+        UnityHost.TouchUp(); UnityHost.Step();
+        Assert.True(pa[0].GetBool("ON_FAIL")); Assert.False(pa[0].GetBool("ON_DRAG"));
+        pa[0].Play("ANIM_BACK_TO_POSITION"); UnityHost.Step();
+        Assert.Equal(new Vector3(-4, -3, 10), f[0].transform.position); Assert.False(pa[0].GetBool("ON_FAIL"));
+        for (int n = 0; n < 5; n++) { Drag(XY(2 * n - 4, -3), new[] { XY(2 * n - 4, 3) }); Assert.True(pa[n].GetBool("ON_RELEASE")); Assert.True(f[n].GetBool("IN")); }
+        Assert.Equal(1f, it.InteractionProgression(), 4); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(3.1f); Assert.True(it.IsInteractionComplete);
+    }
 }
