@@ -506,4 +506,21 @@ public class InteractionTests : WorldTest
         Assert.Equal(1f, it.InteractionProgression(), 4); Assert.False(it.IsInteractionComplete);
         UnityHost.StepSeconds(3.1f); Assert.True(it.IsInteractionComplete);
     }
+
+    [Fact]
+    public void WoodPilesDeliveredToThreeFactoriesEndThePlan()
+    {
+        var w = new Animator[3]; var u = new Animator[3];
+        var it = Plan<mta_EP15_P03_b>(i => { i._ExclusionColission = Obj("Riviere", new Vector3(0, 0, 10), 2).gameObject;
+            for (int n = 0; n < 3; n++) { i._Usines.Add((u[n] = Obj("Usine", new Vector3(4 * n - 4, 3, 10))).GetComponent<BoxCollider>());
+                On(w[n] = Obj("Bois", new Vector3(4 * n - 4, -3, 10)), E.On_TouchStart, "mta_ET_GrabWoodPile", K.PickedObject); } });
+        Drag(XY(-4, -3), new[] { XY(0, 0) }, true);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(w[0].GetBool("ON_DRAG")); Assert.True(it.HasInteracted());
+        UnityHost.TouchUp(); UnityHost.Step(); w[0].Play("ANIM_BACK_TO_POSITION");
+        Assert.True(w[0].GetBool("ON_FAIL")); UnityHost.Step();
+        Assert.Equal(new Vector3(-4, -3, 10), w[0].transform.position); Assert.False(w[0].GetBool("ON_FAIL"));
+        for (int n = 0; n < 3; n++) { Drag(XY(4 * n - 4, -3), new[] { XY(4 * n - 4, 3) }); Assert.True(w[n].GetBool("ON_RELEASE")); Assert.Equal(0.34f * (n + 1), it.InteractionProgression(), 4); }
+        Assert.False(u[2].GetBool("ON_APPEAR")); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(1.1f); Assert.True(u[2].GetBool("ON_APPEAR")); Assert.True(it.IsInteractionComplete);
+    }
 }
