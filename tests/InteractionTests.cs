@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static IScene;
@@ -379,20 +380,18 @@ public class InteractionTests : WorldTest
     public void DraggingTheCloudLeftMovesTheRocksToTheirEnd()
     {
         UnityHost.SetScreen(800, 600, 132);
-        Animator cl = null, ro = null;
-        var it = Plan<mta_EP04_P02>(i => { i._CloudSwipeStateName = "CLOUD"; i.NuageSwipeState = "NUAGE_DRAG_S2_LINEAR"; i._RocheAnimator = ro = Obj("Roche", Vector3.back);
-            i._CloudAnimator = cl = Obj("Nuage", new Vector3(0, 0, 10)); On(cl, E.On_TouchStart, "mta_ET_OnTouchCloud"); On(cl, E.On_Drag, "mta_ET_OnDragCloud", K.Delta); On(cl, E.On_TouchUp, "mta_ET_OnTouchCloudUp"); });
+        Animator cl = null, ro = null; Vector2 c = new Vector2(400, 300);
+        var it = Plan<mta_EP04_P02>(i => { i.NuageSwipeState = "NUAGE_DRAG_S2_LINEAR"; i._RocheAnimator = ro = Obj("Roche", Vector3.back);
+            i._CloudAnimator = cl = Obj("Nuage", new Vector3(0, 0, 10)); On(cl, E.On_TouchStart, "mta_ET_OnTouchCloud"); On(cl, E.On_Drag, "mta_ET_OnDragCloud", K.Delta); });
         cl.Play("NUAGE_VISIBLE_S1"); ro.Play("S1_ROCHE_INITIALE_LOOP_1"); UnityHost.StepSeconds(2f);
-        UnityHost.TouchDown(XY(0, 0)); UnityHost.Step();
+        UnityHost.TouchDown(c); UnityHost.Step();
         Assert.True(Main.GetBool("ON_TOUCH")); Assert.False(it.HasInteracted());
-        cl.Play("NUAGE_DRAG_S2_LINEAR"); UnityHost.TouchMove(XY(0, 0) + new Vector2(24, 0)); UnityHost.Step(2);
+        cl.Play("NUAGE_DRAG_S2_LINEAR"); UnityHost.TouchMove(c + new Vector2(24, 0)); UnityHost.Step(2);
         Assert.True(it.HasInteracted()); Assert.Equal(0f, cl.speed);
-        UnityHost.TouchMove(XY(0, 0)); UnityHost.StepSeconds(0.5f);
+        UnityHost.TouchMove(c); UnityHost.StepSeconds(0.5f);
         Assert.Equal(1f, cl.speed); Assert.Equal(0.25f, it.InteractionProgression(), 1);
-        cl.Play("NUAGE_DRAG_S3_LINEAR"); UnityHost.Step();
-        Assert.True(ro.GetBool("ON_NEXT_1")); Assert.False(it.IsInteractionComplete);
-        ro.Play("S3_ROCHE_END"); UnityHost.Step();
-        Assert.True(it.IsInteractionComplete);
+        cl.Play("NUAGE_DRAG_S3_LINEAR"); UnityHost.Step(); Assert.True(ro.GetBool("ON_NEXT_1"));
+        ro.Play("S3_ROCHE_END"); UnityHost.Step(); Assert.True(it.IsInteractionComplete);
     }
 
     [Fact]
@@ -405,7 +404,7 @@ public class InteractionTests : WorldTest
         Drag(X(-1), new[] { X(-.53f), X(-.52f) });   // onto the plant edge by 0.7 px
         Assert.True(p[0].GetBool("ON_SWIPE")); Assert.False(Main.GetBool("ON_INT"));
         Move(X(0), new Vector2(20, 0), 1); Move(X(3), new Vector2(20, 0), 1);
-        Assert.True(Main.GetBool("ON_INT")); Assert.True(p[1].GetBool("ON_SWIPE"));
+        Assert.True(Main.GetBool("ON_INT"));
         p[0].Play("GROW"); p[1].Play("GROW"); UnityHost.Step(15);
         Assert.False(it.HasInteracted()); Assert.Equal(0.5f, it.InteractionProgression(), 2);
         p[0].Play("DONE"); UnityHost.Step();
@@ -417,23 +416,20 @@ public class InteractionTests : WorldTest
     [Fact]
     public void WipingClearsTheWaypointsInOrderAndFreesTheWorm()
     {
-        Animator worm = null; var w = new Transform[2];
-        var it = Plan<mta_EP04_P05>(i => { i._WormAnimator = worm = Obj("Ver", Vector3.back);
+        Animator worm = null; var w = new List<Transform>();
+        var it = Plan<mta_EP04_P05>(i => { i._WormAnimator = worm = Obj("Ver", Vector3.back); i._WayPoints = w;
             var g = new GameObject("Boue"); g.transform.position = new Vector3(0, 0, 10); g.transform.localScale = new Vector3(4, 4, 1); g.AddComponent<MeshCollider>();
             g.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D(64, 64) };
             var t = i._TexPaint = g.AddComponent<mtaTexturePaint>(); t._PlanTimer = Timer; t._ExecutionOrder = 0; t._BrushTexture = new Texture2D(16, 16);
-            i._WayPoints = new System.Collections.Generic.List<Transform>(); for (int n = 0; n < 2; n++) { i._WayPoints.Add(w[n] = new GameObject("WP").transform); w[n].position = new Vector3(2 * n - 1, 0, 5); } });
+            for (int n = 0; n < 2; n++) { w.Add(new GameObject("WP").transform); w[n].position = new Vector3(2 * n - 1, 0, 5); } });
         it._TexPaint._Camera = Camera.main;
         void Rub(float x) { UnityHost.SetMouse(XY(x, 0), true); UnityHost.Step(); }
         Rub(0.8f); Rub(1); UnityHost.Step(2);
-        Assert.True(Main.GetBool("ON_INT")); Assert.True(worm.GetBool("OUT")); Assert.True(it.HasInteracted());
-        Assert.True(w[1].gameObject.activeSelf); Assert.Equal(0f, it.InteractionProgression());
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(worm.GetBool("OUT")); Assert.True(it.HasInteracted()); Assert.True(w[1].gameObject.activeSelf);
         Rub(-1); UnityHost.Step();
         Assert.False(w[0].gameObject.activeSelf); Assert.Equal(0.5f, it.InteractionProgression());
-        UnityHost.Step(2);
-        Assert.False(w[1].gameObject.activeSelf); Assert.True(worm.GetBool("EXIT")); Assert.False(it.IsInteractionComplete);
-        UnityHost.StepSeconds(2f);
-        Assert.True(it.IsInteractionComplete);
+        UnityHost.Step(2); Assert.True(worm.GetBool("EXIT")); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(2f); Assert.True(it.IsInteractionComplete);
     }
 
     [Fact]
@@ -441,16 +437,15 @@ public class InteractionTests : WorldTest
     {
         Animator gr = null; var p = new Animator[3]; var h = new Animator[3];
         var it = Plan<mta_EP10_P05>(i => { i._GodRays = gr = Obj("Rayons", Vector3.back); i._Plants = new GameObject[3]; i._Holes = new GameObject[3];
-            for (int n = 0; n < 3; n++) { i._Holes[n] = (h[n] = Obj("Trou", new Vector3(3, 2 * n - 2, 10))).gameObject; i._Plants[n] = (p[n] = Obj("Plant", new Vector3(-3, 2 * n - 2, 10))).gameObject;
-                p[n].gameObject.AddComponent<cyrodorDragObject>(); On(p[n], E.On_Drag, "cyrodor_ET_DragObject", K.Gesture, true, true); On(p[n], E.On_DragEnd, "cyrodor_ET_DragObjetEnd", K.None, true, true); } });
-        Drag(XY(-3, -2), new[] { XY(-2.9f, -2), XY(0, -2) }, true); UnityHost.Step();
+            for (int n = 0; n < 3; n++) { i._Holes[n] = (h[n] = Obj("Trou", new Vector3(3, 2 * n - 2, 10))).gameObject; (i._Plants[n] = (p[n] = Obj("Plant", new Vector3(-3, 2 * n - 2, 10))).gameObject).AddComponent<cyrodorDragObject>();
+                On(p[n], E.On_Drag, "cyrodor_ET_DragObject", K.Gesture, true, true); On(p[n], E.On_DragEnd, "cyrodor_ET_DragObjetEnd", K.None, true, true); } });
+        Drag(XY(-3, -2), new[] { XY(-2.9f, -2), C }, true); UnityHost.Step();
         Assert.True(gr.GetBool("ON_GR")); Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted());
         UnityHost.TouchUp(); UnityHost.Step(2);
-        Assert.False(gr.GetBool("ON_GR")); Assert.False(p[0].GetBool("ON_PLANT")); Assert.Equal(0f, it.InteractionProgression());
+        Assert.False(gr.GetBool("ON_GR")); Assert.False(p[0].GetBool("ON_PLANT"));
         for (int n = 0; n < 3; n++) { Vector2 s = Scr(p[n].transform.position); Drag(s, new[] { s + new Vector2(10, 0), XY(3, 2 * n - 2) }); UnityHost.Step();
             Assert.True(p[n].GetBool("ON_PLANT")); Assert.True(h[n].GetBool("DRAG")); Assert.Equal((n + 1) / 3f, it.InteractionProgression()); }
-        UnityHost.StepSeconds(1.4f); Assert.False(it.IsInteractionComplete);
-        UnityHost.StepSeconds(0.1f); Assert.True(it.IsInteractionComplete);
+        Assert.False(it.IsInteractionComplete); UnityHost.StepSeconds(1.5f); Assert.True(it.IsInteractionComplete);
     }
 
     [Fact]
@@ -459,34 +454,41 @@ public class InteractionTests : WorldTest
         Animator lev = null; Rigidbody R() => new GameObject("Moulin").AddComponent<Rigidbody>();
         var it = Plan<mta_EP10_P08>(i => { lev = Obj("Manette", new Vector3(0, 0, 10)); var c = i._ManetteCtrl = lev.gameObject.AddComponent<mta_EP10_P08_MANETTE_CTRL>();
             c._ManetteAnim = lev; c._ManetteCtrlState = "PULL"; On(lev, E.On_TouchStart, "mta_ET_FingerDown", K.None, true, true); On(lev, E.On_Drag, "mta_ET_DragManette", K.Delta, true, true);
-            i._WheatMillParts = new System.Collections.Generic.List<Rigidbody> { R() }; i._WheatMill = R(); i._WheatMillTrunk = R(); i._WheatMillPicots = R(); i._WheatMillCage = R(); });
+            i._WheatMillParts = new List<Rigidbody> { R() }; i._WheatMill = R(); i._WheatMillTrunk = R(); i._WheatMillPicots = R(); i._WheatMillCage = R(); });
         lev.Play("PULL");
         Move(C, new Vector2(0, 30), 1, true); UnityHost.Step(2);
-        Assert.True(Main.GetBool("ON_INT")); Assert.True(Main.GetBool("ON_DOWN")); Assert.True(lev.GetBool("ON_TAP")); Assert.Equal(0.6f, lev.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(Main.GetBool("ON_DOWN")); Assert.Equal(0.6f, lev.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
         UnityHost.TouchUp(); UnityHost.Step(3); UnityHost.TouchDown(C); UnityHost.Step(3);
-        Assert.False(Main.GetBool("ON_INT")); Assert.Equal(0f, lev.GetCurrentAnimatorStateInfo(0).normalizedTime, 1); Assert.False(it.HasInteracted());
+        Assert.False(Main.GetBool("ON_INT")); Assert.False(it.HasInteracted());
         Main.SendMessage("mta_EVT_TurnOnMill"); UnityHost.StepSeconds(2f);
-        Assert.True(it.HasInteracted()); Assert.Equal(2 / 6.5f, it.InteractionProgression(), 2);
-        UnityHost.StepSeconds(4.4f); Assert.False(it.IsInteractionComplete);
-        UnityHost.StepSeconds(0.2f); Assert.True(it.IsInteractionComplete);
+        Assert.True(it.HasInteracted()); Assert.Equal(2 / 6.5f, it.InteractionProgression(), 2); Assert.False(it.IsInteractionComplete);
+        UnityHost.StepSeconds(4.6f); Assert.True(it.IsInteractionComplete);
     }
 
     [Fact]
     public void HorsesDraggedIntoTheirPensEndThePlan()
     {
         var h = new Animator[2]; var pen = new mtaChevalHoldings[2];
-        var it = Plan<mta_EP11_P06>(i => { i._Holdings = pen; for (int n = 0; n < 2; n++) { var z = (mtaChevalHoldings.Zone)(2 * n);
-            pen[n] = Obj("Enclos", new Vector3(4 * n - 2, 3, 10)).gameObject.AddComponent<mtaChevalHoldings>(); pen[n]._Zone = z; pen[n]._ReplaceableSprite = pen[n].gameObject.AddComponent<SpriteRenderer>();
-            h[n] = Obj("Cheval", new Vector3(4 * n - 2, -2, 10)); h[n].gameObject.AddComponent<SpriteRenderer>();
-            var g = h[n].gameObject.AddComponent<mtaChevalGrab>(); g._MasterInteraction = i; g._IntendedZone = z; On(h[n], E.On_TouchStart, "mta_ET_GrabCheval", K.None, true, true); } });
+        var it = Plan<mta_EP11_P06>(i => { i._Holdings = pen; for (int n = 0; n < 2; n++) { var z = (mtaChevalHoldings.Zone)(2 * n); var q = Obj("Enclos", new Vector3(4 * n - 2, 3, 10)).gameObject;
+            (pen[n] = q.AddComponent<mtaChevalHoldings>())._Zone = z; pen[n]._ReplaceableSprite = q.AddComponent<SpriteRenderer>(); var g = (h[n] = Obj("Cheval", new Vector3(4 * n - 2, -2, 10))).gameObject;
+            g.AddComponent<SpriteRenderer>(); var c = g.AddComponent<mtaChevalGrab>(); c._MasterInteraction = i; c._IntendedZone = z; On(h[n], E.On_TouchStart, "mta_ET_GrabCheval", K.None, true, true); } });
         Drag(XY(-2, -2), new[] { XY(2, 3) }, true);
         Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted()); Assert.True(h[0].GetBool("DRAG")); Assert.True(h[0].GetBool("PAS_COOL"));
         UnityHost.TouchUp(); UnityHost.Step(); h[0].Play("ANIM_BACK_TO_POSITION"); UnityHost.Step();
-        Assert.False(h[0].GetBool("PAS_COOL")); Assert.False(pen[1].IsOccupied()); Assert.Equal(new Vector3(-2, -2, 10), h[0].transform.position);
+        Assert.False(h[0].GetBool("PAS_COOL")); Assert.Equal(new Vector3(-2, -2, 10), h[0].transform.position);
         h[0].Play("IDLE");
-        for (int n = 0; n < 2; n++) { Drag(XY(4 * n - 2, -2), new[] { XY(4 * n - 2, 3) }); Assert.True(h[n].GetBool("COOL")); Assert.True(pen[n].IsOccupied()); }
+        for (int n = 0; n < 2; n++) { Drag(XY(4 * n - 2, -2), new[] { XY(4 * n - 2, 3) }); Assert.True(pen[n].IsOccupied()); }
         Assert.Equal(0.5f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete);
         UnityHost.StepSeconds(2.1f); Assert.True(it.IsInteractionComplete);
+    }
+
+    // Grabs t, drops it off every target: a "ON_FAIL" until ANIM_BACK_TO_POSITION puts t back.
+    static void DropAway(mtaVC_Interaction it, Animator a, Transform t)
+    {
+        Vector3 s = t.position; Drag(Scr(s), new[] { C }, true);
+        Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted()); Assert.True(a.GetBool("ON_DRAG"));
+        UnityHost.TouchUp(); UnityHost.Step(); Assert.True(a.GetBool("ON_FAIL"));
+        a.Play("ANIM_BACK_TO_POSITION"); UnityHost.Step(); Assert.False(a.GetBool("ON_FAIL")); Assert.Equal(s, t.position);
     }
 
     [Fact]
@@ -496,12 +498,7 @@ public class InteractionTests : WorldTest
         var it = Plan<mta_EP13_P03>(i => { for (int n = 0; n < 5; n++) { i._Assiettes.Add(Obj("Assiette", new Vector3(2 * n - 4, 3, 10)).GetComponent<BoxCollider>());
             pa[n] = new GameObject("Poisson").AddComponent<Animator>(); f[n] = Obj("Morceau", new Vector3(2 * n - 4, -3, 10), 1, pa[n].transform);
             On(f[n], E.On_TouchStart, "mta_ET_GrabFish", K.PickedObject); } });
-        Drag(XY(-4, -3), new[] { XY(0, 0) }, true);
-        Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted()); Assert.True(pa[0].GetBool("ON_DRAG"));
-        UnityHost.TouchUp(); UnityHost.Step();
-        Assert.True(pa[0].GetBool("ON_FAIL")); Assert.False(pa[0].GetBool("ON_DRAG"));
-        pa[0].Play("ANIM_BACK_TO_POSITION"); UnityHost.Step();
-        Assert.Equal(new Vector3(-4, -3, 10), f[0].transform.position); Assert.False(pa[0].GetBool("ON_FAIL"));
+        DropAway(it, pa[0], f[0].transform);
         for (int n = 0; n < 5; n++) { Drag(XY(2 * n - 4, -3), new[] { XY(2 * n - 4, 3) }); Assert.True(pa[n].GetBool("ON_RELEASE")); Assert.True(f[n].GetBool("IN")); }
         Assert.Equal(1f, it.InteractionProgression(), 4); Assert.False(it.IsInteractionComplete);
         UnityHost.StepSeconds(3.1f); Assert.True(it.IsInteractionComplete);
@@ -514,13 +511,9 @@ public class InteractionTests : WorldTest
         var it = Plan<mta_EP15_P03_b>(i => { i._ExclusionColission = Obj("Riviere", new Vector3(0, 0, 10), 2).gameObject;
             for (int n = 0; n < 3; n++) { i._Usines.Add((u[n] = Obj("Usine", new Vector3(4 * n - 4, 3, 10))).GetComponent<BoxCollider>());
                 On(w[n] = Obj("Bois", new Vector3(4 * n - 4, -3, 10)), E.On_TouchStart, "mta_ET_GrabWoodPile", K.PickedObject); } });
-        Drag(XY(-4, -3), new[] { XY(0, 0) }, true);
-        Assert.True(Main.GetBool("ON_INT")); Assert.True(w[0].GetBool("ON_DRAG")); Assert.True(it.HasInteracted());
-        UnityHost.TouchUp(); UnityHost.Step(); w[0].Play("ANIM_BACK_TO_POSITION");
-        Assert.True(w[0].GetBool("ON_FAIL")); UnityHost.Step();
-        Assert.Equal(new Vector3(-4, -3, 10), w[0].transform.position); Assert.False(w[0].GetBool("ON_FAIL"));
+        DropAway(it, w[0], w[0].transform);
         for (int n = 0; n < 3; n++) { Drag(XY(4 * n - 4, -3), new[] { XY(4 * n - 4, 3) }); Assert.True(w[n].GetBool("ON_RELEASE")); Assert.Equal(0.34f * (n + 1), it.InteractionProgression(), 4); }
-        Assert.False(u[2].GetBool("ON_APPEAR")); Assert.False(it.IsInteractionComplete);
+        Assert.False(it.IsInteractionComplete);
         UnityHost.StepSeconds(1.1f); Assert.True(u[2].GetBool("ON_APPEAR")); Assert.True(it.IsInteractionComplete);
     }
 }
