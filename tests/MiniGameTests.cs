@@ -365,4 +365,26 @@ public class MiniGameTests : WorldTest
         UnityHost.StepSeconds(3);
         Assert.True(!bag.gameObject.activeSelf && m.Sacs_3[1].useGravity);
     }
+
+    [Fact]
+    public void GlobeTurnsTheContinentToTheSunAndTheSnowMelts()
+    {
+        mta_EP03_P08_GAMEPLAY m = null;
+        UnityHost.Build(() => { m = MG.Globe(); m.globe.eulerAngles = new Vector3(0, 0, 331); });
+        MG.Key(KeyCode.RightArrow, 0.01f);   // one frame: a step into 330.5: the globe swings back instead
+        UnityHost.StepSeconds(0.5f);
+        Assert.Equal(327.5f, m.globe.eulerAngles.z, 1);
+        UnityHost.StepSeconds(0.55f);
+        Assert.Equal(331, m.globe.eulerAngles.z, 1);
+        UnityHost.SetKey(KeyCode.LeftArrow, true);
+        int n = 0;
+        for (; !m.soleilAnim.GetBool("Is_HIGHLIGHT"); n++) UnityHost.Step();
+        UnityHost.SetKey(KeyCode.LeftArrow, false);
+        Assert.Equal((331 + n * 0.5f) % 360, m.globe.eulerAngles.z, 1);
+        Assert.True(MG.Is(m.continentAnim, "FONTE"));
+        UnityHost.StepSeconds(1.1f);
+        Assert.Equal(0.85f, m.temperature.localScale.y, 3);
+        UnityHost.StepSeconds(3.8f);
+        Assert.Equal(0.46f, m.mer.localPosition.y, 3);
+    }
 }
