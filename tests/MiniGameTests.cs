@@ -387,4 +387,24 @@ public class MiniGameTests : WorldTest
         UnityHost.StepSeconds(3.8f);
         Assert.Equal(0.46f, m.mer.localPosition.y, 3);
     }
+
+    [Fact]
+    public void GlobeScrubsTheSinkingClipAndThePackIceMelts()
+    {
+        mta_EP03_P08_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Globe());
+        MG.GlobeTo(2);
+        var b = m.banquiseAnim;
+        MG.Key(KeyCode.RightArrow, 2.5f);
+        Assert.True(MG.Is(m.continentAnim, "COULE") && MG.Is(b, "FONTE_1") && b.enabled);
+        MG.Key(KeyCode.LeftArrow, 0.5f);
+        Assert.Equal(0.925f - 29 * 0.0025f, m.continentAnim.GetCurrentAnimatorStateInfo(0).normalizedTime, 2);
+        float tb = b.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        UnityHost.Step();
+        Assert.True(!b.enabled && tb == b.GetCurrentAnimatorStateInfo(0).normalizedTime);
+        MG.Key(KeyCode.RightArrow, 0.5f);
+        UnityHost.StepSeconds(4.5f);
+        Assert.Equal(0.56f, m.mer.localPosition.y, 3);
+        Assert.Equal(20, m.globe.eulerAngles.z, 0);
+    }
 }
