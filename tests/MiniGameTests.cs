@@ -407,4 +407,25 @@ public class MiniGameTests : WorldTest
         Assert.Equal(0.56f, m.mer.localPosition.y, 3);
         Assert.Equal(20, m.globe.eulerAngles.z, 0);
     }
+
+    [Fact]
+    public void GlobeCloudsDroppedSealTheCoverAgainstTheHotAir()
+    {
+        mta_EP03_P08_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Globe());
+        MG.GlobeTo(3);
+        var puffs = m.parentAirChaud.GetComponentsInChildren<mta_EP03_P08_AIR_CHAUD>();
+        Assert.DoesNotContain(puffs, p => p.GetComponent<Animator>().enabled);
+        UnityHost.StepSeconds(9);
+        Assert.True(m.nuages[1].GetComponent<Animator>().GetBool("Obtain"));
+        Assert.All(puffs, p => Assert.True(MG.Is(p.GetComponent<Animator>(), "MONTEE") && p.transform.GetChild(0).gameObject.activeSelf));
+        var cover = GameObject.Find("couverture").GetComponent<BoxCollider>();
+        cover.size = new Vector3(6, 1, 1);   // the first ray, at x 4, misses
+        MG.Drag(-4, -3, -4, -1); UnityHost.Step(2);
+        for (int i = 0; i < 2; i++) { puffs[2].SendMessage("Stop"); UnityHost.StepSeconds(3); Assert.True(puffs[2].transform.position == new Vector3(4.08f, 1, 0)); }
+        Assert.Equal(0.85f, m.temperature.localScale.y, 3);
+        cover.size = new Vector3(10, 1, 1);
+        MG.Drag(-2, -3, -2, -1); UnityHost.StepSeconds(1.5f);
+        Assert.Equal(1.1f, m.temperature.localScale.y, 3);
+    }
 }
