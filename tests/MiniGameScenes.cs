@@ -303,11 +303,12 @@ static class MG
         m.nuages = new[] { g[0], g[1] }; m.drapeau = g[2];
         return m;
     }
-    /// <summary>From the start, facing the sun: the snow melts (state 2); past state 2, RightArrow sinks the continent, the pack ice melts (state 3).</summary>
+    /// <summary>From the start, facing the sun: the snow melts (state 2); past 2, RightArrow sinks the continent, the pack ice melts (3); past 3, a cloud seals the cover (4).</summary>
     public static void GlobeTo(int state)
     {
         UnityHost.StepSeconds(3.4f);
         if (state > 2) { Key(KeyCode.RightArrow, 2.5f); UnityHost.StepSeconds(3.4f); }
+        if (state > 3) { Drag(-4, -3, -4, -1); UnityHost.Step(20); }
     }
 
     /// <summary>The cube game: soleil, nuage, spores, graine, vers dragged to their zones (Drops); a full-screen swipe reader.</summary>

@@ -428,4 +428,28 @@ public class MiniGameTests : WorldTest
         MG.Drag(-2, -3, -2, -1); UnityHost.StepSeconds(1.5f);
         Assert.Equal(1.1f, m.temperature.localScale.y, 3);
     }
+
+    [Fact]
+    public void GlobeMeltsAgainThenTheFlagIsPlanted()
+    {
+        mta_EP03_P08_GAMEPLAY m = null;
+        UnityHost.Build(() => m = MG.Globe());
+        MG.GlobeTo(4);
+        UnityHost.StepSeconds(3);
+        Assert.True(MG.Is(m.banquiseAnim, "FONTE_2"));
+        Assert.DoesNotContain(m.parentAirChaud.GetComponentsInChildren<Animator>(), a => a.enabled);
+        UnityHost.StepSeconds(0.5f);
+        var f = m.drapeau.GetComponent<mtaVC_Gameplay_DragDrop>(); var a = f.GetComponent<Animator>();
+        MG.Drag(0, -3, 1, -3);
+        Assert.True(a.GetBool("Obtain") && a.GetBool("On_FAIL"));
+        UnityHost.StepSeconds(3);
+        Assert.True(!f.isWell && f.transform.position == new Vector3(0, -3, 0));
+        Assert.Equal(0.76f, m.mer.localPosition.y, 3);
+        UnityHost.StepSeconds(2);
+        Assert.True(m.tTutoriels[3].activeSelf);
+        MG.Drag(0, -3, 0, -1);
+        Assert.True(f.isWell && !m.tTutoriels[3].activeSelf && !m.Episode.GetBool("ON_NEXT"));
+        UnityHost.StepSeconds(1.5f);
+        Assert.True(m.Episode.GetBool("ON_NEXT"));
+    }
 }
