@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using ET = EasyTouchTrigger;
@@ -244,41 +245,35 @@ static class MG
         return m;
     }
 
-    /// <summary>A drag manager sending method to t's object; draggables named n at x -4, -2, ... (y -3), each with its zone 2 above (z 1).</summary>
-    static mtaVC_Gameplay_DragManager Drops(Transform t, string method, params string[] n)
+    public static T Build<T>(Func<T> f) { T r = default; UnityHost.Build(() => r = f()); return r; }
+    /// <summary>A drag manager sending method to t's object; draggables n at x -4, -2, ... y -3, each with its zone 2 above (z 1).</summary>
+    static GameObject[] Drops(Transform t, string method, out mtaVC_Gameplay_DragManager d, params string[] n)
     {
-        var d = Add<mtaVC_Gameplay_DragManager>("DragManager", t);
-        d.eventReceiver = t.gameObject; d.methodName = method; d.audioSource = d.gameObject.AddComponent<AudioSource>();
-        d.vitesseTranslationFail = 0.1f; d.vitesseTranslationSucces = 2;
+        d = Add<mtaVC_Gameplay_DragManager>("DragManager", t);
+        d.eventReceiver = t.gameObject; d.methodName = method; d.audioSource = d.gameObject.AddComponent<AudioSource>(); d.vitesseTranslationFail = 0.1f;
         d.tDragAndDropObjects = Array.ConvertAll(n, s =>
         {
-            float x = Array.IndexOf(n, s) * 2 - 4;
-            var g = Add<BoxCollider>(s, t, x, -3); g.gameObject.AddComponent<Animator>().Play("IDLE");
+            var g = Add<BoxCollider>(s, t, Array.IndexOf(n, s) * 2 - 4, -3); g.gameObject.AddComponent<Animator>().Play("IDLE");
             Touch(g.gameObject, ET.EventName.On_Drag, "DragObjet", ET.ParameterKind.Gesture); Touch(g.gameObject, ET.EventName.On_DragEnd, "DragObjetEnd");
-            return new mtaVC_Gameplay_DragManager.DragAndDrop { DragObjet = g, DropDestinations = new[] { new mtaVC_Gameplay_DragManager.Destination { _dropZone = Add<BoxCollider>("zone", t, x, -1, 1) } } };
+            return new mtaVC_Gameplay_DragManager.DragAndDrop { DragObjet = g, DropDestinations = new[] { new mtaVC_Gameplay_DragManager.Destination { _dropZone = Add<BoxCollider>("zone", t, g.transform.position.x, -1, 1) } } };
         });
-        return d;
+        return Array.ConvertAll(d.tDragAndDropObjects, o => o.DragObjet.gameObject);
     }
-    static GameObject[] Dragged(mtaVC_Gameplay_DragManager d) => Array.ConvertAll(d.tDragAndDropObjects, o => o.DragObjet.gameObject);
-    /// <summary>One finger from (x,y) (world units), anchored 0.1 right, moved to (tx,ty), released.</summary>
-    public static void Drag(float x, float y, float tx, float ty)
+    /// <summary>A finger down at world (x,y), through the given pixel offsets (a frame each), released.</summary>
+    public static void Finger(float x, float y, params Vector2[] d)
     {
         UnityHost.TouchDown(Px(x, y)); UnityHost.Step();
-        foreach (var p in new[] { Px(x + 0.1f, y), Px(tx + 0.1f, ty) }) { UnityHost.TouchMove(p); UnityHost.Step(); }
+        foreach (var v in d) { UnityHost.TouchMove(Px(x, y) + v); UnityHost.Step(); }
         UnityHost.TouchUp(); UnityHost.Step();
     }
-    /// <summary>A swipe on empty space at (0,3): n frames, each at (dx, 6 + i) px from the start.</summary>
-    public static void Swipe(float dx, int n)
-    {
-        UnityHost.TouchDown(Px(0, 3)); UnityHost.Step();
-        for (int i = 1; i <= n; i++) { UnityHost.TouchMove(Px(0, 3) + new Vector2(dx, 6 + i)); UnityHost.Step(); }
-        UnityHost.TouchUp(); UnityHost.Step();
-    }
+    public static void Drag(float x, float y, float dx, float dy) => Finger(x, y, new Vector2(10, 0), new Vector2(10 + dx * 100, dy * 100));
+    /// <summary>A swipe on empty space, n frames at swipe vector (dx, 7 + i).</summary>
+    public static void Swipe(float dx, int n) => Finger(0, 3, Enumerable.Range(7, n).Select(i => new Vector2(dx, i)).ToArray());
     public static void Key(KeyCode k, float s) { UnityHost.SetKey(k, true); UnityHost.StepSeconds(s); UnityHost.SetKey(k, false); }
     public static bool Is(Animator a, string state) => a.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer." + state);
 
-    /// <summary>The globe game: the continent on top of the globe faces the sun (0,10); clouds at x -4, -2 and the flag at 0 (Drops);
-    /// puff markers x -4.5 to 4.5 at y 1 under the line 4 to -4; the cover a layer-8 box at y 8, 10 wide.</summary>
+    /// <summary>The globe game: the continent atop the globe faces the sun (0,10); clouds at x -4, -2, the flag at 0 (Drops);
+    /// puff markers x -4.5 to 4.5 at y 1, under the line 4 to -4; the cover a layer-8 box 10 wide at y 8.</summary>
     public static mta_EP03_P08_GAMEPLAY Globe()
     {
         Cam();
@@ -286,44 +281,42 @@ static class MG
         var t = m.transform;
         m.globe = Go("globe", t).transform;
         m.continent = (m.continentAnim = Add<Animator>("continent", m.globe, 0, 2)).transform;
-        m.ilot = Go("ilot", m.globe, 0, -2).transform; m.ilot.eulerAngles = new Vector3(0, 0, 180);
+        m.ilot = (m.banquiseAnim = Add<Animator>("banquise", m.globe, 2)).transform;
         m.soleil = (m.soleilAnim = Add<Animator>("soleil", t, 0, 10)).transform;
-        m.banquiseAnim = Anim("banquise", t); m.Episode = Anim("Episode", t);
-        m.mer = Go("mer", t).transform; m.temperature = Go("temperature", t).transform; m.temperature.localScale = new Vector3(1, 0.6f, 1);
+        m.Episode = Anim("Episode", t); m.mer = Go("mer", t).transform;
+        m.temperature = Go("temperature", t).transform; m.temperature.localScale = new Vector3(1, 0.6f, 1);
         m.smoothDampCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
         m.finalRotation = Go("final", t).transform; m.finalRotation.eulerAngles = new Vector3(0, 0, 20);
         m.rightLimit = Go("right", t, 4, 1).transform; m.leftLimit = Go("left", t, -4, 1).transform;
         var c = Add<BoxCollider>("couverture", t, 0, 8); c.size = new Vector3(10, 1, 1); c.gameObject.layer = 8;
-        m.tTutoriels = new[] { Go("tuto0", t), Go("tuto1", t), Go("tuto2", t), Go("tuto3", t) };
+        m.tTutoriels = Array.ConvertAll(new int[4], i => Go("tuto", t));
         m.prefabAirChaud = UnityHost.Prefab(() => { var a = Add<mta_EP03_P08_AIR_CHAUD>("air"); a.gameObject.AddComponent<Animator>(); Add<SpriteRenderer>("sprite", a.transform); return a.gameObject; });
         m.parentAirChaud = Go("airs", t).transform;
-        m.reperesAirChaud = new Transform[4];
-        for (int i = 0; i < 4; i++) m.reperesAirChaud[i] = Go("repere" + i, t, i * 3 - 4.5f, 1).transform;
-        var g = Dragged(Drops(t, "Interactions", "nuage0", "nuage1", "drapeau"));
+        m.reperesAirChaud = Array.ConvertAll(new[] { -4.5f, -1.5f, 1.5f, 4.5f }, x => Go("repere", t, x, 1).transform);
+        var g = Drops(t, "Interactions", out _, "nuage0", "nuage1", "drapeau");
         m.nuages = new[] { g[0], g[1] }; m.drapeau = g[2];
         return m;
     }
-    /// <summary>From the start, facing the sun: the snow melts (state 2); past 2, RightArrow sinks the continent, the pack ice melts (3); past 3, a cloud seals the cover (4).</summary>
-    public static void GlobeTo(int state)
+    /// <summary>Facing the sun from the start: state 2 (snow melted); 3 (RightArrow sinks the continent, the ice melts); 4 (a cloud seals the cover).</summary>
+    public static void GlobeTo(int s)
     {
         UnityHost.StepSeconds(3.4f);
-        if (state > 2) { Key(KeyCode.RightArrow, 2.5f); UnityHost.StepSeconds(3.4f); }
-        if (state > 3) { Drag(-4, -3, -4, -1); UnityHost.Step(20); }
+        if (s > 2) { Key(KeyCode.RightArrow, 2.5f); UnityHost.StepSeconds(3.4f); }
+        if (s > 3) { Drag(-4, -3, 0, 2); UnityHost.Step(20); }
     }
 
-    /// <summary>The cube game: soleil, nuage, spores, graine, vers dragged to their zones (Drops); a full-screen swipe reader.</summary>
+    /// <summary>The cube game: soleil, nuage, spores, graine, vers (Drops); a swipe reader on every touch.</summary>
     public static mta_EP04_P07_GAMEPLAY Cube()
     {
         Cam();
         var m = Add<mta_EP04_P07_GAMEPLAY>("GAMEPLAY");
         var t = m.transform;
         m.Cube = Anim("Cube", t); m.Ver = Anim("Ver", t); m.Episode = Anim("Episode", t);
-        var g = Dragged(m.DragManager = Drops(t, "Interaction", "soleil", "nuage", "spores", "graine", "vers"));
+        var g = Drops(t, "Interaction", out m.DragManager, "soleil", "nuage", "spores", "graine", "vers");
         m.soleil = g[0]; m.nuage = g[1]; m.spores = g[2]; m.graine = g[3]; m.vers = m.DraggableVer = g[4];
-        m.swipe = Add<mtaVC_Gameplay_Swipe>("swipe", t);
-        Touch(m.swipe.gameObject, ET.EventName.On_TouchStart, "TouchStart", ET.ParameterKind.None, null, false);
-        Touch(m.swipe.gameObject, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.SwipeVector, null, false);
-        Touch(m.swipe.gameObject, ET.EventName.On_TouchUp, "TouchEnd", ET.ParameterKind.None, null, false);
+        var s = (m.swipe = Add<mtaVC_Gameplay_Swipe>("swipe", t)).gameObject;
+        Touch(s, ET.EventName.On_TouchStart, "TouchStart", 0, null, false); Touch(s, ET.EventName.On_TouchUp, "TouchEnd", 0, null, false);
+        Touch(s, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.SwipeVector, null, false);
         return m;
     }
 }

@@ -369,16 +369,15 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void GlobeTurnsTheContinentToTheSunAndTheSnowMelts()
     {
-        mta_EP03_P08_GAMEPLAY m = null;
-        UnityHost.Build(() => { m = MG.Globe(); m.globe.eulerAngles = new Vector3(0, 0, 331); });
-        MG.Key(KeyCode.RightArrow, 0.01f);   // one frame: a step into 330.5: the globe swings back instead
+        var m = MG.Build(MG.Globe);
+        m.globe.eulerAngles = new Vector3(0, 0, 331);
+        MG.Key(KeyCode.RightArrow, 0.01f);   // one step into 330.5: the globe swings back instead
         UnityHost.StepSeconds(0.5f);
         Assert.Equal(327.5f, m.globe.eulerAngles.z, 1);
         UnityHost.StepSeconds(0.55f);
         Assert.Equal(331, m.globe.eulerAngles.z, 1);
-        UnityHost.SetKey(KeyCode.LeftArrow, true);
         int n = 0;
-        for (; !m.soleilAnim.GetBool("Is_HIGHLIGHT"); n++) UnityHost.Step();
+        for (UnityHost.SetKey(KeyCode.LeftArrow, true); !m.soleilAnim.GetBool("Is_HIGHLIGHT"); n++) UnityHost.Step();
         UnityHost.SetKey(KeyCode.LeftArrow, false);
         Assert.Equal((331 + n * 0.5f) % 360, m.globe.eulerAngles.z, 1);
         Assert.True(MG.Is(m.continentAnim, "FONTE"));
@@ -391,10 +390,8 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void GlobeScrubsTheSinkingClipAndThePackIceMelts()
     {
-        mta_EP03_P08_GAMEPLAY m = null;
-        UnityHost.Build(() => m = MG.Globe());
+        var m = MG.Build(MG.Globe); var b = m.banquiseAnim;
         MG.GlobeTo(2);
-        var b = m.banquiseAnim;
         MG.Key(KeyCode.RightArrow, 2.5f);
         Assert.True(MG.Is(m.continentAnim, "COULE") && MG.Is(b, "FONTE_1") && b.enabled);
         MG.Key(KeyCode.LeftArrow, 0.5f);
@@ -411,8 +408,7 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void GlobeCloudsDroppedSealTheCoverAgainstTheHotAir()
     {
-        mta_EP03_P08_GAMEPLAY m = null;
-        UnityHost.Build(() => m = MG.Globe());
+        var m = MG.Build(MG.Globe);
         MG.GlobeTo(3);
         var puffs = m.parentAirChaud.GetComponentsInChildren<mta_EP03_P08_AIR_CHAUD>();
         Assert.DoesNotContain(puffs, p => p.GetComponent<Animator>().enabled);
@@ -421,33 +417,32 @@ public class MiniGameTests : WorldTest
         Assert.All(puffs, p => Assert.True(MG.Is(p.GetComponent<Animator>(), "MONTEE") && p.transform.GetChild(0).gameObject.activeSelf));
         var cover = GameObject.Find("couverture").GetComponent<BoxCollider>();
         cover.size = new Vector3(6, 1, 1);   // the first ray, at x 4, misses
-        MG.Drag(-4, -3, -4, -1); UnityHost.Step(2);
+        MG.Drag(-4, -3, 0, 2); UnityHost.Step(2);
         for (int i = 0; i < 2; i++) { puffs[2].SendMessage("Stop"); UnityHost.StepSeconds(3); Assert.True(puffs[2].transform.position == new Vector3(4.08f, 1, 0)); }
         Assert.Equal(0.85f, m.temperature.localScale.y, 3);
         cover.size = new Vector3(10, 1, 1);
-        MG.Drag(-2, -3, -2, -1); UnityHost.StepSeconds(1.5f);
+        MG.Drag(-2, -3, 0, 2); UnityHost.StepSeconds(1.5f);
         Assert.Equal(1.1f, m.temperature.localScale.y, 3);
     }
 
     [Fact]
     public void GlobeMeltsAgainThenTheFlagIsPlanted()
     {
-        mta_EP03_P08_GAMEPLAY m = null;
-        UnityHost.Build(() => m = MG.Globe());
+        var m = MG.Build(MG.Globe);
         MG.GlobeTo(4);
         UnityHost.StepSeconds(3);
         Assert.True(MG.Is(m.banquiseAnim, "FONTE_2"));
         Assert.DoesNotContain(m.parentAirChaud.GetComponentsInChildren<Animator>(), a => a.enabled);
         UnityHost.StepSeconds(0.5f);
         var f = m.drapeau.GetComponent<mtaVC_Gameplay_DragDrop>(); var a = f.GetComponent<Animator>();
-        MG.Drag(0, -3, 1, -3);
+        MG.Drag(0, -3, 1, 0);
         Assert.True(a.GetBool("Obtain") && a.GetBool("On_FAIL"));
         UnityHost.StepSeconds(3);
         Assert.True(!f.isWell && f.transform.position == new Vector3(0, -3, 0));
         Assert.Equal(0.76f, m.mer.localPosition.y, 3);
         UnityHost.StepSeconds(2);
         Assert.True(m.tTutoriels[3].activeSelf);
-        MG.Drag(0, -3, 0, -1);
+        MG.Drag(0, -3, 0, 2);
         Assert.True(f.isWell && !m.tTutoriels[3].activeSelf && !m.Episode.GetBool("ON_NEXT"));
         UnityHost.StepSeconds(1.5f);
         Assert.True(m.Episode.GetBool("ON_NEXT"));
