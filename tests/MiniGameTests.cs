@@ -447,4 +447,60 @@ public class MiniGameTests : WorldTest
         UnityHost.StepSeconds(1.5f);
         Assert.True(m.Episode.GetBool("ON_NEXT"));
     }
+
+    [Fact]
+    public void CubeTakesEachDroppedElement()
+    {
+        var m = MG.Build(MG.Cube); var s = m.soleil.transform;
+        MG.Drag(-4, -3, 1, 0);   // between the zones
+        Assert.True(s.GetComponent<Animator>().GetBool("On_FAIL") && !m.Cube.GetBool("SoleilOK"));
+        UnityHost.StepSeconds(3);
+        Assert.True(s.position == new Vector3(-4, -3, 0));
+        var ok = new[] { "SoleilOK", "NuageOK", "SporesOK", "GraineOK" };
+        for (int i = 0; i < 4; i++) { MG.Drag(i * 2 - 4, -3, 0, 2); Assert.True(m.Cube.GetBool(ok[i])); }
+        m.Cube.Play("Idle5"); UnityHost.Step();
+        Assert.True(m.graine.GetComponent<Animator>().GetBool("Obtain"));
+    }
+
+    [Fact]
+    public void CubeSwipesTurnTimeThroughTheSteps()
+    {
+        var m = MG.Build(MG.Cube); var c = m.Cube;
+        c.Play("Idle2");
+        MG.Swipe(2, 3);
+        Assert.False(c.GetBool("IsTurning"));
+        MG.Swipe(50, 1);
+        Assert.True(c.GetBool("IsTurning") && m.Ver.GetBool("IsTurning"));
+        c.Play("TempsQuiPasse1");
+        MG.Swipe(50, 9);
+        Assert.Equal(270, c.transform.eulerAngles.y, 2);
+        Assert.Equal(90 / 368f + UnityHost.FrameTime, c.GetCurrentAnimatorStateInfo(0).normalizedTime, 4);
+        MG.Swipe(50, 27);
+        Assert.True(c.GetBool("OnNext") && !c.GetBool("IsTurning"));
+        c.Play("Idle3"); UnityHost.Step();
+        Assert.False(c.GetBool("OnNext"));
+        c.Play("GrandArbre"); UnityHost.Step();
+        Assert.True(m.Episode.GetBool("ON_EXIT"));
+    }
+
+    [Fact]
+    public void CubeWormDroppedInStepTwoProgressesWithTheSwipes()
+    {
+        var m = MG.Build(MG.Cube); Animator c = m.Cube, v = m.Ver;
+        c.Play("Idle3"); UnityHost.Step();
+        MG.Drag(4, -3, 0, 2);
+        Assert.True(v.GetBool("ON") && v.GetBool("Step2") && !v.GetBool("Step1"));
+        v.Play("APPARITION"); UnityHost.Step();
+        Assert.False(v.GetBool("ON"));
+        v.Play("ProgressionVers");
+        MG.Drag(-4, -3, 1, 0);   // swipes during a drag
+        Assert.Equal(0, c.transform.eulerAngles.y);
+        MG.Swipe(50, 18);
+        Assert.True(MG.Is(c, "ConqueteVers") && MG.Is(v, "ProgressionVers"));
+        Assert.Equal(180 / 368f + UnityHost.FrameTime, v.GetCurrentAnimatorStateInfo(0).normalizedTime, 4);
+        MG.Swipe(50, 18);
+        Assert.True(c.GetBool("OnNext") && c.GetBool("VersOK") && MG.Is(v, "FINISH") && MG.Is(c, "Idle5"));
+        UnityHost.Step();
+        Assert.False(c.GetBool("OnNext"));
+    }
 }
