@@ -246,7 +246,7 @@ static class MG
     }
 
     public static T Build<T>(Func<T> f) { T r = default; UnityHost.Build(() => r = f()); return r; }
-    /// <summary>A drag manager sending method to t's object; draggables n at x -4, -2, ... y -3, each with its zone 2 above (z 1).</summary>
+    /// <summary>A drag manager sending method to t; draggables n at x -4, -2, ... y -3, their zones 2 above (z 1).</summary>
     static GameObject[] Drops(Transform t, string method, out mtaVC_Gameplay_DragManager d, params string[] n)
     {
         d = Add<mtaVC_Gameplay_DragManager>("DragManager", t);
@@ -259,7 +259,7 @@ static class MG
         });
         return Array.ConvertAll(d.tDragAndDropObjects, o => o.DragObjet.gameObject);
     }
-    /// <summary>A finger down at world (x,y), through the given pixel offsets (a frame each), released.</summary>
+    /// <summary>A finger down at (x,y), through pixel offsets d (a frame each), up.</summary>
     public static void Finger(float x, float y, params Vector2[] d)
     {
         UnityHost.TouchDown(Px(x, y)); UnityHost.Step();
@@ -267,13 +267,13 @@ static class MG
         UnityHost.TouchUp(); UnityHost.Step();
     }
     public static void Drag(float x, float y, float dx, float dy) => Finger(x, y, new Vector2(10, 0), new Vector2(10 + dx * 100, dy * 100));
-    /// <summary>A swipe on empty space, n frames at swipe vector (dx, 7 + i).</summary>
     public static void Swipe(float dx, int n) => Finger(0, 3, Enumerable.Range(7, n).Select(i => new Vector2(dx, i)).ToArray());
     public static void Key(KeyCode k, float s) { UnityHost.SetKey(k, true); UnityHost.StepSeconds(s); UnityHost.SetKey(k, false); }
     public static bool Is(Animator a, string state) => a.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer." + state);
+    public static float T(Animator a) => a.GetCurrentAnimatorStateInfo(0).normalizedTime;
 
-    /// <summary>The globe game: the continent atop the globe faces the sun (0,10); clouds at x -4, -2, the flag at 0 (Drops);
-    /// puff markers x -4.5 to 4.5 at y 1, under the line 4 to -4; the cover a layer-8 box 10 wide at y 8.</summary>
+    /// <summary>The globe game: the continent atop the globe faces the sun; clouds at x -4, -2, the flag at 0 (Drops);
+    /// puff markers at y 1 under the line x 4 to -4; the cover a layer-8 box 10 wide at y 8.</summary>
     public static mta_EP03_P08_GAMEPLAY Globe()
     {
         Cam();
@@ -290,7 +290,7 @@ static class MG
         m.rightLimit = Go("right", t, 4, 1).transform; m.leftLimit = Go("left", t, -4, 1).transform;
         var c = Add<BoxCollider>("couverture", t, 0, 8); c.size = new Vector3(10, 1, 1); c.gameObject.layer = 8;
         m.tTutoriels = Array.ConvertAll(new int[4], i => Go("tuto", t));
-        m.prefabAirChaud = UnityHost.Prefab(() => { var a = Add<mta_EP03_P08_AIR_CHAUD>("air"); a.gameObject.AddComponent<Animator>(); Add<SpriteRenderer>("sprite", a.transform); return a.gameObject; });
+        m.prefabAirChaud = UnityHost.Prefab(() => { var a = Go("air"); a.AddComponent<Animator>(); a.AddComponent<mta_EP03_P08_AIR_CHAUD>(); Go("sprite", a.transform).AddComponent<SpriteRenderer>(); return a; });
         m.parentAirChaud = Go("airs", t).transform;
         m.reperesAirChaud = Array.ConvertAll(new[] { -4.5f, -1.5f, 1.5f, 4.5f }, x => Go("repere", t, x, 1).transform);
         var g = Drops(t, "Interactions", out _, "nuage0", "nuage1", "drapeau");

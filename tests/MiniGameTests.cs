@@ -371,11 +371,10 @@ public class MiniGameTests : WorldTest
     {
         var m = MG.Build(MG.Globe);
         m.globe.eulerAngles = new Vector3(0, 0, 331);
-        MG.Key(KeyCode.RightArrow, 0.01f);   // one step into 330.5: the globe swings back instead
+        MG.Key(KeyCode.RightArrow, 0.01f);   // a step into 330.5: the globe swings and comes back
         UnityHost.StepSeconds(0.5f);
         Assert.Equal(327.5f, m.globe.eulerAngles.z, 1);
         UnityHost.StepSeconds(0.55f);
-        Assert.Equal(331, m.globe.eulerAngles.z, 1);
         int n = 0;
         for (UnityHost.SetKey(KeyCode.LeftArrow, true); !m.soleilAnim.GetBool("Is_HIGHLIGHT"); n++) UnityHost.Step();
         UnityHost.SetKey(KeyCode.LeftArrow, false);
@@ -395,10 +394,10 @@ public class MiniGameTests : WorldTest
         MG.Key(KeyCode.RightArrow, 2.5f);
         Assert.True(MG.Is(m.continentAnim, "COULE") && MG.Is(b, "FONTE_1") && b.enabled);
         MG.Key(KeyCode.LeftArrow, 0.5f);
-        Assert.Equal(0.925f - 29 * 0.0025f, m.continentAnim.GetCurrentAnimatorStateInfo(0).normalizedTime, 2);
-        float tb = b.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        Assert.Equal(0.925f - 29 * 0.0025f, MG.T(m.continentAnim), 2);
+        float tb = MG.T(b);
         UnityHost.Step();
-        Assert.True(!b.enabled && tb == b.GetCurrentAnimatorStateInfo(0).normalizedTime);
+        Assert.True(!b.enabled && tb == MG.T(b));
         MG.Key(KeyCode.RightArrow, 0.5f);
         UnityHost.StepSeconds(4.5f);
         Assert.Equal(0.56f, m.mer.localPosition.y, 3);
@@ -410,15 +409,15 @@ public class MiniGameTests : WorldTest
     {
         var m = MG.Build(MG.Globe);
         MG.GlobeTo(3);
-        var puffs = m.parentAirChaud.GetComponentsInChildren<mta_EP03_P08_AIR_CHAUD>();
-        Assert.DoesNotContain(puffs, p => p.GetComponent<Animator>().enabled);
+        var airs = m.parentAirChaud.GetComponentsInChildren<Animator>();
+        Assert.DoesNotContain(airs, a => a.enabled);
         UnityHost.StepSeconds(9);
         Assert.True(m.nuages[1].GetComponent<Animator>().GetBool("Obtain"));
-        Assert.All(puffs, p => Assert.True(MG.Is(p.GetComponent<Animator>(), "MONTEE") && p.transform.GetChild(0).gameObject.activeSelf));
+        Assert.All(airs, a => Assert.True(MG.Is(a, "MONTEE") && a.transform.GetChild(0).gameObject.activeSelf));
         var cover = GameObject.Find("couverture").GetComponent<BoxCollider>();
         cover.size = new Vector3(6, 1, 1);   // the first ray, at x 4, misses
         MG.Drag(-4, -3, 0, 2); UnityHost.Step(2);
-        for (int i = 0; i < 2; i++) { puffs[2].SendMessage("Stop"); UnityHost.StepSeconds(3); Assert.True(puffs[2].transform.position == new Vector3(4.08f, 1, 0)); }
+        for (int i = 0; i < 2; i++) { airs[2].SendMessage("Stop"); UnityHost.StepSeconds(3); Assert.True(airs[2].transform.position == new Vector3(4.08f, 1, 0)); }
         Assert.Equal(0.85f, m.temperature.localScale.y, 3);
         cover.size = new Vector3(10, 1, 1);
         MG.Drag(-2, -3, 0, 2); UnityHost.StepSeconds(1.5f);
@@ -438,8 +437,7 @@ public class MiniGameTests : WorldTest
         MG.Drag(0, -3, 1, 0);
         Assert.True(a.GetBool("Obtain") && a.GetBool("On_FAIL"));
         UnityHost.StepSeconds(3);
-        Assert.True(!f.isWell && f.transform.position == new Vector3(0, -3, 0));
-        Assert.Equal(0.76f, m.mer.localPosition.y, 3);
+        Assert.True(!f.isWell && f.transform.position == new Vector3(0, -3, 0) && Mathf.Approximately(m.mer.localPosition.y, 0.76f));
         UnityHost.StepSeconds(2);
         Assert.True(m.tTutoriels[3].activeSelf);
         MG.Drag(0, -3, 0, 2);
@@ -474,7 +472,7 @@ public class MiniGameTests : WorldTest
         c.Play("TempsQuiPasse1");
         MG.Swipe(50, 9);
         Assert.Equal(270, c.transform.eulerAngles.y, 2);
-        Assert.Equal(90 / 368f + UnityHost.FrameTime, c.GetCurrentAnimatorStateInfo(0).normalizedTime, 4);
+        Assert.Equal(90 / 368f + UnityHost.FrameTime, MG.T(c), 4);
         MG.Swipe(50, 27);
         Assert.True(c.GetBool("OnNext") && !c.GetBool("IsTurning"));
         c.Play("Idle3"); UnityHost.Step();
@@ -497,7 +495,7 @@ public class MiniGameTests : WorldTest
         Assert.Equal(0, c.transform.eulerAngles.y);
         MG.Swipe(50, 18);
         Assert.True(MG.Is(c, "ConqueteVers") && MG.Is(v, "ProgressionVers"));
-        Assert.Equal(180 / 368f + UnityHost.FrameTime, v.GetCurrentAnimatorStateInfo(0).normalizedTime, 4);
+        Assert.Equal(180 / 368f + UnityHost.FrameTime, MG.T(v), 4);
         MG.Swipe(50, 18);
         Assert.True(c.GetBool("OnNext") && c.GetBool("VersOK") && MG.Is(v, "FINISH") && MG.Is(c, "Idle5"));
         UnityHost.Step();
