@@ -246,11 +246,11 @@ static class MG
     }
 
     public static T Build<T>(Func<T> f) { T r = default; UnityHost.Build(() => r = f()); return r; }
-    /// <summary>A drag manager sending method to t; draggables n at x -4, -2, ... y -3, their zones 2 above (z 1).</summary>
+    /// <summary>A drag manager sending method to t; draggables n at x -4, -2, ... y -3, zones 2 above.</summary>
     static GameObject[] Drops(Transform t, string method, out mtaVC_Gameplay_DragManager d, params string[] n)
     {
         d = Add<mtaVC_Gameplay_DragManager>("DragManager", t);
-        d.eventReceiver = t.gameObject; d.methodName = method; d.audioSource = d.gameObject.AddComponent<AudioSource>(); d.vitesseTranslationFail = 0.1f;
+        d.eventReceiver = t.gameObject; d.methodName = method; d.audioSource = d.gameObject.AddComponent<AudioSource>();
         d.tDragAndDropObjects = Array.ConvertAll(n, s =>
         {
             var g = Add<BoxCollider>(s, t, Array.IndexOf(n, s) * 2 - 4, -3); g.gameObject.AddComponent<Animator>().Play("IDLE");
@@ -259,7 +259,6 @@ static class MG
         });
         return Array.ConvertAll(d.tDragAndDropObjects, o => o.DragObjet.gameObject);
     }
-    /// <summary>A finger down at (x,y), through pixel offsets d (a frame each), up.</summary>
     public static void Finger(float x, float y, params Vector2[] d)
     {
         UnityHost.TouchDown(Px(x, y)); UnityHost.Step();
@@ -272,8 +271,7 @@ static class MG
     public static bool Is(Animator a, string state) => a.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer." + state);
     public static float T(Animator a) => a.GetCurrentAnimatorStateInfo(0).normalizedTime;
 
-    /// <summary>The globe game: the continent atop the globe faces the sun; clouds at x -4, -2, the flag at 0 (Drops);
-    /// puff markers at y 1 under the line x 4 to -4; the cover a layer-8 box 10 wide at y 8.</summary>
+    /// <summary>The globe game: the continent faces the sun; clouds, flag (Drops); the cover a layer-8 box at y 8.</summary>
     public static mta_EP03_P08_GAMEPLAY Globe()
     {
         Cam();
@@ -283,8 +281,7 @@ static class MG
         m.continent = (m.continentAnim = Add<Animator>("continent", m.globe, 0, 2)).transform;
         m.ilot = (m.banquiseAnim = Add<Animator>("banquise", m.globe, 2)).transform;
         m.soleil = (m.soleilAnim = Add<Animator>("soleil", t, 0, 10)).transform;
-        m.Episode = Anim("Episode", t); m.mer = Go("mer", t).transform;
-        m.temperature = Go("temperature", t).transform; m.temperature.localScale = new Vector3(1, 0.6f, 1);
+        m.Episode = Anim("Episode", t); m.mer = Go("mer", t).transform; m.temperature = Go("temperature", t).transform;
         m.smoothDampCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
         m.finalRotation = Go("final", t).transform; m.finalRotation.eulerAngles = new Vector3(0, 0, 20);
         m.rightLimit = Go("right", t, 4, 1).transform; m.leftLimit = Go("left", t, -4, 1).transform;
@@ -297,7 +294,7 @@ static class MG
         m.nuages = new[] { g[0], g[1] }; m.drapeau = g[2];
         return m;
     }
-    /// <summary>Facing the sun from the start: state 2 (snow melted); 3 (RightArrow sinks the continent, the ice melts); 4 (a cloud seals the cover).</summary>
+    /// <summary>Runs to state 2 (snow melted), 3 (ice melted) or 4 (cover sealed).</summary>
     public static void GlobeTo(int s)
     {
         UnityHost.StepSeconds(3.4f);
@@ -305,7 +302,7 @@ static class MG
         if (s > 3) { Drag(-4, -3, 0, 2); UnityHost.Step(20); }
     }
 
-    /// <summary>The cube game: soleil, nuage, spores, graine, vers (Drops); a swipe reader on every touch.</summary>
+    /// <summary>The cube game: its elements (Drops); a swipe reader on every touch.</summary>
     public static mta_EP04_P07_GAMEPLAY Cube()
     {
         Cam();
@@ -314,7 +311,7 @@ static class MG
         m.Cube = Anim("Cube", t); m.Ver = Anim("Ver", t); m.Episode = Anim("Episode", t);
         var g = Drops(t, "Interaction", out m.DragManager, "soleil", "nuage", "spores", "graine", "vers");
         m.soleil = g[0]; m.nuage = g[1]; m.spores = g[2]; m.graine = g[3]; m.vers = m.DraggableVer = g[4];
-        var s = (m.swipe = Add<mtaVC_Gameplay_Swipe>("swipe", t)).gameObject;
+        var s = (m.swipe = m.gameObject.AddComponent<mtaVC_Gameplay_Swipe>()).gameObject;
         Touch(s, ET.EventName.On_TouchStart, "TouchStart", 0, null, false); Touch(s, ET.EventName.On_TouchUp, "TouchEnd", 0, null, false);
         Touch(s, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.SwipeVector, null, false);
         return m;

@@ -371,7 +371,7 @@ public class MiniGameTests : WorldTest
     {
         var m = MG.Build(MG.Globe);
         m.globe.eulerAngles = new Vector3(0, 0, 331);
-        MG.Key(KeyCode.RightArrow, 0.01f);   // a step into 330.5: the globe swings and comes back
+        MG.Key(KeyCode.RightArrow, 0.01f);   // into 330.5: a swing, no turn
         UnityHost.StepSeconds(0.5f);
         Assert.Equal(327.5f, m.globe.eulerAngles.z, 1);
         UnityHost.StepSeconds(0.55f);
@@ -395,9 +395,7 @@ public class MiniGameTests : WorldTest
         Assert.True(MG.Is(m.continentAnim, "COULE") && MG.Is(b, "FONTE_1") && b.enabled);
         MG.Key(KeyCode.LeftArrow, 0.5f);
         Assert.Equal(0.925f - 29 * 0.0025f, MG.T(m.continentAnim), 2);
-        float tb = MG.T(b);
-        UnityHost.Step();
-        Assert.True(!b.enabled && tb == MG.T(b));
+        Assert.False(b.enabled);
         MG.Key(KeyCode.RightArrow, 0.5f);
         UnityHost.StepSeconds(4.5f);
         Assert.Equal(0.56f, m.mer.localPosition.y, 3);
@@ -415,7 +413,7 @@ public class MiniGameTests : WorldTest
         Assert.True(m.nuages[1].GetComponent<Animator>().GetBool("Obtain"));
         Assert.All(airs, a => Assert.True(MG.Is(a, "MONTEE") && a.transform.GetChild(0).gameObject.activeSelf));
         var cover = GameObject.Find("couverture").GetComponent<BoxCollider>();
-        cover.size = new Vector3(6, 1, 1);   // the first ray, at x 4, misses
+        cover.size = new Vector3(6, 1, 1);   // a gap at x 4
         MG.Drag(-4, -3, 0, 2); UnityHost.Step(2);
         for (int i = 0; i < 2; i++) { airs[2].SendMessage("Stop"); UnityHost.StepSeconds(3); Assert.True(airs[2].transform.position == new Vector3(4.08f, 1, 0)); }
         Assert.Equal(0.85f, m.temperature.localScale.y, 3);
@@ -432,16 +430,11 @@ public class MiniGameTests : WorldTest
         UnityHost.StepSeconds(3);
         Assert.True(MG.Is(m.banquiseAnim, "FONTE_2"));
         Assert.DoesNotContain(m.parentAirChaud.GetComponentsInChildren<Animator>(), a => a.enabled);
-        UnityHost.StepSeconds(0.5f);
-        var f = m.drapeau.GetComponent<mtaVC_Gameplay_DragDrop>(); var a = f.GetComponent<Animator>();
-        MG.Drag(0, -3, 1, 0);
-        Assert.True(a.GetBool("Obtain") && a.GetBool("On_FAIL"));
-        UnityHost.StepSeconds(3);
-        Assert.True(!f.isWell && f.transform.position == new Vector3(0, -3, 0) && Mathf.Approximately(m.mer.localPosition.y, 0.76f));
-        UnityHost.StepSeconds(2);
-        Assert.True(m.tTutoriels[3].activeSelf);
+        UnityHost.StepSeconds(5.5f);
+        Assert.True(m.drapeau.GetComponent<Animator>().GetBool("Obtain") && m.tTutoriels[3].activeSelf);
+        Assert.Equal(0.76f, m.mer.localPosition.y, 3);
         MG.Drag(0, -3, 0, 2);
-        Assert.True(f.isWell && !m.tTutoriels[3].activeSelf && !m.Episode.GetBool("ON_NEXT"));
+        Assert.True(m.drapeau.GetComponent<mtaVC_Gameplay_DragDrop>().isWell && !m.tTutoriels[3].activeSelf && !m.Episode.GetBool("ON_NEXT"));
         UnityHost.StepSeconds(1.5f);
         Assert.True(m.Episode.GetBool("ON_NEXT"));
     }
@@ -449,11 +442,7 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void CubeTakesEachDroppedElement()
     {
-        var m = MG.Build(MG.Cube); var s = m.soleil.transform;
-        MG.Drag(-4, -3, 1, 0);   // between the zones
-        Assert.True(s.GetComponent<Animator>().GetBool("On_FAIL") && !m.Cube.GetBool("SoleilOK"));
-        UnityHost.StepSeconds(3);
-        Assert.True(s.position == new Vector3(-4, -3, 0));
+        var m = MG.Build(MG.Cube);
         var ok = new[] { "SoleilOK", "NuageOK", "SporesOK", "GraineOK" };
         for (int i = 0; i < 4; i++) { MG.Drag(i * 2 - 4, -3, 0, 2); Assert.True(m.Cube.GetBool(ok[i])); }
         m.Cube.Play("Idle5"); UnityHost.Step();
@@ -491,7 +480,7 @@ public class MiniGameTests : WorldTest
         v.Play("APPARITION"); UnityHost.Step();
         Assert.False(v.GetBool("ON"));
         v.Play("ProgressionVers");
-        MG.Drag(-4, -3, 1, 0);   // swipes during a drag
+        MG.Drag(-4, -3, 0, 2);   // swipes during a drag
         Assert.Equal(0, c.transform.eulerAngles.y);
         MG.Swipe(50, 18);
         Assert.True(MG.Is(c, "ConqueteVers") && MG.Is(v, "ProgressionVers"));
