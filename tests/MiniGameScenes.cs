@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using ET = EasyTouchTrigger;
@@ -241,6 +242,78 @@ static class MG
         m.Root_mouvement = Anim("Root"); m.Phalene_behaviour = Anim("Phalene"); m.Episode_behaviour = Anim("Episode");
         m.Phalene_controller = Go("controller", ph.transform, 3, 0, -1).transform; m.Phalene_copine = Go("copine", null, 3).transform;
         m.Bouleau_texture = Bark(null); m.Bouleau_texture.enabled = false;
+        return m;
+    }
+
+    public static T Build<T>(Func<T> f) { T r = default; UnityHost.Build(() => r = f()); return r; }
+    /// <summary>A drag manager sending method to t; draggables n at x -4, -2, ... y -3, zones 2 above.</summary>
+    static GameObject[] Drops(Transform t, string method, out mtaVC_Gameplay_DragManager d, params string[] n)
+    {
+        d = Add<mtaVC_Gameplay_DragManager>("DragManager", t);
+        d.eventReceiver = t.gameObject; d.methodName = method; d.audioSource = d.gameObject.AddComponent<AudioSource>();
+        d.tDragAndDropObjects = Array.ConvertAll(n, s =>
+        {
+            var g = Add<BoxCollider>(s, t, Array.IndexOf(n, s) * 2 - 4, -3); g.gameObject.AddComponent<Animator>().Play("IDLE");
+            Touch(g.gameObject, ET.EventName.On_Drag, "DragObjet", ET.ParameterKind.Gesture); Touch(g.gameObject, ET.EventName.On_DragEnd, "DragObjetEnd");
+            return new mtaVC_Gameplay_DragManager.DragAndDrop { DragObjet = g, DropDestinations = new[] { new mtaVC_Gameplay_DragManager.Destination { _dropZone = Add<BoxCollider>("zone", t, g.transform.position.x, -1, 1) } } };
+        });
+        return Array.ConvertAll(d.tDragAndDropObjects, o => o.DragObjet.gameObject);
+    }
+    public static void Finger(float x, float y, params Vector2[] d)
+    {
+        UnityHost.TouchDown(Px(x, y)); UnityHost.Step();
+        foreach (var v in d) { UnityHost.TouchMove(Px(x, y) + v); UnityHost.Step(); }
+        UnityHost.TouchUp(); UnityHost.Step();
+    }
+    public static void Drag(float x, float y, float dx, float dy) => Finger(x, y, new Vector2(10, 0), new Vector2(10 + dx * 100, dy * 100));
+    public static void Swipe(float dx, int n) => Finger(0, 3, Enumerable.Range(7, n).Select(i => new Vector2(dx, i)).ToArray());
+    public static void Key(KeyCode k, float s) { UnityHost.SetKey(k, true); UnityHost.StepSeconds(s); UnityHost.SetKey(k, false); }
+    public static bool Is(Animator a, string state) => a.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer." + state);
+    public static float T(Animator a) => a.GetCurrentAnimatorStateInfo(0).normalizedTime;
+
+    /// <summary>The globe game: the continent faces the sun; clouds, flag (Drops); the cover a layer-8 box at y 8.</summary>
+    public static mta_EP03_P08_GAMEPLAY Globe()
+    {
+        Cam();
+        var m = Add<mta_EP03_P08_GAMEPLAY>("GAMEPLAY");
+        var t = m.transform;
+        m.globe = Go("globe", t).transform;
+        m.continent = (m.continentAnim = Add<Animator>("continent", m.globe, 0, 2)).transform;
+        m.ilot = (m.banquiseAnim = Add<Animator>("banquise", m.globe, 2)).transform;
+        m.soleil = (m.soleilAnim = Add<Animator>("soleil", t, 0, 10)).transform;
+        m.Episode = Anim("Episode", t); m.mer = Go("mer", t).transform; m.temperature = Go("temperature", t).transform;
+        m.smoothDampCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+        m.finalRotation = Go("final", t).transform; m.finalRotation.eulerAngles = new Vector3(0, 0, 20);
+        m.rightLimit = Go("right", t, 4, 1).transform; m.leftLimit = Go("left", t, -4, 1).transform;
+        var c = Add<BoxCollider>("couverture", t, 0, 8); c.size = new Vector3(10, 1, 1); c.gameObject.layer = 8;
+        m.tTutoriels = Array.ConvertAll(new int[4], i => Go("tuto", t));
+        m.prefabAirChaud = UnityHost.Prefab(() => { var a = Go("air"); a.AddComponent<Animator>(); a.AddComponent<mta_EP03_P08_AIR_CHAUD>(); Go("sprite", a.transform).AddComponent<SpriteRenderer>(); return a; });
+        m.parentAirChaud = Go("airs", t).transform;
+        m.reperesAirChaud = Array.ConvertAll(new[] { -4.5f, -1.5f, 1.5f, 4.5f }, x => Go("repere", t, x, 1).transform);
+        var g = Drops(t, "Interactions", out _, "nuage0", "nuage1", "drapeau");
+        m.nuages = new[] { g[0], g[1] }; m.drapeau = g[2];
+        return m;
+    }
+    /// <summary>Runs to state 2 (snow melted), 3 (ice melted) or 4 (cover sealed).</summary>
+    public static void GlobeTo(int s)
+    {
+        UnityHost.StepSeconds(3.4f);
+        if (s > 2) { Key(KeyCode.RightArrow, 2.5f); UnityHost.StepSeconds(3.4f); }
+        if (s > 3) { Drag(-4, -3, 0, 2); UnityHost.Step(20); }
+    }
+
+    /// <summary>The cube game: its elements (Drops); a swipe reader on every touch.</summary>
+    public static mta_EP04_P07_GAMEPLAY Cube()
+    {
+        Cam();
+        var m = Add<mta_EP04_P07_GAMEPLAY>("GAMEPLAY");
+        var t = m.transform;
+        m.Cube = Anim("Cube", t); m.Ver = Anim("Ver", t); m.Episode = Anim("Episode", t);
+        var g = Drops(t, "Interaction", out m.DragManager, "soleil", "nuage", "spores", "graine", "vers");
+        m.soleil = g[0]; m.nuage = g[1]; m.spores = g[2]; m.graine = g[3]; m.vers = m.DraggableVer = g[4];
+        var s = (m.swipe = m.gameObject.AddComponent<mtaVC_Gameplay_Swipe>()).gameObject;
+        Touch(s, ET.EventName.On_TouchStart, "TouchStart", 0, null, false); Touch(s, ET.EventName.On_TouchUp, "TouchEnd", 0, null, false);
+        Touch(s, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.SwipeVector, null, false);
         return m;
     }
 }

@@ -365,4 +365,129 @@ public class MiniGameTests : WorldTest
         UnityHost.StepSeconds(3);
         Assert.True(!bag.gameObject.activeSelf && m.Sacs_3[1].useGravity);
     }
+
+    [Fact]
+    public void GlobeTurnsTheContinentToTheSunAndTheSnowMelts()
+    {
+        var m = MG.Build(MG.Globe);
+        m.globe.eulerAngles = new Vector3(0, 0, 331);
+        MG.Key(KeyCode.RightArrow, 0.01f);   // into 330.5: a swing, no turn
+        UnityHost.StepSeconds(0.5f);
+        Assert.Equal(327.5f, m.globe.eulerAngles.z, 1);
+        UnityHost.StepSeconds(0.55f);
+        int n = 0;
+        for (UnityHost.SetKey(KeyCode.LeftArrow, true); !m.soleilAnim.GetBool("Is_HIGHLIGHT"); n++) UnityHost.Step();
+        UnityHost.SetKey(KeyCode.LeftArrow, false);
+        Assert.Equal((331 + n * 0.5f) % 360, m.globe.eulerAngles.z, 1);
+        Assert.True(MG.Is(m.continentAnim, "FONTE"));
+        UnityHost.StepSeconds(1.1f);
+        Assert.Equal(0.85f, m.temperature.localScale.y, 3);
+        UnityHost.StepSeconds(3.8f);
+        Assert.Equal(0.46f, m.mer.localPosition.y, 3);
+    }
+
+    [Fact]
+    public void GlobeScrubsTheSinkingClipAndThePackIceMelts()
+    {
+        var m = MG.Build(MG.Globe); var b = m.banquiseAnim;
+        MG.GlobeTo(2);
+        MG.Key(KeyCode.RightArrow, 2.5f);
+        Assert.True(MG.Is(m.continentAnim, "COULE") && MG.Is(b, "FONTE_1") && b.enabled);
+        MG.Key(KeyCode.LeftArrow, 0.5f);
+        Assert.Equal(0.925f - 29 * 0.0025f, MG.T(m.continentAnim), 2);
+        Assert.False(b.enabled);
+        MG.Key(KeyCode.RightArrow, 0.5f);
+        UnityHost.StepSeconds(4.5f);
+        Assert.Equal(0.56f, m.mer.localPosition.y, 3);
+        Assert.Equal(20, m.globe.eulerAngles.z, 0);
+    }
+
+    [Fact]
+    public void GlobeCloudsDroppedSealTheCoverAgainstTheHotAir()
+    {
+        var m = MG.Build(MG.Globe);
+        MG.GlobeTo(3);
+        var airs = m.parentAirChaud.GetComponentsInChildren<Animator>();
+        Assert.DoesNotContain(airs, a => a.enabled);
+        UnityHost.StepSeconds(9);
+        Assert.True(m.nuages[1].GetComponent<Animator>().GetBool("Obtain"));
+        Assert.All(airs, a => Assert.True(MG.Is(a, "MONTEE") && a.transform.GetChild(0).gameObject.activeSelf));
+        var cover = GameObject.Find("couverture").GetComponent<BoxCollider>();
+        cover.size = new Vector3(6, 1, 1);   // a gap at x 4
+        MG.Drag(-4, -3, 0, 2); UnityHost.Step(2);
+        for (int i = 0; i < 2; i++) { airs[2].SendMessage("Stop"); UnityHost.StepSeconds(3); Assert.True(airs[2].transform.position == new Vector3(4.08f, 1, 0)); }
+        Assert.Equal(0.85f, m.temperature.localScale.y, 3);
+        cover.size = new Vector3(10, 1, 1);
+        MG.Drag(-2, -3, 0, 2); UnityHost.StepSeconds(1.5f);
+        Assert.Equal(1.1f, m.temperature.localScale.y, 3);
+    }
+
+    [Fact]
+    public void GlobeMeltsAgainThenTheFlagIsPlanted()
+    {
+        var m = MG.Build(MG.Globe);
+        MG.GlobeTo(4);
+        UnityHost.StepSeconds(3);
+        Assert.True(MG.Is(m.banquiseAnim, "FONTE_2"));
+        Assert.DoesNotContain(m.parentAirChaud.GetComponentsInChildren<Animator>(), a => a.enabled);
+        UnityHost.StepSeconds(5.5f);
+        Assert.True(m.drapeau.GetComponent<Animator>().GetBool("Obtain") && m.tTutoriels[3].activeSelf);
+        Assert.Equal(0.76f, m.mer.localPosition.y, 3);
+        MG.Drag(0, -3, 0, 2);
+        Assert.True(m.drapeau.GetComponent<mtaVC_Gameplay_DragDrop>().isWell && !m.tTutoriels[3].activeSelf && !m.Episode.GetBool("ON_NEXT"));
+        UnityHost.StepSeconds(1.5f);
+        Assert.True(m.Episode.GetBool("ON_NEXT"));
+    }
+
+    [Fact]
+    public void CubeTakesEachDroppedElement()
+    {
+        var m = MG.Build(MG.Cube);
+        var ok = new[] { "SoleilOK", "NuageOK", "SporesOK", "GraineOK" };
+        for (int i = 0; i < 4; i++) { MG.Drag(i * 2 - 4, -3, 0, 2); Assert.True(m.Cube.GetBool(ok[i])); }
+        m.Cube.Play("Idle5"); UnityHost.Step();
+        Assert.True(m.graine.GetComponent<Animator>().GetBool("Obtain"));
+    }
+
+    [Fact]
+    public void CubeSwipesTurnTimeThroughTheSteps()
+    {
+        var m = MG.Build(MG.Cube); var c = m.Cube;
+        c.Play("Idle2");
+        MG.Swipe(2, 3);
+        Assert.False(c.GetBool("IsTurning"));
+        MG.Swipe(50, 1);
+        Assert.True(c.GetBool("IsTurning") && m.Ver.GetBool("IsTurning"));
+        c.Play("TempsQuiPasse1");
+        MG.Swipe(50, 9);
+        Assert.Equal(270, c.transform.eulerAngles.y, 2);
+        Assert.Equal(90 / 368f + UnityHost.FrameTime, MG.T(c), 4);
+        MG.Swipe(50, 27);
+        Assert.True(c.GetBool("OnNext") && !c.GetBool("IsTurning"));
+        c.Play("Idle3"); UnityHost.Step();
+        Assert.False(c.GetBool("OnNext"));
+        c.Play("GrandArbre"); UnityHost.Step();
+        Assert.True(m.Episode.GetBool("ON_EXIT"));
+    }
+
+    [Fact]
+    public void CubeWormDroppedInStepTwoProgressesWithTheSwipes()
+    {
+        var m = MG.Build(MG.Cube); Animator c = m.Cube, v = m.Ver;
+        c.Play("Idle3"); UnityHost.Step();
+        MG.Drag(4, -3, 0, 2);
+        Assert.True(v.GetBool("ON") && v.GetBool("Step2") && !v.GetBool("Step1"));
+        v.Play("APPARITION"); UnityHost.Step();
+        Assert.False(v.GetBool("ON"));
+        v.Play("ProgressionVers");
+        MG.Drag(-4, -3, 0, 2);   // swipes during a drag
+        Assert.Equal(0, c.transform.eulerAngles.y);
+        MG.Swipe(50, 18);
+        Assert.True(MG.Is(c, "ConqueteVers") && MG.Is(v, "ProgressionVers"));
+        Assert.Equal(180 / 368f + UnityHost.FrameTime, MG.T(v), 4);
+        MG.Swipe(50, 18);
+        Assert.True(c.GetBool("OnNext") && c.GetBool("VersOK") && MG.Is(v, "FINISH") && MG.Is(c, "Idle5"));
+        UnityHost.Step();
+        Assert.False(c.GetBool("OnNext"));
+    }
 }
