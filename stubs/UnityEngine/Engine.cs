@@ -338,7 +338,6 @@ namespace UnityEngine
         public static void LoadLevelAdditive(string name) { Engine.LoadLevel(name, true); }
         public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.LoadLevelAsync(levelName, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return Engine.LoadLevelAsync(levelName, true); }
-        public static void Quit() { }
     }
 
     public struct Touch
@@ -366,7 +365,7 @@ namespace UnityEngine
         internal static Vector2 fingerPos;
         internal static Vector3 mouseRawPos, accel;
         internal static readonly HashSet<KeyCode> keysRaw = new HashSet<KeyCode>();
-        static HashSet<KeyCode> keys = new HashSet<KeyCode>(), prevKeys = new HashSet<KeyCode>();
+        static HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static bool prevFinger, held, prevHeld;
         static Vector2 prevPos;
         static Vector3 mousePos;
@@ -376,12 +375,12 @@ namespace UnityEngine
         {
             now = new Touch[0]; raw = null; fingerDown = fingerBegan = mouseRaw = prevFinger = held = prevHeld = false;
             fingerPos = prevPos = Vector2.zero; mouseRawPos = mousePos = accel = Vector3.zero;
-            keysRaw.Clear(); keys.Clear(); prevKeys.Clear();
+            keysRaw.Clear(); keys.Clear();
             gyroscope = new Gyroscope();
         }
         internal static void NextFrame(float dt)
         {
-            prevKeys = keys; keys = new HashSet<KeyCode>(keysRaw);
+            keys = new HashSet<KeyCode>(keysRaw);
             prevHeld = held;
             if (raw != null)
             {
@@ -420,11 +419,8 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return mousePos; } }
         public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && held && !prevHeld; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && !held && prevHeld; }
         public static bool anyKey { get { return keys.Count > 0 || held; } }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !prevKeys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && prevKeys.Contains(key); }
         public static Gyroscope gyro { get { return gyroscope; } }
         public static Vector3 acceleration { get { return accel; } }
     }
@@ -471,11 +467,9 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-        public static bool HasKey(string key) { return Store.ContainsKey(key); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static void DeleteKey(string key) { if (Store.Remove(key)) Save(); }
         public static void DeleteAll() { Store.Clear(); Save(); }
         public static void Save()
         {
@@ -503,7 +497,6 @@ namespace UnityEngine
         }
         public static bool isDebugBuild { get { return false; } }   // a release player
         public static void Log(object message) { Write("Log", message); }
-        public static void Log(object message, Object context) { Write("Log", message); }
         public static void LogWarning(object message) { Write("Warning", message); }
         public static void LogError(object message) { Write("Error", message); }
         public static void LogException(Exception exception) { Write("Exception", exception); }
@@ -514,7 +507,6 @@ namespace UnityEngine
         static System.Random rng = new System.Random(0);
         static int seedValue;
         public static int seed { get { return seedValue; } set { seedValue = value; rng = new System.Random(value); } }
-        public static float value { get { return (float)rng.NextDouble(); } }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : max < min ? rng.Next(max + 1, min + 1) : min; }
         public static Vector3 onUnitSphere

@@ -84,7 +84,7 @@ namespace UnityEngine
                 {
                     Type ft = f.FieldType, e = ft.IsArray && ft.GetArrayRank() == 1 ? ft.GetElementType()
                         : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
-                    if (e == null || f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                    if (e == null || !Serialized(f)
                         || f.GetValue(c) != null || !(e.IsPrimitive || e.IsEnum || e == typeof(string) || typeof(Object).IsAssignableFrom(e)
                         || e.IsValueType && e.Assembly == typeof(Object).Assembly || e.IsDefined(typeof(SerializableAttribute), false))) continue;
                     f.SetValue(c, ft.IsArray ? Array.CreateInstance(e, 0) : Activator.CreateInstance(ft));
@@ -143,12 +143,6 @@ namespace UnityEngine
                 t = t.parent;
             }
             return true;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.Live<GameObject>().Where(g => g.activeInHierarchy && g.CompareTag(tag)).ToArray();
         }
     }
 }

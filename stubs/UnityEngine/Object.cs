@@ -44,7 +44,6 @@ namespace UnityEngine
         {
             if (Alive(obj)) Engine.pendingDestroys.Add(new KeyValuePair<Object, double>(obj, Engine.time + Math.Max(0f, t)));
         }
-        public static void DestroyImmediate(Object obj) { if (Alive(obj)) Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -103,6 +102,7 @@ namespace UnityEngine
         // What Unity serializes: public or [SerializeField] fields of the game's classes; every field of
         // the engine's own components. References into the copied tree point at the copies.
         static readonly object Skip = new object();
+        internal static bool Serialized(FieldInfo f) { return !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)); }
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
             if (src is Behaviour b) ((Behaviour)dst).enabledField = b.enabledField;
@@ -112,7 +112,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!engine && (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))) continue;
+                    if (!engine && !Serialized(f)) continue;
                     object v = CopyValue(f.GetValue(src), map, engine, depth);
                     if (v != Skip) f.SetValue(dst, v);
                 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0 }
     public enum Space { World = 0, Self = 1 }
 
     public class Collider : Component
@@ -82,32 +82,10 @@ namespace UnityEngine
         const float maxAngularVelocity = 7f;   // Unity's default cap (rad/s)
         Vector3 accel, angAccel;
 
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: accel += force / mass; break;
-                case ForceMode.Acceleration: accel += force; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
+        public void AddForce(Vector3 force) => accel += force / mass;
         // The inertia is taken as the mass about every axis.
-        public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
-        public void AddTorque(float x, float y, float z) => AddTorque(new Vector3(x, y, z), ForceMode.Force);
-        public void AddTorque(Vector3 torque, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: angAccel += torque / mass; break;
-                case ForceMode.Acceleration: angAccel += torque; break;
-                case ForceMode.Impulse: angularVelocity += torque / mass; break;
-                default: angularVelocity += torque; break;
-            }
-        }
-        public void AddRelativeTorque(Vector3 torque) => AddRelativeTorque(torque, ForceMode.Force);
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode) => AddTorque(transform.rotation * torque, mode);
+        public void AddTorque(float x, float y, float z) => angAccel += new Vector3(x, y, z) / mass;
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode) => angAccel += transform.rotation * torque / mass;
 
         internal void Step(float dt)
         {
@@ -159,12 +137,9 @@ namespace UnityEngine
         }
     }
 
-    // Kept as set; joints are not simulated.
+    // Joints are not simulated.
     public sealed class SpringJoint2D : Behaviour
     {
-        public Rigidbody2D connectedBody { get; set; }
-        public float distance { get; set; }
-        public float frequency { get; set; }
     }
 
     public class Collision
