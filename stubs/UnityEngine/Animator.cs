@@ -71,7 +71,7 @@ namespace UnityEngine
 
         internal void Advance(float dt)
         {
-            if (enabled) stateTime += dt * speed;
+            stateTime += dt * speed;
         }
     }
 }

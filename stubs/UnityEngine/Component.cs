@@ -50,17 +50,14 @@ namespace UnityEngine
         internal bool awoken, isOn, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = Engine.FindMethod(GetType(), methodName, value != null ? 1 : 0);
+            var m = Engine.FindMethod(GetType(), methodName, 0);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { null } : null);
             return Engine.StartCoroutine(this, routine, methodName);
         }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.owner == this && c.method == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => c.owner == this && c.routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(c => c == routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(c => c.owner == this); }
 
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
@@ -89,10 +86,7 @@ namespace UnityEngine
     public sealed class WaitForEndOfFrame { }
     public sealed class WaitForFixedUpdate { }
 
-    // Something a coroutine can wait for (AsyncOperation, WWW): resumed once isDone is true.
-    internal interface IAsyncDone { bool isDone { get; } }
-
-    public class AsyncOperation : IAsyncDone
+    public class AsyncOperation
     {
         internal bool done;
         internal float progressField;

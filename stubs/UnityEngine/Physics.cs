@@ -157,8 +157,6 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 
-        public static bool Raycast(Vector3 origin, Vector3 direction) =>
-            Raycast(new Ray(origin, direction), out _, Mathf.Infinity, DefaultRaycastLayers);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) =>
             Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) =>
@@ -173,8 +171,6 @@ namespace UnityEngine
             hitInfo = all.Length > 0 ? all[0] : default;
             return all.Length > 0;
         }
-        public static RaycastHit[] RaycastAll(Ray ray) => RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers);
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => RaycastAll(ray, maxDistance, DefaultRaycastLayers);
 
         // Nearest first. A collider that holds the ray origin is not hit, as in Unity.
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
@@ -275,8 +271,8 @@ namespace UnityEngine
                     if (a.isTrigger || b.isTrigger) nowT.Add(Key(a, b));
                     else if (ra != null && !ra.isKinematic || rbb != null && !rbb.isKinematic) nowC.Add(Key(a, b));
                 }
-            Diff(triggers, nowT, (a, b) => Send(a, b, "OnTriggerEnter", b), (a, b) => Send(a, b, "OnTriggerExit", b));
-            Diff(collisions, nowC, (a, b) => Send(a, b, "OnCollisionEnter", new Collision((Collider)b)), null);
+            Diff(triggers, nowT, (a, b) => Send(a, "OnTriggerEnter", b), (a, b) => Send(a, "OnTriggerExit", b));
+            Diff(collisions, nowC, (a, b) => Send(a, "OnCollisionEnter", new Collision((Collider)b)), null);
 
             var cols2 = new List<Collider2D>();
             foreach (var c in Object.FindObjectsOfType<Collider2D>()) if (c.Live) cols2.Add(c);
@@ -292,7 +288,7 @@ namespace UnityEngine
                     if (ra == null && rbb == null || ra != null && ra == rbb) continue;
                     now2.Add(Key(a, b));
                 }
-            Diff(triggers2D, now2, (a, b) => Send(a, b, "OnTriggerEnter2D", b), (a, b) => Send(a, b, "OnTriggerExit2D", b));
+            Diff(triggers2D, now2, (a, b) => Send(a, "OnTriggerEnter2D", b), (a, b) => Send(a, "OnTriggerExit2D", b));
         }
 
         // Enter for new pairs; exit for pairs that stopped overlapping while both stayed live
@@ -312,7 +308,7 @@ namespace UnityEngine
                 if (a != null && b != null) { enter((Component)a, (Component)b); if (a != null && b != null) enter((Component)b, (Component)a); }
         }
         static bool IsLive(Object o) => o != null && (o is Collider c ? c.Live : ((Collider2D)o).Live);
-        static void Send(Component to, Component other, string message, object arg)
+        static void Send(Component to, string message, object arg)
         {
             if (to != null) to.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
@@ -322,9 +318,9 @@ namespace UnityEngine
     {
         public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
 
-        public static Collider2D OverlapPoint(Vector2 point) => OverlapPoint(point, Physics.DefaultRaycastLayers);
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask)
+        public static Collider2D OverlapPoint(Vector2 point)
         {
+            const int layerMask = Physics.DefaultRaycastLayers;
             foreach (var c in Object.FindObjectsOfType<Collider2D>())
                 if (c.Live && (layerMask & (1 << c.gameObject.layer)) != 0 && c.OverlapPoint(point)) return c;
             return null;
