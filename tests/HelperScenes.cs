@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ET = EasyTouchTrigger;
+using static WorldTest;
 
 /// <summary>Scene pieces for the touch, trigger, animation-event, sound and localisation helpers.</summary>
 static class HelperScenes
@@ -15,20 +16,14 @@ static class HelperScenes
         return g;
     }
     public static T Add<T>(string n = "go", float x = 0, float y = 0, float z = 0) where T : Component => Go(n, x, y, z).AddComponent<T>();
-    public static T Build<T>(Func<T> build) { T r = default; UnityHost.Build(() => r = build()); return r; }
 
     // Main camera 10 units in front of the z = 0 plane.
     public static Camera Cam() { var c = Add<Camera>("Camera", 0, 0, -10); c.tag = "MainCamera"; return c; }
     public static Vector2 Scr(float x, float y) => Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
 
-    public static void On(GameObject g, ET.EventName e, string method, ET.ParameterKind p = ET.ParameterKind.None, bool onlyOnMe = true)
-    {
-        ET t = g.GetComponent<ET>();
-        if (t == null) t = g.AddComponent<ET>();
-        t.receivers.Add(new ET.Receiver { eventName = e, methodName = method, parameter = p, onlyOnMe = onlyOnMe });
-    }
+    public static void On(GameObject g, ET.EventName e, string method, ET.ParameterKind p = ET.ParameterKind.None, bool onlyOnMe = true) =>
+        Trigger(g, e, method, p, null, onlyOnMe);
     public static Animator Anim(GameObject g, string state = "IDLE") { var a = g.AddComponent<Animator>(); a.Play(state); return a; }
-    public static bool Is(Animator a, string state) => a.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer." + state);
 
     // One finger: down on the first point, one frame per later point, then up.
     public static void Drag(params Vector2[] pts)

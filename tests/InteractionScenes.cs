@@ -47,11 +47,7 @@ static class IScene
 
     // An EasyTouchTrigger entry on go calling method on the plan object (or on go when own).
     public static void On(Component c, E e, string method, K k = K.None, bool onlyOnMe = true, bool own = false)
-    {
-        var t = c.GetComponent<EasyTouchTrigger>() ?? c.gameObject.AddComponent<EasyTouchTrigger>();
-        t.receivers.Add(new EasyTouchTrigger.Receiver { eventName = e, methodName = method, parameter = k,
-            onlyOnMe = onlyOnMe, receiver = own ? null : Timer.gameObject });
-    }
+        => WorldTest.Trigger(c.gameObject, e, method, k, own ? null : Timer.gameObject, onlyOnMe);
 
     public static Vector2 Scr(Vector3 world) { Vector3 v = Camera.main.WorldToScreenPoint(world); return new Vector2(v.x, v.y); }
 

@@ -32,11 +32,8 @@ public static class MenuScenes
     }
 
     /// <summary>An EasyTouchTrigger entry on go calling method on receiver.</summary>
-    public static void On(GameObject go, EasyTouchTrigger.EventName e, string method, K param, GameObject receiver)
-    {
-        var t = go.GetComponent<EasyTouchTrigger>() ?? go.AddComponent<EasyTouchTrigger>();
-        t.receivers.Add(new EasyTouchTrigger.Receiver { eventName = e, methodName = method, parameter = param, receiver = receiver });
-    }
+    public static void On(GameObject go, EasyTouchTrigger.EventName e, string method, K param, GameObject receiver) =>
+        WorldTest.Trigger(go, e, method, param, receiver);
 
     /// <summary>The current player, with saved episodes (id, lot, achievements).</summary>
     public static mtaPlayerData Player(params (int id, eEpisodePeriod lot, bool a, bool b, bool c)[] eps)

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using ET = EasyTouchTrigger;
+using static WorldTest;
 
 /// <summary>Scenes of the mini-games, built as their scene files hold them.</summary>
 static class MG
@@ -18,13 +19,6 @@ static class MG
     public static Text Txt(string n, Transform p = null) => Add<Text>(n, p);
     public static Animator Anim(string n, Transform p = null) => Add<Animator>(n, p);
 
-    /// <summary>An EasyTouchTrigger receiver on g: event to method with parameter (on g unless rcv).</summary>
-    public static ET Touch(GameObject g, ET.EventName e, string method, ET.ParameterKind k = ET.ParameterKind.None, GameObject rcv = null, bool onlyOnMe = true)
-    {
-        var t = g.GetComponent<ET>() ?? g.AddComponent<ET>();
-        t.receivers.Add(new ET.Receiver { eventName = e, methodName = method, parameter = k, receiver = rcv, onlyOnMe = onlyOnMe });
-        return t;
-    }
     /// <summary>Orthographic main camera looking down +z, 100 px per unit on a 1000x1000 screen.</summary>
     public static Camera Cam(float x = 0, float y = 0)
     {
@@ -54,8 +48,8 @@ static class MG
             l.StartPoint = Go("StartPoint", b.transform, -3, 0, 0).transform;
             l.Target = m.gameObject;
             l.fcNameLimite = "Mordu"; l.fcNameLancer = "Lancer"; l.fcNameReussite = "Reussi"; l.fcNameReady = "Ready"; l.fcNameImpact = "Impact";
-            Touch(b.gameObject, ET.EventName.On_Drag, "DragObjet", ET.ParameterKind.Gesture);
-            Touch(b.gameObject, ET.EventName.On_DragEnd, "DragObjetEnd", ET.ParameterKind.Gesture);
+            Trigger(b.gameObject, ET.EventName.On_Drag, "DragObjet", ET.ParameterKind.Gesture);
+            Trigger(b.gameObject, ET.EventName.On_DragEnd, "DragObjetEnd", ET.ParameterKind.Gesture);
             m.Sacs_3[i] = b;
         }
         m.HudEp3 = Anim("HudEp3", t); m.essaisRestants_3 = Txt("essais", t); m.readyText = Txt("ready", t);
@@ -202,7 +196,7 @@ static class MG
         {
             var r = Go("rocher" + i, t, i * 6 - 3, 0);
             r.AddComponent<Animator>(); r.AddComponent<BoxCollider>();
-            Touch(r, ET.EventName.On_SimpleTap, "SelectRocher", ET.ParameterKind.PickedObject, m.gameObject);
+            Trigger(r, ET.EventName.On_SimpleTap, "SelectRocher", ET.ParameterKind.PickedObject, m.gameObject);
             var c = Go("champs" + i, t); c.SetActive(false);
             m.rochers[i] = new cyrodor_EP07_GAMEPLAY.EP07_rocher { rocher = r, repereBoeuf = Go("repere", r.transform, i * 6 - 3, -1).transform,
                 rocherHL = Add<SpriteRenderer>("HL", r.transform), jaugeAsso = Jauge("jauge" + i, t, m.gameObject, "Deraciner"), champsAsso = c };
@@ -211,7 +205,7 @@ static class MG
         m.jauge2 = Jauge("jauge2", t, m.gameObject, "OnMidEnterJauge2", true);
         m.boeuf2 = Anim("boeuf2", t);
         m.boeuf2.gameObject.AddComponent<BoxCollider>().center = new Vector3(0, -3, 0);
-        Touch(m.boeuf2.gameObject, ET.EventName.On_SimpleTap, "ClicVache", ET.ParameterKind.None, m.gameObject);
+        Trigger(m.boeuf2.gameObject, ET.EventName.On_SimpleTap, "ClicVache", ET.ParameterKind.None, m.gameObject);
         m.sacs = new GameObject[0]; m.sacsFailed_root = Go("sacsFailed", t).transform;
         m.heure = Add<Image>("heure", t); m.GameOverHUD = Go("GameOver", t);
         m.accueil_root = Go("accueil", t); m.accueilTextes = new[] { Go("texte", m.accueil_root.transform) };
@@ -236,7 +230,7 @@ static class MG
         Cam();
         dynamic m = Add<T>("GAMEPLAY");
         GameObject w = Go("roue", null, -3), ph = Go("phalene", null, 3);
-        foreach (var (g, fc) in new[] { (w, roue), (ph, phalene) }) { g.AddComponent<BoxCollider>(); Touch(g, ET.EventName.On_SimpleTap, fc, ET.ParameterKind.None, m.gameObject); }
+        foreach (var (g, fc) in new[] { (w, roue), (ph, phalene) }) { g.AddComponent<BoxCollider>(); Trigger(g, ET.EventName.On_SimpleTap, fc, ET.ParameterKind.None, m.gameObject); }
         m.Machinerie = Anim("Machinerie"); m.Fumee_cheminee = Add<ParticleSystem>("fumee");
         m.Nuage_fumeeBG = Go("BG"); m.Nuage_fumeeFG = Go("FG");
         m.Root_mouvement = Anim("Root"); m.Phalene_behaviour = Anim("Phalene"); m.Episode_behaviour = Anim("Episode");
@@ -245,7 +239,6 @@ static class MG
         return m;
     }
 
-    public static T Build<T>(Func<T> f) { T r = default; UnityHost.Build(() => r = f()); return r; }
     /// <summary>A drag manager sending method to t; draggables n at x -4, -2, ... y -3, zones 2 above.</summary>
     static GameObject[] Drops(Transform t, string method, out mtaVC_Gameplay_DragManager d, params string[] n)
     {
@@ -254,7 +247,7 @@ static class MG
         d.tDragAndDropObjects = Array.ConvertAll(n, s =>
         {
             var g = Add<BoxCollider>(s, t, Array.IndexOf(n, s) * 2 - 4, -3); g.gameObject.AddComponent<Animator>().Play("IDLE");
-            Touch(g.gameObject, ET.EventName.On_Drag, "DragObjet", ET.ParameterKind.Gesture); Touch(g.gameObject, ET.EventName.On_DragEnd, "DragObjetEnd");
+            Trigger(g.gameObject, ET.EventName.On_Drag, "DragObjet", ET.ParameterKind.Gesture); Trigger(g.gameObject, ET.EventName.On_DragEnd, "DragObjetEnd");
             return new mtaVC_Gameplay_DragManager.DragAndDrop { DragObjet = g, DropDestinations = new[] { new mtaVC_Gameplay_DragManager.Destination { _dropZone = Add<BoxCollider>("zone", t, g.transform.position.x, -1, 1) } } };
         });
         return Array.ConvertAll(d.tDragAndDropObjects, o => o.DragObjet.gameObject);
@@ -268,7 +261,6 @@ static class MG
     public static void Drag(float x, float y, float dx, float dy) => Finger(x, y, new Vector2(10, 0), new Vector2(10 + dx * 100, dy * 100));
     public static void Swipe(float dx, int n) => Finger(0, 3, Enumerable.Range(7, n).Select(i => new Vector2(dx, i)).ToArray());
     public static void Key(KeyCode k, float s) { UnityHost.SetKey(k, true); UnityHost.StepSeconds(s); UnityHost.SetKey(k, false); }
-    public static bool Is(Animator a, string state) => a.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer." + state);
     public static float T(Animator a) => a.GetCurrentAnimatorStateInfo(0).normalizedTime;
 
     /// <summary>The globe game: the continent faces the sun; clouds, flag (Drops); the cover a layer-8 box at y 8.</summary>
@@ -312,8 +304,8 @@ static class MG
         var g = Drops(t, "Interaction", out m.DragManager, "soleil", "nuage", "spores", "graine", "vers");
         m.soleil = g[0]; m.nuage = g[1]; m.spores = g[2]; m.graine = g[3]; m.vers = m.DraggableVer = g[4];
         var s = (m.swipe = m.gameObject.AddComponent<mtaVC_Gameplay_Swipe>()).gameObject;
-        Touch(s, ET.EventName.On_TouchStart, "TouchStart", 0, null, false); Touch(s, ET.EventName.On_TouchUp, "TouchEnd", 0, null, false);
-        Touch(s, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.SwipeVector, null, false);
+        Trigger(s, ET.EventName.On_TouchStart, "TouchStart", 0, null, false); Trigger(s, ET.EventName.On_TouchUp, "TouchEnd", 0, null, false);
+        Trigger(s, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.SwipeVector, null, false);
         return m;
     }
 }

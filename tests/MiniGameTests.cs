@@ -111,9 +111,9 @@ public class MiniGameTests : WorldTest
             MG.Cam();
             mo = MG.Add<MainTest1>("monstre", MG.Go("parent").transform);
             mo.gameObject.AddComponent<Animator>(); mo.gameObject.AddComponent<BoxCollider>();
-            MG.Touch(mo.gameObject, ET.EventName.On_SimpleTap, "OnSelectMonster");
+            Trigger(mo.gameObject, ET.EventName.On_SimpleTap, "OnSelectMonster");
             foreach (var t in new[] { t1 = MG.Go("cible1", null, 4, 2), t2 = MG.Go("cible2", null, -3, -3) })
-            { t.AddComponent<BoxCollider>(); MG.Touch(t, ET.EventName.On_SimpleTap, "OnChooseTarget", ET.ParameterKind.PickedObject, mo.gameObject); }
+            { t.AddComponent<BoxCollider>(); Trigger(t, ET.EventName.On_SimpleTap, "OnChooseTarget", ET.ParameterKind.PickedObject, mo.gameObject); }
         });
         var an = mo.GetComponent<Animator>();
         UnityHost.Tap(MG.Px(0, 0));
@@ -141,9 +141,9 @@ public class MiniGameTests : WorldTest
             pis.firstJoint = MG.Add<SpringJoint2D>("joint0", pis.transform);
             j1 = MG.Add<SpringJoint2D>("joint1", pis.transform, 0, -1).transform;
             MG.Add<SpringJoint2D>("joint2", pis.transform, 0, -3);
-            MG.Touch(pis.gameObject, ET.EventName.On_DragStart, "OnDragStart", ET.ParameterKind.Gesture);
-            MG.Touch(pis.gameObject, ET.EventName.On_Drag, "OnDrag", ET.ParameterKind.Gesture);
-            MG.Touch(pis.gameObject, ET.EventName.On_DragEnd, "OnDragEnd");
+            Trigger(pis.gameObject, ET.EventName.On_DragStart, "OnDragStart", ET.ParameterKind.Gesture);
+            Trigger(pis.gameObject, ET.EventName.On_Drag, "OnDrag", ET.ParameterKind.Gesture);
+            Trigger(pis.gameObject, ET.EventName.On_DragEnd, "OnDragEnd");
         });
         UnityHost.TouchDown(MG.Px(0, -0.9f)); UnityHost.Step();
         float[] fingerY = { -1, -1.3f, -0.9f, -1.2f, -2.2f }, jointY = { -1, -1.3f, -1.3f, -1.6f, -1.85f };
@@ -328,7 +328,7 @@ public class MiniGameTests : WorldTest
             Camera.main.orthographic = true;
             var bark = MG.Bark(t); bark._ExecutionOrder = 0;
             bark.gameObject.AddComponent<mta_EP18_P05>()._SceneCam = Camera.main;
-            MG.Touch(bark.gameObject, ET.EventName.On_SimpleTap, "mta_OnTouchPhalene", ET.ParameterKind.Position);
+            Trigger(bark.gameObject, ET.EventName.On_SimpleTap, "mta_OnTouchPhalene", ET.ParameterKind.Position);
             moth = MG.Anim("phalene", null); moth.transform.position = new Vector3(0, 0, 2);
             moth.gameObject.AddComponent<BoxCollider>().size = new Vector3(3, 3, 1); moth.gameObject.AddComponent<cyrodorTouchToBehave>();
         });
@@ -369,7 +369,7 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void GlobeTurnsTheContinentToTheSunAndTheSnowMelts()
     {
-        var m = MG.Build(MG.Globe);
+        var m = Build(MG.Globe);
         m.globe.eulerAngles = new Vector3(0, 0, 331);
         MG.Key(KeyCode.RightArrow, 0.01f);   // into 330.5: a swing, no turn
         UnityHost.StepSeconds(0.5f);
@@ -379,7 +379,7 @@ public class MiniGameTests : WorldTest
         for (UnityHost.SetKey(KeyCode.LeftArrow, true); !m.soleilAnim.GetBool("Is_HIGHLIGHT"); n++) UnityHost.Step();
         UnityHost.SetKey(KeyCode.LeftArrow, false);
         Assert.Equal((331 + n * 0.5f) % 360, m.globe.eulerAngles.z, 1);
-        Assert.True(MG.Is(m.continentAnim, "FONTE"));
+        Assert.True(Is(m.continentAnim, "FONTE"));
         UnityHost.StepSeconds(1.1f);
         Assert.Equal(0.85f, m.temperature.localScale.y, 3);
         UnityHost.StepSeconds(3.8f);
@@ -389,10 +389,10 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void GlobeScrubsTheSinkingClipAndThePackIceMelts()
     {
-        var m = MG.Build(MG.Globe); var b = m.banquiseAnim;
+        var m = Build(MG.Globe); var b = m.banquiseAnim;
         MG.GlobeTo(2);
         MG.Key(KeyCode.RightArrow, 2.5f);
-        Assert.True(MG.Is(m.continentAnim, "COULE") && MG.Is(b, "FONTE_1") && b.enabled);
+        Assert.True(Is(m.continentAnim, "COULE") && Is(b, "FONTE_1") && b.enabled);
         MG.Key(KeyCode.LeftArrow, 0.5f);
         Assert.Equal(0.925f - 29 * 0.0025f, MG.T(m.continentAnim), 2);
         Assert.False(b.enabled);
@@ -405,13 +405,13 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void GlobeCloudsDroppedSealTheCoverAgainstTheHotAir()
     {
-        var m = MG.Build(MG.Globe);
+        var m = Build(MG.Globe);
         MG.GlobeTo(3);
         var airs = m.parentAirChaud.GetComponentsInChildren<Animator>();
         Assert.DoesNotContain(airs, a => a.enabled);
         UnityHost.StepSeconds(9);
         Assert.True(m.nuages[1].GetComponent<Animator>().GetBool("Obtain"));
-        Assert.All(airs, a => Assert.True(MG.Is(a, "MONTEE") && a.transform.GetChild(0).gameObject.activeSelf));
+        Assert.All(airs, a => Assert.True(Is(a, "MONTEE") && a.transform.GetChild(0).gameObject.activeSelf));
         var cover = GameObject.Find("couverture").GetComponent<BoxCollider>();
         cover.size = new Vector3(6, 1, 1);   // a gap at x 4
         MG.Drag(-4, -3, 0, 2); UnityHost.Step(2);
@@ -425,10 +425,10 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void GlobeMeltsAgainThenTheFlagIsPlanted()
     {
-        var m = MG.Build(MG.Globe);
+        var m = Build(MG.Globe);
         MG.GlobeTo(4);
         UnityHost.StepSeconds(3);
-        Assert.True(MG.Is(m.banquiseAnim, "FONTE_2"));
+        Assert.True(Is(m.banquiseAnim, "FONTE_2"));
         Assert.DoesNotContain(m.parentAirChaud.GetComponentsInChildren<Animator>(), a => a.enabled);
         UnityHost.StepSeconds(5.5f);
         Assert.True(m.drapeau.GetComponent<Animator>().GetBool("Obtain") && m.tTutoriels[3].activeSelf);
@@ -442,7 +442,7 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void CubeTakesEachDroppedElement()
     {
-        var m = MG.Build(MG.Cube);
+        var m = Build(MG.Cube);
         var ok = new[] { "SoleilOK", "NuageOK", "SporesOK", "GraineOK" };
         for (int i = 0; i < 4; i++) { MG.Drag(i * 2 - 4, -3, 0, 2); Assert.True(m.Cube.GetBool(ok[i])); }
         m.Cube.Play("Idle5"); UnityHost.Step();
@@ -452,7 +452,7 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void CubeSwipesTurnTimeThroughTheSteps()
     {
-        var m = MG.Build(MG.Cube); var c = m.Cube;
+        var m = Build(MG.Cube); var c = m.Cube;
         c.Play("Idle2");
         MG.Swipe(2, 3);
         Assert.False(c.GetBool("IsTurning"));
@@ -473,7 +473,7 @@ public class MiniGameTests : WorldTest
     [Fact]
     public void CubeWormDroppedInStepTwoProgressesWithTheSwipes()
     {
-        var m = MG.Build(MG.Cube); Animator c = m.Cube, v = m.Ver;
+        var m = Build(MG.Cube); Animator c = m.Cube, v = m.Ver;
         c.Play("Idle3"); UnityHost.Step();
         MG.Drag(4, -3, 0, 2);
         Assert.True(v.GetBool("ON") && v.GetBool("Step2") && !v.GetBool("Step1"));
@@ -483,10 +483,10 @@ public class MiniGameTests : WorldTest
         MG.Drag(-4, -3, 0, 2);   // swipes during a drag
         Assert.Equal(0, c.transform.eulerAngles.y);
         MG.Swipe(50, 18);
-        Assert.True(MG.Is(c, "ConqueteVers") && MG.Is(v, "ProgressionVers"));
+        Assert.True(Is(c, "ConqueteVers") && Is(v, "ProgressionVers"));
         Assert.Equal(180 / 368f + UnityHost.FrameTime, MG.T(v), 4);
         MG.Swipe(50, 18);
-        Assert.True(c.GetBool("OnNext") && c.GetBool("VersOK") && MG.Is(v, "FINISH") && MG.Is(c, "Idle5"));
+        Assert.True(c.GetBool("OnNext") && c.GetBool("VersOK") && Is(v, "FINISH") && Is(c, "Idle5"));
         UnityHost.Step();
         Assert.False(c.GetBool("OnNext"));
     }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using ET = EasyTouchTrigger;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -18,6 +19,19 @@ public abstract class WorldTest : IDisposable
         Directory.CreateDirectory(Path.Combine(Data, "streaming"));
         UnityHost.SetDataPaths(Data, Path.Combine(Data, "streaming"));
     }
+
+    /// <summary>Builds as a scene file would be loaded, and gives back what build made.</summary>
+    public static T Build<T>(Func<T> build) { T r = default; UnityHost.Build(() => r = build()); return r; }
+
+    /// <summary>An EasyTouchTrigger receiver on g, as a scene holds it: event to method (on g unless receiver).</summary>
+    public static ET Trigger(GameObject g, ET.EventName e, string method, ET.ParameterKind k = ET.ParameterKind.None, GameObject receiver = null, bool onlyOnMe = true)
+    {
+        var t = g.GetComponent<ET>() ?? g.AddComponent<ET>();
+        t.receivers.Add(new ET.Receiver { eventName = e, methodName = method, parameter = k, receiver = receiver, onlyOnMe = onlyOnMe });
+        return t;
+    }
+
+    public static bool Is(Animator a, string state) => a.GetCurrentAnimatorStateInfo(0).nameHash == Animator.StringToHash("Base Layer." + state);
 
     public void Dispose()
     {
