@@ -57,6 +57,13 @@ public class mtaGameManager : MonoBehaviour
 
     #endregion
 
+    // Localization sets its device defaults at startup (its Start), before any save pushes a
+    // player's settings into it.
+    void Awake()
+    {
+        mtaLocalization loc = mtaSingleton<mtaLocalization>.Instance;
+    }
+
     #region PLAYER LIST
 
     // Slot u is kept under "player" + u as "name;avatar;score", an empty string for a free slot.

@@ -149,6 +149,31 @@ public class ProfileTests : WorldTest
     }
 
     [Fact]
+    public void SavedSettingsOutliveTheFirstPlayAfterAStart()
+    {
+        var gm = mtaSingleton<mtaGameManager>.Instance;
+        gm.LoadPlayerData("Eve");
+        var loc = mtaSingleton<mtaLocalization>.Instance;
+        loc.SubtitleLanguage = MetaLanguage.German;
+        loc.WithSubtitles = true;
+        loc.WithVoice = false;
+        gm.SavePlayerData();
+        Restart();
+        PlayerPrefs.SetInt("NbPlayers", 3);
+        PlayerPrefs.SetString("player0", "Eve;0;0");
+        Register();
+        Scenes.InstallExpansionFile();
+        UnityHost.LoadScene("SPLASH");
+        UnityHost.StepSeconds(1);
+        Object.FindObjectOfType<mtaLoadingScript>()._SpashScreenAnimator.Play("SPLASH_OUT");
+        UnityHost.Step(2);
+        Click(Object.FindObjectOfType<mtaUserScreen>(), "UserManagement/AVATAR_BTN_0");
+        UnityHost.Step(5);
+        loc = mtaSingleton<mtaLocalization>.Instance;
+        Assert.True(loc.WithSubtitles && !loc.WithVoice && loc.SubtitleLanguage == MetaLanguage.German);
+    }
+
+    [Fact]
     public void CreditsButtonFadesIntoTheCredits()
     {
         var s = Profile();
