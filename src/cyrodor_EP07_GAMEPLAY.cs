@@ -308,6 +308,7 @@ public class cyrodor_EP07_GAMEPLAY : MonoBehaviour
         { 
             speed2 = 1;
             timeOverMidZone = 0f;
+            AboveMidZone = false;
         }
         else
         {

@@ -404,6 +404,7 @@ public class cyrodor_EP10_GAMEPLAY : MonoBehaviour {
 			_courses.Add(a.runtimeAnimatorController);
 		Arrivee_4(monCheval.gameObject);
 		Arrivee_4(cavaliers_4[0].gameObject);
+		NextEpreuve();
 	}
 #endregion
 

@@ -74,6 +74,16 @@ public class MiniGameTests : WorldTest
         Assert.True(m.HudEp4.GetBool("OVER") && m.HudEp4.GetBool("WIN"));
         Assert.True(m.cavaliers_4[0].GetBool("OVER"));
         Assert.False(m.cavaliers_4[0].GetBool("WIN"));
+        string n0 = m.adversaires[int.Parse(m.cavaliers_4[0].name)].nom;
+        Assert.Equal("Epreuve 3 - Classement", m.currentEpText.text);
+        Assert.Equal(new[] { "1. Maximus|06:00", "2. " + n0 + "|06:00" }, new[] { MG.Row(m.classementEpreuveHUD, 0), MG.Row(m.classementEpreuveHUD, 1) });
+        MG.Click("GoToGeneral");
+        Assert.Equal("Epreuve 4", m.nextEpText.text);
+        Assert.Equal("1. Maximus|13 pts", MG.Row(m.classementGenHUD, 0));
+        MG.Click("LaunchEpreuve");
+        Assert.False(m.choix.activeSelf);
+        UnityHost.StepSeconds(5);
+        Assert.True(m.choix.activeSelf);
     }
 
     [Fact]
@@ -285,6 +295,11 @@ public class MiniGameTests : WorldTest
         Assert.Contains("Log: Ca va tomber", UnityHost.Log);
         UnityHost.StepSeconds(4);
         Assert.Contains("Log: Un sac tombe", UnityHost.Log);
+        while (j.cursor.transform.position.y > 0.45f) UnityHost.Step();   // back in the zone
+        UnityHost.Log.Clear();
+        UnityHost.StepSeconds(5);
+        Assert.DoesNotContain("Log: Ca va tomber", UnityHost.Log);
+        Assert.DoesNotContain("Log: Un sac tombe", UnityHost.Log);
     }
 
     [Fact]
