@@ -83,7 +83,7 @@ static class HelperScenes
         m.vitesseTranslationFail = 0.1f; m.vitesseTranslationSucces = 2;
         game.swipe = Add<mtaVC_Gameplay_Swipe>("Swipe");
         On(game.swipe.gameObject, ET.EventName.On_TouchStart, "TouchStart", ET.ParameterKind.None, false);
-        On(game.swipe.gameObject, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.SwipeVector, false);
+        On(game.swipe.gameObject, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.Delta, false);
         On(game.swipe.gameObject, ET.EventName.On_TouchUp, "TouchEnd", ET.ParameterKind.None, false);
         return game;
     });

@@ -33,12 +33,12 @@ public class HelperTests : WorldTest
         var game = EP04(); var s = game.swipe;
         game.Cube.Play("TempsQuiPasse1");
         H.TouchDown(new Vector2(100, 600)); H.Step();
-        H.TouchMove(new Vector2(220, 630)); H.Step();
-        Assert.Equal(120f, s.deltaSwipe);
+        foreach (int x in new[] { 140, 180, 220 }) { H.TouchMove(new Vector2(x, 630)); H.Step(); }
+        Assert.Equal(40f, s.deltaSwipe);   // the frame's delta
         H.Step();
         Assert.Equal(0f, s.deltaSwipe);
         Assert.Equal(336f, game.Cube.transform.eulerAngles.y, 2);
-        H.TouchMove(new Vector2(102, 700)); H.Step(2);   // x part 2: too small to turn the cube
+        H.TouchMove(new Vector2(222, 700)); H.Step(2);   // x part 2: too small to turn the cube
         Assert.Equal(2f, s.deltaSwipe);
         H.TouchUp(); H.Step();
         Assert.Equal(0f, s.deltaSwipe);

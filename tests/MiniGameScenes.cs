@@ -259,7 +259,7 @@ static class MG
         UnityHost.TouchUp(); UnityHost.Step();
     }
     public static void Drag(float x, float y, float dx, float dy) => Finger(x, y, new Vector2(10, 0), new Vector2(10 + dx * 100, dy * 100));
-    public static void Swipe(float dx, int n) => Finger(0, 3, Enumerable.Range(7, n).Select(i => new Vector2(dx, i)).ToArray());
+    public static void Swipe(float dx, int n) => Finger(0, 3, Enumerable.Range(1, n).Select(i => new Vector2(dx * i, 0)).ToArray());
     public static void Key(KeyCode k, float s) { UnityHost.SetKey(k, true); UnityHost.StepSeconds(s); UnityHost.SetKey(k, false); }
     public static float T(Animator a) => a.GetCurrentAnimatorStateInfo(0).normalizedTime;
 
@@ -305,7 +305,7 @@ static class MG
         m.soleil = g[0]; m.nuage = g[1]; m.spores = g[2]; m.graine = g[3]; m.vers = m.DraggableVer = g[4];
         var s = (m.swipe = m.gameObject.AddComponent<mtaVC_Gameplay_Swipe>()).gameObject;
         Trigger(s, ET.EventName.On_TouchStart, "TouchStart", 0, null, false); Trigger(s, ET.EventName.On_TouchUp, "TouchEnd", 0, null, false);
-        Trigger(s, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.SwipeVector, null, false);
+        Trigger(s, ET.EventName.On_Swipe, "Swipe", ET.ParameterKind.Delta, null, false);
         return m;
     }
 }

@@ -361,24 +361,45 @@ public class MiniGameTests : WorldTest
         UnityHost.Build(() =>
         {
             MG.Cam(); m = MG.Tourney();
-            MG.Add<BoxCollider>("sol", null, -3, 0).size = new Vector3(4, 1, 1);
+            MG.Add<BoxCollider>("sol", null, -4, 0).size = new Vector3(8, 1, 1);
             cible = MG.Go("cible", null, 0, 2); cible.tag = "Cible"; cible.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
         });
+        Vector3 Toss(Rigidbody b, float dx, float dy)   // gives the velocity before the release
+        {
+            Vector3 p = b.transform.position;
+            UnityHost.TouchDown(MG.Px(p.x, p.y)); UnityHost.Step();
+            for (int i = 1; i < 4; i++) { UnityHost.TouchMove(MG.Px(p.x + dx * i, p.y + dy * i)); UnityHost.Step(); }
+            Vector3 v = b.velocity;
+            UnityHost.TouchUp(); UnityHost.Step(2);
+            return v;
+        }
+        void Until(string ready) { for (int i = 0; i < 600 && m.readyText.text != ready; i++) UnityHost.Step(); }
         UnityHost.Step();
         MG.Click("LaunchEpreuve");
         Assert.Equal(-25, Physics.gravity.y);
         var bag = m.Sacs_3[0];
-        while (m.readyText.text != "1e essai") UnityHost.Step();
+        Until("1e essai");
         Assert.False(m.Sacs_3[1].useGravity);
         Assert.Equal(Animator.StringToHash("Base Layer.ESSAI"), m.HudEp3.GetCurrentAnimatorStateInfo(0).nameHash);
-        UnityHost.TouchDown(MG.Px(bag.transform.position.x, bag.transform.position.y)); UnityHost.Step();
-        foreach (var p in new[] { 1, 2, 3 }) { UnityHost.TouchMove(MG.Px(p, p)); UnityHost.Step(); }
-        var v = bag.velocity;
-        UnityHost.TouchUp(); UnityHost.Step(2);
+        var v = Toss(bag, 1, 1);
         Assert.Equal("1 / 3", m.essaisRestants_3.text);
         Assert.True(bag.velocity.x - v.x > 1 && bag.isKinematic);
         UnityHost.StepSeconds(3);
         Assert.True(!bag.gameObject.activeSelf && m.Sacs_3[1].useGravity);
+        Until("2e essai");
+        Toss(m.Sacs_3[1], 0, -0.2f);   // short: it lies on the ground
+        UnityHost.StepSeconds(2);
+        Assert.InRange(m.Sacs_3[1].transform.position.y, 1, 1.3f);
+        Until("3e essai");
+        m.SendMessage("Lancer");
+        UnityHost.StepSeconds(6.1f);
+        MG.Click("Restart");
+        Until("1e essai");
+        Assert.Equal(new Vector3(-7, 3, 0), m.Sacs_3[2].transform.position);   // put back, it stays
+        UnityHost.StepSeconds(1);
+        Toss(bag, 1, 1);
+        UnityHost.StepSeconds(3);
+        Assert.False(bag.gameObject.activeSelf);
     }
 
     [Fact]
@@ -504,5 +525,9 @@ public class MiniGameTests : WorldTest
         Assert.True(c.GetBool("OnNext") && c.GetBool("VersOK") && Is(v, "FINISH") && Is(c, "Idle5"));
         UnityHost.Step();
         Assert.False(c.GetBool("OnNext"));
+        var worm = m.DraggableVer.GetComponent<mtaVC_Gameplay_DragDrop>();
+        Assert.True(worm.isWell);
+        UnityHost.PlayTransition(v, "HIDE", 0.5f); UnityHost.Step();
+        Assert.True(!worm.isWell && worm.collider.enabled);
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Animator without controller assets: parameters by name or hash, the current
 // state set by Play, its normalized time advancing with time x speed (every state lasts 1 s).
-// Nothing changes state on its own: no transitions, triggers stay set until reset.
+// Nothing changes state on its own but a transition that the host plays (UnityHost.PlayTransition);
+// triggers stay set until reset.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -22,8 +23,8 @@ namespace UnityEngine
         internal const string BaseLayer = "Base Layer.";
         public float speed { get; set; } = 1f;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        int stateHash;
-        float stateTime;
+        int stateHash, nextHash;
+        float stateTime, transitionLeft;
 
         readonly Dictionary<int, object> Params = new Dictionary<int, object>();
 
@@ -63,15 +64,27 @@ namespace UnityEngine
             if (float.IsNegativeInfinity(normalizedTime)) { if (stateNameHash != stateHash) stateTime = 0f; }
             else stateTime = normalizedTime;
             stateHash = stateNameHash;
+            transitionLeft = 0f;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(stateHash, stateTime);
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
-        public bool IsInTransition(int layerIndex) => false;
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => IsInTransition(layerIndex) ? new AnimatorStateInfo(nextHash, 0f) : default;
+        public bool IsInTransition(int layerIndex) => transitionLeft > 0f;
+
+        // The controller's part: a transition to the state over the given time, which then is
+        // current from time 0.
+        internal void Transition(string stateName, float duration)
+        {
+            nextHash = StringToHash(stateName.Contains('.') ? stateName : BaseLayer + stateName);
+            transitionLeft = duration;
+        }
 
         internal void Advance(float dt)
         {
             stateTime += dt * speed;
+            if (transitionLeft <= 0f) return;
+            transitionLeft -= dt * speed;
+            if (transitionLeft <= 0f) { stateHash = nextHash; stateTime = 0f; }
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics (3D and 2D): colliders as world-space boxes (AABBs), ray and point
-// queries against them, rigid bodies moved by velocity, forces and gravity (no contact response),
-// and trigger/collision messages when colliders start or stop overlapping.
+// queries against them, rigid bodies moved by velocity, forces and gravity and kept out of solid
+// colliders, and trigger/collision messages when colliders start or stop overlapping.
 using System;
 using System.Collections.Generic;
 
@@ -75,7 +75,13 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
+        // A kinematic body's velocity is not simulated: made dynamic again, it starts at rest.
+        public bool isKinematic
+        {
+            get => kinematic;
+            set { if (kinematic && !value) velocity = angularVelocity = Vector3.zero; kinematic = value; }
+        }
+        bool kinematic;
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
@@ -269,7 +275,11 @@ namespace UnityEngine
                     Rigidbody ra = a.attachedRigidbody, rbb = b.attachedRigidbody;
                     if (ra == null && rbb == null || ra != null && ra == rbb) continue;
                     if (a.isTrigger || b.isTrigger) nowT.Add(Key(a, b));
-                    else if (ra != null && !ra.isKinematic || rbb != null && !rbb.isKinematic) nowC.Add(Key(a, b));
+                    else if (ra != null && !ra.isKinematic || rbb != null && !rbb.isKinematic)
+                    {
+                        nowC.Add(Key(a, b));
+                        if (ra != null && !ra.isKinematic) PushOut(ra, a.bounds, b.bounds); else PushOut(rbb, b.bounds, a.bounds);
+                    }
                 }
             Diff(triggers, nowT, (a, b) => Send(a, "OnTriggerEnter", b), (a, b) => Send(a, "OnTriggerExit", b));
             Diff(collisions, nowC, (a, b) => Send(a, "OnCollisionEnter", new Collision((Collider)b)), null);
@@ -289,6 +299,24 @@ namespace UnityEngine
                     now2.Add(Key(a, b));
                 }
             Diff(triggers2D, now2, (a, b) => Send(a, "OnTriggerEnter2D", b), (a, b) => Send(a, "OnTriggerExit2D", b));
+        }
+
+        // Moves the body out of the other box along the axis of least overlap; it loses its
+        // velocity into that box.
+        static void PushOut(Rigidbody body, Bounds mine, Bounds other)
+        {
+            int axis = 0;
+            float depth = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float d = Math.Min(mine.max[i], other.max[i]) - Math.Max(mine.min[i], other.min[i]);
+                if (d < depth) { depth = d; axis = i; }
+            }
+            Vector3 n = Vector3.zero;
+            n[axis] = mine.center[axis] < other.center[axis] ? -1f : 1f;
+            body.transform.position += n * depth;
+            float into = Vector3.Dot(body.velocity, n);
+            if (into < 0f) body.velocity -= n * into;
         }
 
         // Enter for new pairs; exit for pairs that stopped overlapping while both stayed live

@@ -1,5 +1,6 @@
 // Not part of Unity: the host's handle on the stand-in engine (what Unity's own player does):
-// scenes, prefabs, resources, stepping frames, input, settings, and a reset to an empty world.
+// scenes, prefabs, resources, stepping frames, input, animator transitions, settings, and a reset
+// to an empty world.
 using System;
 using System.Collections.Generic;
 
@@ -48,6 +49,8 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down) { if (down) Input.keysRaw.Add(key); else Input.keysRaw.Remove(key); }
         public static void SetGyro(Vector3 rotationRate) { Input.gyro.enabled = true; Input.gyro.rotationRate = rotationRate; }
         public static void SetAcceleration(Vector3 acceleration) { Input.accel = acceleration; }
+
+        public static void PlayTransition(Animator animator, string stateName, float duration) { animator.Transition(stateName, duration); }
 
         public static void SetLanguage(SystemLanguage language) { Application.language = language; }
         public static void SetDataPaths(string persistent, string streaming)
