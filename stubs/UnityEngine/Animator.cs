@@ -54,8 +54,8 @@ namespace UnityEngine
 
         // A plain state name is taken in the base layer; a name holding '.' is a full path.
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer, float normalizedTime) =>
-            Play(StringToHash(stateName.Contains('.') ? stateName : BaseLayer + stateName), layer, normalizedTime);
+        public void Play(string stateName, int layer, float normalizedTime) => Play(StateHash(stateName), layer, normalizedTime);
+        static int StateHash(string stateName) => StringToHash(stateName.Contains('.') ? stateName : BaseLayer + stateName);
         public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
         // normalizedTime -infinity: a new state starts at 0, the same state keeps its time.
@@ -75,7 +75,7 @@ namespace UnityEngine
         // current from time 0.
         internal void Transition(string stateName, float duration)
         {
-            nextHash = StringToHash(stateName.Contains('.') ? stateName : BaseLayer + stateName);
+            nextHash = StateHash(stateName);
             transitionLeft = duration;
         }
 
