@@ -387,15 +387,18 @@ public class MiniGameTests : WorldTest
         UnityHost.StepSeconds(3);
         Assert.True(!bag.gameObject.activeSelf && m.Sacs_3[1].useGravity);
         Until("2e essai");
-        Toss(m.Sacs_3[1], 0, -0.2f);   // short: it lies on the ground
+        var b1 = m.Sacs_3[1];
+        Toss(b1, 0.5f, 0.5f);   // forward but short: it comes to rest on the ground
         UnityHost.StepSeconds(2);
-        Assert.InRange(m.Sacs_3[1].transform.position.y, 1, 1.3f);
+        Assert.True(b1.velocity == Vector3.zero && b1.angularVelocity == Vector3.zero);
+        Assert.InRange(b1.transform.position.y, 1, 1.3f);
         Until("3e essai");
         m.SendMessage("Lancer");
         UnityHost.StepSeconds(6.1f);
         MG.Click("Restart");
         Until("1e essai");
-        Assert.Equal(new Vector3(-7, 3, 0), m.Sacs_3[2].transform.position);   // put back, it stays
+        Assert.Equal(new Vector3(-7, 3, 0), m.Sacs_3[2].transform.position);   // put back, they stay
+        Assert.Equal(new Vector3(-5, 3, 0), b1.transform.position);
         UnityHost.StepSeconds(1);
         Toss(bag, 1, 1);
         UnityHost.StepSeconds(3);

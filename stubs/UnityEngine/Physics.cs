@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (3D and 2D): colliders as world-space boxes (AABBs), ray and point
-// queries against them, rigid bodies moved by velocity, forces and gravity and kept out of solid
-// colliders, and trigger/collision messages when colliders start or stop overlapping.
+// queries against them, rigid bodies moved by velocity, forces and gravity, kept out of solid
+// colliders and slowed by friction on them, and trigger/collision messages when colliders start
+// or stop overlapping.
 using System;
 using System.Collections.Generic;
 
@@ -278,7 +279,7 @@ namespace UnityEngine
                     else if (ra != null && !ra.isKinematic || rbb != null && !rbb.isKinematic)
                     {
                         nowC.Add(Key(a, b));
-                        if (ra != null && !ra.isKinematic) PushOut(ra, a.bounds, b.bounds); else PushOut(rbb, b.bounds, a.bounds);
+                        if (ra != null && !ra.isKinematic) PushOut(ra, a.bounds, b.bounds, dt); else PushOut(rbb, b.bounds, a.bounds, dt);
                     }
                 }
             Diff(triggers, nowT, (a, b) => Send(a, "OnTriggerEnter", b), (a, b) => Send(a, "OnTriggerExit", b));
@@ -301,9 +302,11 @@ namespace UnityEngine
             Diff(triggers2D, now2, (a, b) => Send(a, "OnTriggerEnter2D", b), (a, b) => Send(a, "OnTriggerExit2D", b));
         }
 
-        // Moves the body out of the other box along the axis of least overlap; it loses its
-        // velocity into that box.
-        static void PushOut(Rigidbody body, Bounds mine, Bounds other)
+        // Moves the body out of the other box along the axis of least overlap. Unless it is leaving
+        // that box, it loses its velocity into it, and friction slows its velocity along the
+        // contact and its spin to rest.
+        const float friction = 10f;   // units/s² and rad/s²
+        static void PushOut(Rigidbody body, Bounds mine, Bounds other, float dt)
         {
             int axis = 0;
             float depth = float.PositiveInfinity;
@@ -316,8 +319,11 @@ namespace UnityEngine
             n[axis] = mine.center[axis] < other.center[axis] ? -1f : 1f;
             body.transform.position += n * depth;
             float into = Vector3.Dot(body.velocity, n);
-            if (into < 0f) body.velocity -= n * into;
+            if (into > 0f) return;
+            body.velocity = Slow(body.velocity - n * into, friction * dt);
+            body.angularVelocity = Slow(body.angularVelocity, friction * dt);
         }
+        static Vector3 Slow(Vector3 v, float by) => v.magnitude <= by ? Vector3.zero : v - v.normalized * by;
 
         // Enter for new pairs; exit for pairs that stopped overlapping while both stayed live
         // (a collider that was disabled, deactivated or destroyed leaves without a message).
