@@ -126,6 +126,12 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
     //
     public void PreloadPrevious()
     {
+        // A next scene already staged is dropped, so the reload below is not ignored.
+        if( LoadingStatus == eLoadingStatus.Disabled )
+        {
+            Destroy( _nextScene.GetChild(0).gameObject );
+            LoadingStatus = eLoadingStatus.None;
+        }
         // Reloads the scene at the current index, so going back replays the current scene from its
         // first state.
         AdditiveLoadPrefabsScenes(_SceneList[_iPrefabCount].SceneName, _SceneList[_iPrefabCount].PlanTransform, false);

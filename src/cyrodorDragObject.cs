@@ -60,5 +60,6 @@ public class cyrodorDragObject : MonoBehaviour {
         lastTouchPosition = Vector3.zero;
         currentTouchPosition = Vector3.zero;
         IsDragging = false;
+        _bHasDragged = false;
     }
 }

@@ -63,7 +63,8 @@ public class cyrodorVC_Gameplay_Launch : MonoBehaviour
 
         if (lastTouchPosition != Vector3.zero)
         {
-            Vector3 delta = (currentTouchPosition - lastlastTouchPosition);
+            // After a single drag event there is no sample two back, so the last one is used.
+            Vector3 delta = (currentTouchPosition - (lastlastTouchPosition != Vector3.zero ? lastlastTouchPosition : lastTouchPosition));
 
             delta = new Vector3(delta.x, delta.y, 0);
 

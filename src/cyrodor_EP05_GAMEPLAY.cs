@@ -206,7 +206,7 @@ public class cyrodor_EP05_GAMEPLAY : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 
 		StartCoroutine(InitGame());
-		StartCoroutine(GenerateDecor());
+		StartCoroutine("GenerateDecor");
 	}
 
 	IEnumerator InitGame()
@@ -274,9 +274,8 @@ public class cyrodor_EP05_GAMEPLAY : MonoBehaviour {
 				StartCoroutine(Restart(viewPos.y < 0));
 			}
 
-			// Distance grows by a fixed per-frame factor of speed, so it depends on frame rate: at
-			// 1.5 horizontal speed it adds 0.03 per frame.
-			currentDistanceParcourue += (0.02f * oiseau.velocity.x);
+			// Distance grows by speed times elapsed time: at 1.5 horizontal speed, 1.5 per second.
+			currentDistanceParcourue += (Time.deltaTime * oiseau.velocity.x);
 			ActualiserDistance();
 
 			if(currentDistanceParcourue > 400)
@@ -305,6 +304,8 @@ public class cyrodor_EP05_GAMEPLAY : MonoBehaviour {
 		if(!gameLaunched) yield break;
 
 		gameLaunched = false;
+		// The round's decor generator ends here, so the next round runs only its own.
+		StopCoroutine("GenerateDecor");
 
 		audioMeurt.cyrodor_PlayOneShotAudio();
 		audioPlonge._FirstVariableValue = 0.0f;

@@ -33,6 +33,7 @@ public class cyrodor_EP05_GP_BRIQUE_DECOR : MonoBehaviour {
 		if(!isFirst && arbresRoot != null)
 		{
 			emplacementsDispo.Clear();
+			arbresEmplacements.Clear();
 			// INIT
 			for(int i =0; i < arbresRoot.childCount; i++)
 			{

@@ -381,7 +381,7 @@ public class cyrodor_EP10_GAMEPLAY : MonoBehaviour {
 		Animator ani = cheval.GetComponent<Animator>();
 		ani.SetBool("OVER", true);
 		if(cheval == monCheval.gameObject){
-			jauge_4.Show(true);
+			jauge_4.Show(false);
 		}
 		// Only the first arrival sets WIN and ends the race HUD.
 		if(!firstArrived){

@@ -72,7 +72,7 @@ public class cyrodor_EP19_P05 : mtaVC_Interaction {
 
         // Only a drop whose position lies inside the boiler's box collider counts; any other drop
         // just returns the coal.
-        if (colliCharb.bounds.Contains(_TrCharbon.position)) {
+        if (colliCharb.bounds.Contains(_TrCharbon.position) && _iInteractionCount < 3) {
             ++_iInteractionCount;
 
             // Drives parameters ON_1, ON_2 and ON_3 in turn on the locomotive animator.

@@ -45,7 +45,8 @@ public class mtaC_DummyInteraction : mtaVC_Interaction
             _TouchedGo.Add(iInstId);
             _iInteractionCount = _TouchedGo.Count;
         }
-        if (_iInteractionCount == _MinimumInteractionsCount)
+        // Only the touch of a new object that reaches the minimum completes the interaction.
+        if (!bContains && _iInteractionCount == _MinimumInteractionsCount)
         {
             if (_WaitForExit > 0.0f)
                 StartCoroutine(__EndScene(_WaitForExit));

@@ -47,7 +47,7 @@ public class mtaDebugHud : mtaSingleton<mtaDebugHud>
 
         PushRequiredInfo();
 
-        // Index 0 exists because PushRequiredInfo adds the FPS line just before.
+        // Index 0 exists because PushRequiredInfo puts the FPS line first just before.
         tFPS.text = _DebugInfo[0];
         for (int i = 1; i < _DebugInfo.Count; i++)
         {
@@ -78,6 +78,6 @@ public class mtaDebugHud : mtaSingleton<mtaDebugHud>
             frames = 0;
         }
 
-        PushDebugInfo(_strFPS);
+        _DebugInfo.Insert(0, _strFPS);
     }
 }

@@ -69,11 +69,12 @@ public class mtaEpisodeManger : MonoBehaviour {
             int iPeriod = (int)_BadgeCollection[i].Period;
             // Reset first, so a period is flagged only when this episode has every achievement. If
             // several badges share a period, the last one in the list decides the flag.
-            mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = false;
+            if (iPeriod != -1)
+                mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = false;
             if (ep != null)
             {
                 cyrodorDebug.Assert(iPeriod != -1, "Invalid period in the Badge Collection");
-                if (ep.AllAchieved())
+                if (ep.AllAchieved() && iPeriod != -1)
                 {
                     mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = true;
                 }
@@ -123,11 +124,12 @@ public class mtaEpisodeManger : MonoBehaviour {
 
             // finally...
            int iPeriod = (int) _BadgeCollection[i].Period;
-           mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = false;
+           if (iPeriod != -1)
+               mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = false;
            if (ep != null)
            {
                cyrodorDebug.Assert(iPeriod != -1, "Invalid period in the Badge Collection");
-               if (ep.AllAchieved())
+               if (ep.AllAchieved() && iPeriod != -1)
                {
                    mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = true;
                }

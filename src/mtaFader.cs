@@ -19,8 +19,9 @@ public class mtaFader : mtaSingleton<mtaFader>
     void OnGUI()
     {
         // Alpha moves by direction × speed per second and is clamped to 0..1, so 0.8 gives a 1.25
-        // s fade. OnGUI can run several times per frame, and each run applies the step.
-        _fAlpha += _iFadeDirection * _fFadeSpeed * Time.deltaTime;
+        // s fade. OnGUI can run several times per frame; only the repaint applies the step.
+        if (Event.current.type == EventType.Repaint)
+            _fAlpha += _iFadeDirection * _fFadeSpeed * Time.deltaTime;
         _fAlpha = Mathf.Clamp01(_fAlpha);
 
         GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, _fAlpha);

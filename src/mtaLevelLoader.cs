@@ -66,10 +66,12 @@ public class mtaLevelLoader : mtaSingleton<mtaLevelLoader>
         if (!string.IsNullOrEmpty(_www.error))
         {
             Debug.Log(_www.error);
+            _www.Dispose();
             yield break;
         }
 
         _AssetBundle = _www.assetBundle;
+        _www.Dispose();
 
         _AssetBundle.LoadAll();
 

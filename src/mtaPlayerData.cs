@@ -209,9 +209,8 @@ public class mtaPlayerData
 
 		if (System.IO.File.Exists (PLAYER_SAVE_FILE)) {
 			BinaryFormatter bf = new BinaryFormatter ();
-			FileStream file = System.IO.File.Open (PLAYER_SAVE_FILE, FileMode.Open);
-			pd= (mtaPlayerData)bf.Deserialize (file);
-			file.Close ();
+			using (FileStream file = System.IO.File.Open (PLAYER_SAVE_FILE, FileMode.Open))
+				pd= (mtaPlayerData)bf.Deserialize (file);
 			pd.InitTo();
 		}
 		else

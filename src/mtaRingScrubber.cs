@@ -224,6 +224,7 @@ public class mtaRingScrubber :mtaVCScrubber
             {
                 IsDragging = false;
                 _bIsRolling = false; 
+                gameObject.transform.rotation = Quaternion.identity;
                 gameObject.transform.Rotate(Vector3.forward, -_fTotalDelta);
                 yield break;
             }

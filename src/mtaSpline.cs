@@ -144,8 +144,8 @@ public class mtaSpline {
             float fD = 0f;
 
             for (int t = 0; t <= PlotResolution; t++) {
-                // tt indexes the plotted points, and it assumes Spline already holds
-                // T*PlotResolution points before this segment.
+                // tt places the point along the whole curve; the distance is taken from the point
+                // added just before it.
                 int tt = T * PlotResolution + t;
 
                 float fl = (float)tt / (float)newRes;
@@ -155,7 +155,7 @@ public class mtaSpline {
                 Spline.Add(vPos);
 
                 if (t > 0) {
-                    fD += Vector3.Distance(vPos, Spline[tt - 1]);
+                    fD += Vector3.Distance(vPos, Spline[Spline.Count - 2]);
                 }
             }
 

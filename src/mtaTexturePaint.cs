@@ -58,6 +58,10 @@ public class mtaTexturePaint : MonoBehaviour {
 		if (!Physics.Raycast(position, forward, out hit))
 			return false;
 	
+		// Only a hit on this object's own collider reads its texture.
+		if (gameObject != hit.collider.gameObject)
+			return false;
+	
 		Renderer			rend		= hit.transform.GetComponent<Renderer>();
 		MeshCollider		meshCollider= hit.collider as MeshCollider;
 		
@@ -129,6 +133,7 @@ public class mtaTexturePaint : MonoBehaviour {
 		// place, which would otherwise keep the scratches.
 		tex.SetPixels( colArr );
 		tex.Apply();
+		Destroy(_LocalImageCopy);
 	}
 	   
 	void Update()

@@ -361,7 +361,7 @@ public class mtaVC_Gameplay_DragDrop : MonoBehaviour {
 		isWell=false;
 		
 		if(myAnimator) {
-			myAnimator.ResetTrigger("On_SUCCES");
+			myAnimator.SetBool("On_SUCCES",false);
 			myAnimator.Play("IDLE");
 		}
 	}

@@ -354,7 +354,7 @@ using UnityEngine.UI;
         {
             // With the fader active the level is preloaded, given a second, then activated once
             // the fade-out has passed the loader's limit; without it the load is synchronous.
-            if (_FaderAnimator.gameObject.activeSelf == true)
+            if (_FaderAnimator != null && _FaderAnimator.gameObject.activeSelf == true)
             {
                 mtaSingleton<mtaLevelLoader>.Instance.PreLoadLevel(steLevelName);
                 yield return new WaitForSeconds(1.0f);

@@ -46,10 +46,10 @@ public class mta_EP03_P05 : mtaVC_Interaction {
 				_fAnimTime = Mathf.Clamp01(_fTotalDelta/ (_NumberOfRotations * 360.0f));
 				mtaHelpers.PlayCurrAnimInState(_PlanTimer.MainAnimator, _fAnimTime);
 			}
-			else 
+			else if( _fAnimTime < 1.0f )
 			{
 				_fAnimTime = 1.0f;
-				// Starts a new end coroutine every frame while this state holds.
+				// Set to 1 here, so the end coroutine starts once.
 				StartCoroutine(__EndScene(2.0f));
 			}
 		}

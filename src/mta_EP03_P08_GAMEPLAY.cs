@@ -57,6 +57,7 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 	
 	public GameObject[] tTutoriels;
 	private bool gestionTutoLaunch = false;
+	private IEnumerator tutoRoutine;
 	/// <summary>
 	/// Per tutorial index, set true once the player has done the action, which hides that tutorial.
 	/// </summary>
@@ -166,7 +167,7 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 		{
 			if(!gestionTutoLaunch)
 			{
-				StartCoroutine( GestionTuto(0, 5f ) );
+				StartCoroutine( tutoRoutine = GestionTuto(0, 5f ) );
 			}
 			
 			if(Input.GetKey(KeyCode.LeftArrow))
@@ -215,7 +216,7 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 		{
 			if(!gestionTutoLaunch)
 			{
-				StartCoroutine( GestionTuto(1, 5f ) );
+				StartCoroutine( tutoRoutine = GestionTuto(1, 5f ) );
 			}
 			
 			if(Input.GetKey(KeyCode.LeftArrow))
@@ -279,7 +280,7 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 		{
 			if(!gestionTutoLaunch)
 			{
-				StartCoroutine( GestionTuto(2, 5f ) );
+				StartCoroutine( tutoRoutine = GestionTuto(2, 5f ) );
 			}
 			
 			// Runs every frame while in this state.
@@ -292,7 +293,7 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 			if(firstTimeInState)
 			{
 				firstTimeInState = false;
-				StartCoroutine(LaunchPool());
+				StartCoroutine("LaunchPool");
 			}
 			
 			if(nuagesPlaces)
@@ -307,7 +308,8 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 			banquiseAnim.Play(Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "FONTE_2"), 0, t );
 			t += Time.deltaTime * .3f;
 			
-			// Called every frame in this state; it only deactivates the puffs.
+			// Called every frame in this state; puffs not yet launched stay in the pool.
+			StopCoroutine("LaunchPool");
 			DestroyPool();
 			
 			if(t > .98f)
@@ -320,7 +322,7 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 		{
 			if(!gestionTutoLaunch)
 			{
-				StartCoroutine( GestionTuto(3, 5f ) );
+				StartCoroutine( tutoRoutine = GestionTuto(3, 5f ) );
 			}
 			
 			// Only the Animator call is guarded; the isWell check below still reads drapeau.
@@ -425,9 +427,10 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 		State current = lStates[currentState];
 		State next = lStates[currentState + 1];
 		
-		// Stops by name only; GestionTuto is started by IEnumerator, so the flag is cleared here
-		// so the next state can start its own tutorial.
-		StopCoroutine("GestionTuto");
+		// The running tutorial is stopped and hidden, and the flag cleared, so the next state can
+		// start its own tutorial.
+		if(tutoRoutine != null) StopCoroutine(tutoRoutine);
+		foreach(GameObject tuto in tTutoriels) tuto.SetActive(false);
 		gestionTutoLaunch = false;
 		
 		if(current.interaction != next.interaction)

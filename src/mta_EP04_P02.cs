@@ -84,8 +84,10 @@ public class mta_EP04_P02 : mtaVC_Interaction {
             // to 1 so the clip finishes by itself.
             if (cloudAnimState.normalizedTime < 0.7f)
                 _CloudAnimator.speed = _fCloudSpeed;
-            else
+            else {
                 if (!_bRunningCoroutine) StartCoroutine(FadeSpeed(1f));
+                _CloudAnimator.speed = _fCloudSpeed;
+            }
 
             UpdateProgression();
         }

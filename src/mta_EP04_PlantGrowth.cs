@@ -31,7 +31,7 @@ public class mta_EP04_PlantGrowth : MonoBehaviour {
     void Update() {
         if (_PlantAnimator.GetCurrentAnimatorStateInfo(0).nameHash == _SwipeGrowthStateHash) {
             // In linear mode the clip plays at its normal speed instead of the swipe speed.
-            if (!_bIsInLinearMode) _PlantAnimator.speed = _fSpeed;
+            _PlantAnimator.speed = _bIsInLinearMode ? 1f : _fSpeed;
             _iLastState = 1;
         }
         else {

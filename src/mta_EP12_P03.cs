@@ -24,9 +24,8 @@ public class mta_EP12_P03 : mtaVC_Interaction {
 		int iTapCount = go.GetComponent<cyrodorTouchToChange>().GetTapCount() - 1; // To abtain 3 interactions (starts at 1)
 		if (iTapCount == 3)
 			++_iInteractionCount;
-		// Checked on every tap, so any later tap while the count stays at 3 starts the ending
-		// again.
-		if (_iInteractionCount == 3)
+		// Only the tap that brings the count to 3 starts the ending.
+		if (iTapCount == 3 && _iInteractionCount == 3)
 			StartCoroutine(__EndScene(1f));
 	}
 	public override bool HasInteracted() {

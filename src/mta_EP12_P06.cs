@@ -36,13 +36,13 @@ public class mta_EP12_P06 : mtaVC_Interaction {
 			if (_fPourDelta < 0.95f) {
 				mtaHelpers.PlayCurrAnimInState(_Creuset, _fPourDelta);
 			}else {
+				// This runs every frame while the pour is held past 0.95; the ending coroutine
+				// starts on the first of them only.
+				if (_iLigotCount == 3 && !_bNextLigot)
+					StartCoroutine(__EndScene(4f));
 				_bNextLigot = true;
 				Debug.Log("LIGOT_" + _iLigotCount.ToString());
 				_Ligots.SetBool("LIGOT_" + _iLigotCount.ToString(), true);
-				// This runs every frame while the pour is held past 0.95, so the ending coroutine
-				// can be started more than once.
-				if (_iLigotCount == 3)
-					StartCoroutine(__EndScene(4f));
 			}
 		}
 	}

@@ -46,9 +46,9 @@ public class mta_EP15_P03_a : mtaVC_Interaction {
 				_bHasInteracted = true;
 				_PlanTimer.MainAnimator.SetBool(cyrodorC_PlanTimer.TR_ON_INT, true);
 			}
-			// This guard is not latched, so every later release at or above the threshold starts
-			// the ending and the fall animations again.
-			if (_iTotalFallenTrees >= _iMinClearnaceCnt) { // Done, trigger the collapse and our job is complete
+			// Latched by IsInteractionComplete, so only the first release at or above the threshold
+			// starts the ending and the fall animations.
+			if (!IsInteractionComplete && _iTotalFallenTrees >= _iMinClearnaceCnt) { // Done, trigger the collapse and our job is complete
 				for (int i=0; i<_TreeZoneAnimator.Length; ++i) {
 					_TreeZoneAnimator[i].SetBool("ON_FALL", true);
 				}
@@ -59,7 +59,7 @@ public class mta_EP15_P03_a : mtaVC_Interaction {
 		}
 	}
 	public override float InteractionProgression() {
-		float fProgress = (float)_iTotalFallenTrees/_iMinClearnaceCnt;
+		float fProgress = (float)_iTotalFallenTrees/Mathf.Max(_iMinClearnaceCnt, 1);
 		fProgress = Mathf.Clamp01(fProgress);
 		return fProgress;
 	}

@@ -19,6 +19,7 @@ public class mta_billboard : MonoBehaviour {
 		// again here.
 		if(m_Camera == null) {
 			RetrouverCamera();
+			if(m_Camera == null) return;
         }
 
         transform.LookAt(transform.position + m_Camera.transform.rotation * Vector3.back,

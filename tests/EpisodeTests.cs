@@ -226,8 +226,7 @@ public class EpisodeTests : WorldTest
         t.MainAnimator.Play("LIN");
         Assert.False(i.IsMyTurn());
         UnityHost.Build(() => Interaction(new GameObject("U"), t, -1, "X"));
-        Assert.Contains(UnityHost.Log, l => l.StartsWith("Exception: System.IndexOutOfRangeException"));
-        Assert.DoesNotContain(UnityHost.Log, l => l.EndsWith("must be 1, 2 or 3"));
+        Assert.Equal(new[] { "Error: UThe EXECUTION ORDER must be 1, 2 or 3" }, UnityHost.Log);
     }
 
     [Fact]

@@ -35,7 +35,7 @@ public class MenuTests : WorldTest
         Transform sprite = null;
         UnityHost.Build(() => sprite = Add<mta_billboard>("BILLBOARD", null, 3, 1).transform);
         UnityHost.Step();
-        Assert.True(Threw());   // no main camera yet: dereferences null
+        Assert.False(Threw());   // no main camera yet: waits for one
         Camera cam = null;
         UnityHost.Build(() => cam = Cam(false));
         UnityHost.Step();
@@ -493,7 +493,7 @@ public class MenuTests : WorldTest
         UnityHost.Step(10);
         Assert.True(GM.PeriodProgression[2]);
         Assert.False(GM.PeriodProgression[4]);
-        // The Invalid badge indexes PeriodProgression[-1] before the assert that is meant to flag it.
-        Assert.Contains(UnityHost.Log, l => l.StartsWith("Exception") && l.Contains("IndexOutOfRange"));
+        // The Invalid badge is flagged by the assert and leaves PeriodProgression alone.
+        Assert.Equal(new[] { "Error: Invalid period in the Badge Collection" }, UnityHost.Log);
     }
 }

@@ -262,19 +262,19 @@ public class MiniGameTests : WorldTest
     {
         MG.Player("10$0");
         cyrodor_EP05_GAMEPLAY m = null;
-        UnityHost.Build(() => { m = MG.Bird(); m.myCamTr.camera.orthographicSize = 4.85f; });   // the glide leaves the bottom at 12 m
+        UnityHost.Build(() => { m = MG.Bird(); m.myCamTr.camera.orthographicSize = 4.85f; });   // the glide leaves the bottom at 10 m
         var an = m.oiseau.transform.GetChild(0).GetComponent<Animator>();
         while (!an.GetBool("DEAD")) { UnityHost.Step(); if (m.textMunitions.text == "X 1") MG.Click("Chier"); }
-        Assert.Equal("12 m|X 1", m.textDistance.text + "|" + m.textArbres.text);
+        Assert.Equal("10 m|X 1", m.textDistance.text + "|" + m.textArbres.text);
         Assert.Contains(FMOD_StudioSystem.instance.OneShots, o => o.asset.path == "event:/meurt");
         Assert.Equal(2, m.oiseau.gravityScale);
         UnityHost.Step(2);
         Assert.InRange(m.oiseau.velocity.y, 6, 6.5f);
-        Assert.Equal("12$1", mtaSingleton<mtaGameManager>.Instance.GetPlayerData().GetGameData(0));
+        Assert.Equal("10$1", mtaSingleton<mtaGameManager>.Instance.GetPlayerData().GetGameData(0));
         UnityHost.StepSeconds(2);
         Assert.Equal("X 0", m.textArbres.text);
         UnityHost.StepSeconds(3.8f);
-        Assert.Equal("12 m|X 1|0 m", m.recordM.text + "|" + m.recordArbres.text + "|" + m.textDistance.text);
+        Assert.Equal("10 m|X 1|0 m", m.recordM.text + "|" + m.recordArbres.text + "|" + m.textDistance.text);
     }
 
     [Fact]

@@ -357,7 +357,7 @@ public class ProfileTests : WorldTest
     }
 
     [Fact]
-    public void DebugHudShowsPushedLinesThenTheFrameRate()
+    public void DebugHudShowsTheFrameRateThenPushedLines()
     {
         UnityHost.FrameTime = 0.25f;
         mtaDebugHud hud = null;
@@ -370,7 +370,7 @@ public class ProfileTests : WorldTest
         Assert.True(string.IsNullOrEmpty(hud.tFPS.text));
         hud.PushDebugInfo("EP 3");
         UnityHost.Step();
-        Assert.Equal("EP 3\nFPS:4.00,", hud.tFPS.text);
+        Assert.Equal("FPS:4.00,\nEP 3", hud.tFPS.text);
         UnityHost.Step();
         Assert.Equal("FPS:4.00,", hud.tFPS.text);
         Assert.DoesNotContain(UnityHost.Log, l => l.StartsWith("Exception"));

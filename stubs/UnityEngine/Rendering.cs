@@ -163,6 +163,14 @@ namespace UnityEngine
         public static void DrawSphere(Vector3 center, float radius) { }
     }
 
+    // OnGUI runs once a frame here, as Unity's repaint pass.
+    public enum EventType { Repaint }
+    public sealed class Event
+    {
+        public static Event current { get; } = new Event();
+        public EventType type => EventType.Repaint;
+    }
+
     public static class GUI
     {
         public static Color color { get; set; } = Color.white;
@@ -176,8 +184,9 @@ namespace UnityEngine
     }
 
     // Only local files: a URL "file://<path>" or a plain path. Done at once; a missing file sets error.
-    public class WWW
+    public class WWW : IDisposable
     {
+        public void Dispose() { }
         public bool isDone => true;
         public string error { get; private set; }
         public AssetBundle assetBundle { get; private set; }
