@@ -56,7 +56,7 @@ public abstract class mtaVCScrubber : MonoBehaviour
             if (eScrub != _ScrubberAlpha)
             {
                 _ScrubberAlpha = eScrub;
-                break;
+                yield break;
             }
             yield return null;
         }

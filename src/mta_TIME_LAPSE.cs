@@ -289,7 +289,7 @@ public class mta_TIME_LAPSE : MonoBehaviour
             if (eScrub != _ScrubberAlpha)
             {
                 _ScrubberAlpha = eScrub;
-                break;
+                yield break;
             }
             yield return null;
         }

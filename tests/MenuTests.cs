@@ -152,10 +152,11 @@ public class MenuTests : WorldTest
         Assert.Equal(360 - (140 + 300f / 3), globe.transform.eulerAngles.y, 3);
         Assert.Equal(300f / 3240, globe.GetScrubDelta(), 5);
         Assert.Equal(300f, GM.ScrubberPosition);
-        UnityHost.StepSeconds(5.1f);
+        UnityHost.StepSeconds(5.5f);
         Assert.Equal(0f, globe._ShadowSpriteRenderer.material.color.a);
         Assert.Equal(0f, globe.renderer.material.color.a);
         Drag(new Vector2(512, 384), new Vector2(-400, 0), 1);   // to -100: step scaled by 1 - 100/300, doubled
+        UnityHost.StepSeconds(0.25f);
         Assert.Equal(1f, globe.renderer.material.color.a);
         float past = 2 * 400 * (2f / 3) - 300;
         Assert.Equal(-past, globe.GetAngle(), 3);
@@ -376,7 +377,7 @@ public class MenuTests : WorldTest
         Assert.Equal(90f, GM.ScrubberPosition, 3);
         Assert.Equal(1f, ring._Arrows.material.color.a);
         Up();
-        UnityHost.StepSeconds(5.1f);
+        UnityHost.StepSeconds(5.5f);
         Assert.Equal(0f, ring._Arrows.material.color.a);
         Assert.Equal(0f, ring._RingSpriteRenderer.material.color.a);
         var at = Drag(new Vector2(300, 500), new Vector2(150, 0), 1);   // 0.5 from the centre: ignored
