@@ -39,8 +39,8 @@ public class EpisodeTests : WorldTest
     [Fact]
     public void PreviousReplaysTheCurrentPlanFromItsFirstState()
     {
-        Game(); Plan("EP_P01"); Plan("EP_P02", true, 0, "INT");
-        var s = Episode(null, "EP_P01", "EP_P02");
+        Game(); Plan("EP_P01"); Plan("EP_P02", true, 0, "INT"); Plan("EP_P03");
+        var s = Episode(null, "EP_P01", "EP_P02", "EP_P03");
         UnityHost.Step(3); Go("END", 2); Go("INT");
         var old = Timer;
         Click("PREV");
@@ -56,6 +56,9 @@ public class EpisodeTests : WorldTest
         UnityHost.StepSeconds(2);
         Assert.True(old == null);
         Assert.Equal(H("FADER_TRANSPARENT"), State(Hud._Fader));
+        Go("INT"); Touch(Int(0)); Touch(Int(0));   // done: EP_P03 is staged, then back
+        s.PreloadPrevious(); s.ActivatePrevious(); UnityHost.Step();
+        Assert.Equal(("EP_P02", 0), (Timer.name, s._SceneList[2].PlanTransform.childCount));
     }
 
     [Fact]

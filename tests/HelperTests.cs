@@ -435,7 +435,9 @@ public class HelperTests : WorldTest
         H.TouchUp(); H.Step(2);
         Assert.False(d.IsDragging);
         Assert.True(Near(d.transform.position, new Vector3(2, 1, 0)));
-        d.Draggable = false; Drag(Scr(2, 1), Scr(3, 1), Scr(4, 1));
-        Assert.True(Near(d.transform.position, new Vector3(2, 1, 0)));
+        d.transform.position = Vector3.zero; H.Step();   // moved by another script after the drag
+        Assert.Equal(Vector3.zero, d.transform.position);
+        d.Draggable = false; Drag(Scr(0, 0), Scr(3, 1), Scr(4, 1));
+        Assert.Equal(Vector3.zero, d.transform.position);
     }
 }

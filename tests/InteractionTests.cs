@@ -172,7 +172,7 @@ public class InteractionTests : WorldTest
         Turn(-30, 18, true); UnityHost.Step();
         Assert.Equal(0.5f / 0.6f, it.InteractionProgression(), 3); Assert.Equal(0.5f, Main.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
         Turn(-30, 22, true); UnityHost.Step(2);
-        Assert.Equal(1f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete);
+        Assert.Equal(1f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete); Assert.Equal(1, UnityHost.Running(it));
         UnityHost.StepSeconds(2f);
         Assert.True(it.IsInteractionComplete);
     }
@@ -303,7 +303,8 @@ public class InteractionTests : WorldTest
         for (int n = 0; n < 4; n++) UnityHost.Tap(X(-3));
         Assert.True(Main.GetBool("ON_INT")); Assert.True(it.HasInteracted()); Assert.Equal(1 / 3f, it.InteractionProgression());
         for (int n = 0; n < 3; n++) { UnityHost.Tap(X(0)); UnityHost.Tap(X(3)); }
-        Assert.Equal(1f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete);
+        UnityHost.Tap(X(0));   // a tap more: still one ending
+        Assert.Equal(1f, it.InteractionProgression()); Assert.False(it.IsInteractionComplete); Assert.Equal(1, UnityHost.Running(it));
         UnityHost.StepSeconds(1f);
         Assert.True(it.IsInteractionComplete);
     }
@@ -319,6 +320,7 @@ public class InteractionTests : WorldTest
         Assert.False(it.HasInteracted()); Assert.Equal(2 / 3f, it.InteractionProgression()); Assert.False(t0.GetComponent<BoxCollider>().enabled);
         UnityHost.Tap(X(1));
         Assert.True(Main.GetBool("ON_INT")); Assert.True(zone.GetBool("ON_FALL")); Assert.True(it.IsInteractionComplete); Assert.Equal(1f, it.InteractionProgression());
+        UnityHost.Tap(X(3)); Assert.Equal(1, UnityHost.Running(it));   // a release more: still one ending
     }
 
     [Fact]
@@ -369,8 +371,9 @@ public class InteractionTests : WorldTest
         UnityHost.TouchUp(); UnityHost.Step(5);
         Assert.InRange(it.InteractionProgression(), 0.01f, 0.1f); Assert.False(lig.GetBool("LIGOT_1"));
         UnityHost.Step(60);
-        for (int n = 1; n <= 3; n++) { Move(C, new Vector2(0, -50), 4); Assert.True(lig.GetBool("LIGOT_" + n)); Assert.Equal(n / 3f, it.InteractionProgression(), 3); }
-        UnityHost.StepSeconds(3.9f); Assert.False(it.IsInteractionComplete);
+        for (int n = 1; n <= 3; n++) { Move(C, new Vector2(0, -50), 4, n == 3); UnityHost.Step(n == 3 ? 3 : 0); Assert.True(lig.GetBool("LIGOT_" + n)); Assert.Equal(n / 3f, it.InteractionProgression(), 3); }
+        Assert.Equal(1, UnityHost.Running(it));   // the third pour held: one ending
+        UnityHost.TouchUp(); UnityHost.StepSeconds(3.9f); Assert.False(it.IsInteractionComplete);
         UnityHost.StepSeconds(0.1f); Assert.True(it.IsInteractionComplete);
     }
 
@@ -388,6 +391,8 @@ public class InteractionTests : WorldTest
         Assert.True(Main.GetBool("ON_TOUCH")); Assert.False(it.HasInteracted());
         cl.Play("NUAGE_DRAG_S2_LINEAR"); UnityHost.TouchMove(c + new Vector2(24, 0)); UnityHost.Step(2);
         Assert.True(it.HasInteracted()); Assert.Equal(0f, cl.speed);
+        cl.Play("NUAGE_DRAG_S2_LINEAR", 0, 0.8f); UnityHost.StepSeconds(2f);   // past 70%: eases up to 1 by itself
+        Assert.Equal(1f, cl.speed, 2); cl.Play("NUAGE_DRAG_S2_LINEAR", 0, 0);
         UnityHost.TouchMove(c); UnityHost.StepSeconds(0.5f);
         Assert.Equal(1f, cl.speed); Assert.Equal(0.25f, it.InteractionProgression(), 1);
         cl.Play("NUAGE_DRAG_S3_LINEAR"); UnityHost.Step(); Assert.True(ro.GetBool("ON_NEXT_1"));

@@ -306,6 +306,9 @@ public class MenuTests : WorldTest
         Assert.Equal(0, loads);
         UnityHost.Tap(Px(cam, m.GameLots[1].transform));   // inactive fader: loads at once
         Assert.Equal(1, loads);
+        UnityHost.Build(() => { cam = Cam(true); m = PeriodMenu(cam, false); });   // no fader: likewise
+        UnityHost.Step(5); UnityHost.Tap(Px(cam, m.GameLots[1].transform));
+        Assert.Equal(2, loads);
     }
 
     [Fact]
@@ -383,6 +386,8 @@ public class MenuTests : WorldTest
         var at = Drag(new Vector2(300, 500), new Vector2(150, 0), 1);   // 0.5 from the centre: ignored
         Move(at, new Vector2(50, 200), 1);
         Assert.Equal(90f, ring.GetTotalDelta(), 3);
+        ring.RollToPosition(); UnityHost.Step(2);   // to the stored 90: where it is
+        Assert.Equal(270f, ring.transform.eulerAngles.z, 3);
     }
 
     [Fact]

@@ -108,6 +108,7 @@ public class MiniGameTests : WorldTest
         Assert.Equal(1.5f, m.oiseau.velocity.x);
         UnityHost.FrameTime = 0.1f;
         UnityHost.StepSeconds(22);
+        Assert.Equal("37 m", m.textDistance.text);   // speed × time, at any frame rate
         var xs = System.Linq.Enumerable.Select(m.decor.GetComponentsInChildren<cyrodor_EP05_GP_BRIQUE_DECOR>(), b => b.debut.position.x);
         Assert.Equal("-10 0 10", string.Join(" ", System.Linq.Enumerable.OrderBy(xs, x => x)));
     }
@@ -275,6 +276,8 @@ public class MiniGameTests : WorldTest
         Assert.Equal("X 0", m.textArbres.text);
         UnityHost.StepSeconds(3.8f);
         Assert.Equal("10 m|X 1|0 m", m.recordM.text + "|" + m.recordArbres.text + "|" + m.textDistance.text);
+        UnityHost.StepSeconds(2);
+        Assert.Equal(1, UnityHost.Running(m));   // round 2 runs its own decor generator only
     }
 
     [Fact]
@@ -364,11 +367,11 @@ public class MiniGameTests : WorldTest
             MG.Add<BoxCollider>("sol", null, -4, 0).size = new Vector3(8, 1, 1);
             cible = MG.Go("cible", null, 0, 2); cible.tag = "Cible"; cible.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
         });
-        Vector3 Toss(Rigidbody b, float dx, float dy)   // gives the velocity before the release
+        Vector3 Toss(Rigidbody b, float dx, float dy, int n = 4)   // gives the velocity before the release
         {
             Vector3 p = b.transform.position;
             UnityHost.TouchDown(MG.Px(p.x, p.y)); UnityHost.Step();
-            for (int i = 1; i < 4; i++) { UnityHost.TouchMove(MG.Px(p.x + dx * i, p.y + dy * i)); UnityHost.Step(); }
+            for (int i = 1; i < n; i++) { UnityHost.TouchMove(MG.Px(p.x + dx * i, p.y + dy * i)); UnityHost.Step(); }
             Vector3 v = b.velocity;
             UnityHost.TouchUp(); UnityHost.Step(2);
             return v;
@@ -393,7 +396,8 @@ public class MiniGameTests : WorldTest
         Assert.True(b1.velocity == Vector3.zero && b1.angularVelocity == Vector3.zero);
         Assert.InRange(b1.transform.position.y, 1, 1.3f);
         Until("3e essai");
-        m.SendMessage("Lancer");
+        Toss(m.Sacs_3[2], 0.5f, 0.5f, 2);   // one drag event, released where it was: dropped, not thrown
+        Assert.Equal(0f, m.Sacs_3[2].velocity.x, 1);
         UnityHost.StepSeconds(6.1f);
         MG.Click("Restart");
         Until("1e essai");

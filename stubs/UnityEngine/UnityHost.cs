@@ -37,6 +37,7 @@ namespace UnityEngine
         public static void RegisterResource(string path, Object asset) { Engine.resources[path] = asset; }
         public static void LoadScene(string name) { Application.LoadLevel(name); }
 
+        public static int Running(MonoBehaviour m) { return Engine.coroutines.FindAll(c => c.owner == m && !c.done).Count; }   // its coroutines
         public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Engine.Frame(FrameTime); }
         public static void StepSeconds(float seconds) { Step((int)Math.Ceiling(seconds / FrameTime - 1e-4)); }
 
