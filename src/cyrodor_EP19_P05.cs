@@ -70,8 +70,8 @@ public class cyrodor_EP19_P05 : mtaVC_Interaction {
         _Charbon.SetBool("ON_DRAG", false);
         BoxCollider colliCharb = _Chaudiere.GetComponent<BoxCollider>();
 
-        // Only a drop whose position lies inside the boiler's box collider counts; any other drop
-        // just returns the coal.
+        // Only a drop whose position lies inside the boiler's box collider counts, up to three; any
+        // other drop just returns the coal.
         if (colliCharb.bounds.Contains(_TrCharbon.position) && _iInteractionCount < 3) {
             ++_iInteractionCount;
 

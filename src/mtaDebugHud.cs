@@ -47,7 +47,7 @@ public class mtaDebugHud : mtaSingleton<mtaDebugHud>
 
         PushRequiredInfo();
 
-        // Index 0 exists because PushRequiredInfo puts the FPS line first just before.
+        // Index 0 exists because PushRequiredInfo has just put the FPS line first.
         tFPS.text = _DebugInfo[0];
         for (int i = 1; i < _DebugInfo.Count; i++)
         {
