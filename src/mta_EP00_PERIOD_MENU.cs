@@ -39,7 +39,7 @@ using UnityEngine.UI;
         private static int sParamOUT = Animator.StringToHash("OUT");
         private int _iFrame;
         private bool _bJump;
-        private bool KRAKRAKRAKRAKKRAKRAKRA_ARBE_PARENT_ENABLED;
+        private bool _bElementParentEnabled;
 
         private void Awake()
         {
@@ -230,10 +230,10 @@ using UnityEngine.UI;
                 float fEnd = ((float)elements[i].EndFrame) / this._AnimationLength;
                 // The first time an inactive element is seen, its parent is activated once for
                 // every list; later inactive elements are left as they are.
-                if ((!this.KRAKRAKRAKRAKKRAKRAKRA_ARBE_PARENT_ENABLED) && !elements[i].Element.gameObject.activeInHierarchy)
+                if ((!this._bElementParentEnabled) && !elements[i].Element.gameObject.activeInHierarchy)
                 {
                     elements[i].Element.gameObject.transform.parent.gameObject.SetActive(true);
-                    this.KRAKRAKRAKRAKKRAKRAKRA_ARBE_PARENT_ENABLED = true;
+                    this._bElementParentEnabled = true;
                 }
                 if ((fStart <= fScrubDelta) && (fScrubDelta <= fEnd))
                 {
