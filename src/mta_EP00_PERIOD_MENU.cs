@@ -158,10 +158,8 @@ using UnityEngine.UI;
             // they keep their last IN/OUT state.
             if (this._Scrubber.IsDragging || this._bJump)
             {
-                float scrubDelta = this._Scrubber.GetScrubDelta();
-                float totalDelta = this._Scrubber.GetTotalDelta();
-                this._fScrubDelta = scrubDelta;
-                this._fTotalDelta = totalDelta;
+                this._fScrubDelta = this._Scrubber.GetScrubDelta();
+                this._fTotalDelta = this._Scrubber.GetTotalDelta();
                 this.TimeSliceMobileElements(this._fScrubDelta, ref this._MobileElements, ref this._MobileInOut, false);
                 this.TimeSliceMobileElements(this._fScrubDelta, ref this._BadgesElements, ref this._BadgesInOut, false);
                 this.TimeSliceMobileElements(this._fScrubDelta, ref this._TemporalElements, ref this._TemporalInOut, true);
