@@ -51,7 +51,7 @@ public class mtaRingScrubber :mtaVCScrubber
             if (Input.touchCount != 1)
                 IsDragging = false;
 
-            bool bShouldFadeOut = true;
+            bool bShouldShow = true;
             if (mtaHelpers.IsFingerDown())
             {
                 if (!_bHasTouchedAtLeastOnce)
@@ -61,7 +61,7 @@ public class mtaRingScrubber :mtaVCScrubber
                         _bHasTouchedAtLeastOnce = true;
                     }
 
-                bShouldFadeOut = true;
+                bShouldShow = true;
                 _fLastFingerDownTime = Time.timeSinceLevelLoad;
                 mta_ET_OnRotateWheel(mtaHelpers.FingerPosition());
             }
@@ -69,12 +69,12 @@ public class mtaRingScrubber :mtaVCScrubber
             {       //Finger is not down anymore
                 _bFinderDown = false;
                 if (Time.timeSinceLevelLoad - _fLastFingerDownTime > 5.0f)
-                    bShouldFadeOut = false;
+                    bShouldShow = false;
             }
             if (!_bHasTouchedAtLeastOnce)
-                bShouldFadeOut = true;
+                bShouldShow = true;
             
-            if (bShouldFadeOut)
+            if (bShouldShow)
                 StartCoroutine(Fader(eScrubberAlpha.Visible));
             else
             {

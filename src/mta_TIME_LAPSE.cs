@@ -126,7 +126,7 @@ public class mta_TIME_LAPSE : MonoBehaviour
     }
     private void CalculateInteraction()
     {
-        bool bShouldFadeOut = true;
+        bool bShouldShow = true;
         if (mtaHelpers.IsFingerDown())
         {
             if (mtaHelpers.GameObjectTouched(_SceneCamera, gameObject))
@@ -135,17 +135,17 @@ public class mta_TIME_LAPSE : MonoBehaviour
                 _bHasTouchedAtLeastOnce = true;
             }
 
-            bShouldFadeOut = true;
+            bShouldShow = true;
             _fLastFingerDownTime = Time.timeSinceLevelLoad;
         }
         else
         {
             if (Time.timeSinceLevelLoad - _fLastFingerDownTime > 5.0f)
-                bShouldFadeOut = false;
+                bShouldShow = false;
         }
 
         if (!_bHasTouchedAtLeastOnce)
-            bShouldFadeOut = true;
+            bShouldShow = true;
 
         RotationDirection = Direction.Stopped;
         if (mtaHelpers.IsFingerDown() && IsDragging)
@@ -189,7 +189,7 @@ public class mta_TIME_LAPSE : MonoBehaviour
             IsDragging = false;
         }
 
-        if (bShouldFadeOut)
+        if (bShouldShow)
         {
             StartCoroutine(Fader(eScrubberAlpha.Visible));
             
