@@ -103,17 +103,17 @@ public class mtaRingScrubber :mtaVCScrubber
             return;
 
         fromLine= mtaHelpers.FingerPosition();
-        Vector2 iOrigin = SceneCamera.WorldToScreenPoint(gameObject.transform.position);
+        Vector2 vOrigin = SceneCamera.WorldToScreenPoint(gameObject.transform.position);
 
 
-        float fDistance = Vector2.Distance(fromLine, iOrigin)* _fPixelRatio;
+        float fDistance = Vector2.Distance(fromLine, vOrigin)* _fPixelRatio;
         if (fDistance < 1.1f)
         {
             _bFinderDown = false;
             return;
         }
 
-        Vector2 vToDestinationDir = (iOrigin - fromLine).normalized;
+        Vector2 vToDestinationDir = (vOrigin - fromLine).normalized;
 
         float fAngleDelta = Vector2.Angle(vToDestinationDir, _mdVector);
            
@@ -146,8 +146,8 @@ public class mtaRingScrubber :mtaVCScrubber
         if (mtaSingleton<mtaGameManager>.Instance.IsPaused())
             return;
 
-        Vector2 iOrigin = SceneCamera.WorldToScreenPoint(gameObject.transform.position);
-        _mdVector = (iOrigin - fromLine).normalized;
+        Vector2 vOrigin = SceneCamera.WorldToScreenPoint(gameObject.transform.position);
+        _mdVector = (vOrigin - fromLine).normalized;
 
         
         _bFinderDown = true;
