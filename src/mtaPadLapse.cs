@@ -130,14 +130,14 @@ public class mtaPadLapse : MonoBehaviour
         Vector3 v = _SceneCamera.ScreenToWorldPoint(Input.mousePosition);
         Vector2 v2Finger = _SceneCamera.WorldToScreenPoint(v);
         Vector2 v2Anchor = _SceneCamera.WorldToScreenPoint(_AnchorPoint.position);
-        Vector2 v2fVectUnvelle = (v2Anchor - v2Finger).normalized;
+        Vector2 v2NewVector = (v2Anchor - v2Finger).normalized;
         // Angle between the previous and current anchor-to-finger directions, signed by the cross
         // product's z.
-        float fAngle = Vector2.Angle(v2fVectUnvelle, mdVector);
-        Vector3 cross = Vector3.Cross(v2fVectUnvelle, mdVector);
+        float fAngle = Vector2.Angle(v2NewVector, mdVector);
+        Vector3 cross = Vector3.Cross(v2NewVector, mdVector);
         if (cross.z < 0) fAngle = -fAngle;
         _fTotalDelta += fAngle;
-        mdVector = v2fVectUnvelle;
+        mdVector = v2NewVector;
 
         // Returns true once the total leaves 0 to _fRotUpper.
         if (mtaHelpers.IsWithin(_fTotalDelta, 0.0f, _fRotUpper))
