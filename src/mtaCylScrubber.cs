@@ -76,8 +76,7 @@ public	class	mtaCylScrubber	:	mtaVCScrubber
 	public 	override float 	GetScrubDelta()
 	{
 		// Normalised progress, e.g. 540 degrees out of a 720 limit gives 0.75.
-		float	fScrubDelta	= _fTotalDelta/_fUpperLimit;
-		return	Mathf.Clamp01(fScrubDelta);
+		return	Mathf.Clamp01(_fTotalDelta/_fUpperLimit);
 	}
 	public	override	float			GetUpperLimit()
 	{

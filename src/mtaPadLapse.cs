@@ -151,8 +151,7 @@ public class mtaPadLapse : MonoBehaviour
     public float GetScrubDelta()
     {
         // For example 540 degrees over 720 gives 0.75.
-        float fDelta = _fTotalDelta / _fRotUpper;
-        return Mathf.Clamp01(fDelta);
+        return Mathf.Clamp01(_fTotalDelta / _fRotUpper);
     }
 
     public bool IsTimeLapsing()

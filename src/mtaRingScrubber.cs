@@ -167,8 +167,7 @@ public class mtaRingScrubber :mtaVCScrubber
     #region VCScrubber interface
     override public float GetScrubDelta()
     {
-        float DeltaAngle = _fTotalDelta/_fUpperLimit;
-        return Mathf.Clamp01(DeltaAngle);
+        return Mathf.Clamp01(_fTotalDelta/_fUpperLimit);
     }
     override public float GetTotalDelta()
     {
