@@ -26,9 +26,9 @@ public class mtaTrophyScreen : MonoBehaviour
         // least six elements.
         for (int i = 0; i < 6; i++)
         {
-            bool isLocked = mtaSingleton<mtaGameManager>.Instance.PeriodProgression[i];
+            bool isUnlocked = mtaSingleton<mtaGameManager>.Instance.PeriodProgression[i];
             // A true entry sets UNLOCK on the matching animator.
-            if (isLocked == true)
+            if (isUnlocked == true)
                 _CinemaGraphAns[i].SetBool("UNLOCK", true);
         }
     }
