@@ -44,7 +44,7 @@ public class mtaTrophyScreen : MonoBehaviour
                 {
                     _Current.SetBool("ON_TAP", false);
                     if (!_bRunningCoroutine)
-                        StartCoroutine(__IsPlaying(false));
+                        StartCoroutine(__SetPlayingAfterDelay(false));
                 }
             }
         }
@@ -71,7 +71,7 @@ public class mtaTrophyScreen : MonoBehaviour
         if (!_bRunningCoroutine)
         {
             mtaSingleton<mtaAnalytics>.Instance.PumpAnalyticClickAction("Partie::Sous-titre::en");
-            StartCoroutine(__IsPlaying(true));
+            StartCoroutine(__SetPlayingAfterDelay(true));
         }
     }
 
@@ -79,7 +79,7 @@ public class mtaTrophyScreen : MonoBehaviour
     /// Sets _bIsPlaying after 0.5 s, and _bRunningCoroutine blocks overlapping toggles. The delay
     /// keeps the finger that started playback from being read at once as a stop tap in Update.
     /// </summary>
-    IEnumerator __IsPlaying(bool bVal)
+    IEnumerator __SetPlayingAfterDelay(bool bVal)
     {
         _bRunningCoroutine = true;
         yield return new  WaitForSeconds(0.5f);
