@@ -14,7 +14,7 @@ public class mtaCredits : MonoBehaviour
     public Text _VersionText;
 
     private int _iCreditsHash;
-    private int _iCreditsNullHash;
+    private int _iFadeOutHash;
 
     private bool _bGameEnabled;
     private float _fSpeed = 1.0f;
@@ -25,7 +25,7 @@ public class mtaCredits : MonoBehaviour
         mtaSingleton<mtaAnalytics>.Instance.PumpAnalytic("Accueil::Credits");
 
         _iCreditsHash = mtaHelpers.BaseLayerHash(_CreditsState);
-        _iCreditsNullHash = mtaHelpers.BaseLayerHash("FADE_OUT");
+        _iFadeOutHash = mtaHelpers.BaseLayerHash("FADE_OUT");
     }
 
     void Update()
@@ -47,7 +47,7 @@ public class mtaCredits : MonoBehaviour
         }
 
         // _bGameEnabled makes this fire once, on the first frame the animator is in FADE_OUT.
-        if (mtaHelpers.IsAnimatorStateAt(_CreditsAnim, _iCreditsNullHash) && !_bGameEnabled)
+        if (mtaHelpers.IsAnimatorStateAt(_CreditsAnim, _iFadeOutHash) && !_bGameEnabled)
         {
             gameObject.GetComponentInChildren<mtaSpaceGame>().EnabledGame = true;
             _bGameEnabled = true;
