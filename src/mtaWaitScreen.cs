@@ -14,7 +14,7 @@ public class mtaWaitScreen : MonoBehaviour
     void Awake()
     {
         // Int overload, so the index is 0 to Count-1. The list needs at least one entry.
-        int iRand = (int)Random.Range(0, _LoadAnims.Count);
+        int iRand = Random.Range(0, _LoadAnims.Count);
         _LoadAnims[iRand].SetActive(true);
 
         // Find SubNode
