@@ -64,7 +64,7 @@ public class mta_TIME_LAPSE : MonoBehaviour
     private float _fAngleUpper = 1080.0f;
     private float _fOrigAngleUpper = 1080.0f;
 
-    private Vector3 _fDefaultParentPos;
+    private Vector3 _vDefaultParentPos;
     private static float _fScratchExtreme = 300.0f;
 
     private void Awake()
@@ -92,7 +92,7 @@ public class mta_TIME_LAPSE : MonoBehaviour
     {
         _fAngleUpper *= _fScrubFactor;
         _fOrigAngleUpper = _fAngleUpper;
-        _fDefaultParentPos = this.transform.parent.position;
+        _vDefaultParentPos = this.transform.parent.position;
         IsDragging = false;
         _GlobeMeshRenderer = this.renderer;
 
@@ -219,21 +219,21 @@ public class mta_TIME_LAPSE : MonoBehaviour
 
             float dist = _fAngle;
             float lerpFactor = dist / -(_fScratchExtreme * factor);
-            Vector3 target = new Vector3(_fDefaultParentPos.x - factor, _fDefaultParentPos.y, this._fDefaultParentPos.z);
-            target = Vector3.Lerp(_fDefaultParentPos, target, lerpFactor);
+            Vector3 target = new Vector3(_vDefaultParentPos.x - factor, _vDefaultParentPos.y, this._vDefaultParentPos.z);
+            target = Vector3.Lerp(_vDefaultParentPos, target, lerpFactor);
             this.transform.parent.position = target;
         }
         else if (_fAngle > _fAngleUpper)
         {
             float dist = _fAngle - _fAngleUpper;
             float lerpFactor = dist / (_fScratchExtreme * factor);
-            Vector3 target = new Vector3(_fDefaultParentPos.x + factor, _fDefaultParentPos.y, this._fDefaultParentPos.z);
-            target = Vector3.Lerp(_fDefaultParentPos, target, lerpFactor);
+            Vector3 target = new Vector3(_vDefaultParentPos.x + factor, _vDefaultParentPos.y, this._vDefaultParentPos.z);
+            target = Vector3.Lerp(_vDefaultParentPos, target, lerpFactor);
             this.transform.parent.position = target;
         }
         else
         {
-            this.transform.parent.position = _fDefaultParentPos;
+            this.transform.parent.position = _vDefaultParentPos;
         }
     }
     public void GrabTimeLapse(GameObject go, Camera cam)
