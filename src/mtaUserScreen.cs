@@ -25,7 +25,7 @@ public class mtaUserScreen : MonoBehaviour
 	public Camera _Camera;
     public Animator _NuitAnimator;
 
-    float _fElaspedTime;
+    float _fIdleStartTime;
     bool _bIsNight;
 
     // Galerie d'image
@@ -66,7 +66,7 @@ public class mtaUserScreen : MonoBehaviour
         mtaSingleton<mtaAnalytics>.Instance.PumpAnalytic("Accueil::Accueil_Appli");
 
         // realtimeSinceStartup keeps the idle timer independent of Time.timeScale.
-        _fElaspedTime = Time.realtimeSinceStartup;
+        _fIdleStartTime = Time.realtimeSinceStartup;
     }
 
     void CreateUI()
@@ -149,7 +149,7 @@ public class mtaUserScreen : MonoBehaviour
                 {
                     _NuitAnimator.SetBool("NIGHT", false);
                     _bIsNight = false;
-                    _fElaspedTime = Time.realtimeSinceStartup;
+                    _fIdleStartTime = Time.realtimeSinceStartup;
 
                     _bGYOIsActive = true;
                 }
@@ -162,7 +162,7 @@ public class mtaUserScreen : MonoBehaviour
         {
             if (mtaHelpers.IsFingerDown())
             {
-                _fElaspedTime = Time.realtimeSinceStartup;
+                _fIdleStartTime = Time.realtimeSinceStartup;
                 if (_bIsNight)
                 {
                     _NuitAnimator.SetBool("NIGHT", false);
@@ -172,7 +172,7 @@ public class mtaUserScreen : MonoBehaviour
             else
             {
                 float fSysSec = Time.realtimeSinceStartup;
-                float fNoTouchSec = fSysSec - _fElaspedTime;
+                float fNoTouchSec = fSysSec - _fIdleStartTime;
 
                 if (fNoTouchSec > 15.0f)
                 {
