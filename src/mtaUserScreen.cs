@@ -208,7 +208,7 @@ public class mtaUserScreen : MonoBehaviour
             return;
 
         // Int overload, so the result is 0 to 7. AvatarImages needs at least eight entries.
-        _iSelectedAvatarImage = (int)Random.Range(0, 8);
+        _iSelectedAvatarImage = Random.Range(0, 8);
 
         // A new player has nothing to delete.
         DeleteButton.interactable = false;
