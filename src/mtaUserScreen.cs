@@ -171,8 +171,7 @@ public class mtaUserScreen : MonoBehaviour
             }
             else
             {
-                float fSysSec = Time.realtimeSinceStartup;
-                float fNoTouchSec = fSysSec - _fIdleStartTime;
+                float fNoTouchSec = Time.realtimeSinceStartup - _fIdleStartTime;
 
                 if (fNoTouchSec > 15.0f)
                 {
