@@ -111,7 +111,7 @@ public class mtaPlayerData
 
 	public int CountLotScore(int iLot)
 	{
-		eEpisodePeriod eSelectedLot = (eEpisodePeriod)(int)iLot;
+		eEpisodePeriod eSelectedLot = (eEpisodePeriod)iLot;
 		int iTotal = 0;
 		for (int i = 0; i < Episodes.Count; ++i)
 		{
