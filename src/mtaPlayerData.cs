@@ -202,8 +202,7 @@ public class mtaPlayerData
 
 	public static mtaPlayerData Load (string fileName)
 	{       
-		string name = fileName;
-		string PLAYER_SAVE_FILE = Application.persistentDataPath + "/" + name + ".mta";
+		string PLAYER_SAVE_FILE = Application.persistentDataPath + "/" + fileName + ".mta";
 		mtaPlayerData pd = new mtaPlayerData();
 		pd.PlayerName = fileName;
 
@@ -227,8 +226,7 @@ public class mtaPlayerData
 			return;
 		if (fileName.Length == 0)
 			return;
-		string name =fileName;
-		string PLAYER_SAVE_FILE = Application.persistentDataPath + "/" + name + ".mta";
+		string PLAYER_SAVE_FILE = Application.persistentDataPath + "/" + fileName + ".mta";
 		
 		if ( System.IO.File.Exists(PLAYER_SAVE_FILE))
 			System.IO.File.Delete(PLAYER_SAVE_FILE);
