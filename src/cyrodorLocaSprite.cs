@@ -11,23 +11,23 @@ public class cyrodorLocaSprite : MonoBehaviour {
 
     void Awake() {
         SpriteRenderer sprRend = this.gameObject.GetComponent<SpriteRenderer>();
-        Image imgud = this.gameObject.GetComponent<Image>();
+        Image image = this.gameObject.GetComponent<Image>();
 
         switch (Application.systemLanguage) {
             case SystemLanguage.French:
                 // A SpriteRenderer takes priority; a UI Image is used only when there is none.
                 if (sprRend) {
                     sprRend.sprite = FrenchSprite;
-                } else if (imgud) {
-                    imgud.sprite = FrenchSprite;
+                } else if (image) {
+                    image.sprite = FrenchSprite;
                 }
                 break;
 
             default:
                 if (sprRend) {
                     sprRend.sprite = EnglishSprite;
-                } else if (imgud) {
-                    imgud.sprite = EnglishSprite;
+                } else if (image) {
+                    image.sprite = EnglishSprite;
                 }
                 break;
         }
