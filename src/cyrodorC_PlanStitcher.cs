@@ -38,7 +38,7 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
     private cyrodorC_PlanTimer _nextPlanTimer;
     private AsyncOperation _AsyncLoadOp;
     //
-    private int _iPrefabCount;
+    private int _iPrefabIndex;
     private int[] _SceneScore;
     private int _iAchievementCount;
     //
@@ -134,7 +134,7 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
         }
         // Reloads the scene at the current index, so going back replays the current scene from its
         // first state.
-        AdditiveLoadPrefabsScenes(_SceneList[_iPrefabCount].SceneName, _SceneList[_iPrefabCount].PlanTransform, false);
+        AdditiveLoadPrefabsScenes(_SceneList[_iPrefabIndex].SceneName, _SceneList[_iPrefabIndex].PlanTransform, false);
         
         _bForward           = false;
         // Make sure this one is marked as ended
@@ -166,14 +166,14 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
         // Pump Analytics
         PumpAnalytics();
         
-        _iPrefabCount = 0;        
+        _iPrefabIndex = 0;        
         // With bForceNonAsync true, the preload below leaves LoadingStatus at None. The first
         // scene is loaded synchronously by Update_SnapLoad while _currPlanTimer is still null.
         LoadingStatus = eLoadingStatus.None;
 
 
         // preload
-        AdditiveLoadPrefabsScenes(_SceneList[_iPrefabCount].SceneName, _SceneList[_iPrefabCount].PlanTransform, true);
+        AdditiveLoadPrefabsScenes(_SceneList[_iPrefabIndex].SceneName, _SceneList[_iPrefabIndex].PlanTransform, true);
         
         // Unity keeps updating while the app is unfocused, so background loading and music are not
         // suspended.
@@ -257,7 +257,7 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
 
         // Overwriting the slot keeps repeated calls from double counting, and the total sums every
         // scene. Example: scene scores {1, 2, 0} give 3.
-        _SceneScore[_iPrefabCount]  = _currPlanTimer.NbOfInteractions();
+        _SceneScore[_iPrefabIndex]  = _currPlanTimer.NbOfInteractions();
         _iAchievementCount          = 0;
         for( int i = 0; i < _SceneList.Length; ++i ){
             _iAchievementCount += _SceneScore[i];
@@ -266,7 +266,7 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
     //
     public bool IsFirstScene()
     {
-        return (_iPrefabCount == 0);
+        return (_iPrefabIndex == 0);
     }
     //
     private void Update_SnapLoad() 
@@ -276,8 +276,8 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
         {
             // Bootstrap: with no timer yet, the current index is loaded and activated
             // synchronously in one frame. The method then stops until the next Update.
-            AdditiveLoadPrefabsScenes(_SceneList[_iPrefabCount].SceneName, _SceneList[_iPrefabCount].PlanTransform, true);
-            ActivatePrefabsScenes(_SceneList[_iPrefabCount].SceneName, _SceneList[_iPrefabCount].PlanTransform, true, true);
+            AdditiveLoadPrefabsScenes(_SceneList[_iPrefabIndex].SceneName, _SceneList[_iPrefabIndex].PlanTransform, true);
+            ActivatePrefabsScenes(_SceneList[_iPrefabIndex].SceneName, _SceneList[_iPrefabIndex].PlanTransform, true, true);
             return;
         }
 
@@ -286,7 +286,7 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
         int nNextIndex  = 0;
         if( _bForward )
         {
-            nNextIndex      = _iPrefabCount + 1;
+            nNextIndex      = _iPrefabIndex + 1;
         }
         //
         bool bNeedsToLoadNewLevel = false;
@@ -344,13 +344,13 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
                 // true and the swap is retried next frame.
                 if (ActivatePrefabsScenes(_SceneList[nNextIndex].SceneName, _SceneList[nNextIndex].PlanTransform, false, true))
                 {
-                    _iPrefabCount = nNextIndex;
+                    _iPrefabIndex = nNextIndex;
                 }
             } 
             else
             {
                 cyrodorDebug.Log("SNAPLOADER: Activating Going Previous");
-                ActivatePrefabsScenes(_SceneList[_iPrefabCount].SceneName, _SceneList[_iPrefabCount].PlanTransform, false, true);
+                ActivatePrefabsScenes(_SceneList[_iPrefabIndex].SceneName, _SceneList[_iPrefabIndex].PlanTransform, false, true);
                 // Running means the swap happened, so the flags are reset on the newly swapped-in
                 // timer and play resumes forward.
                 if( LoadingStatus == eLoadingStatus.Running )
