@@ -445,12 +445,12 @@ public class cyrodorC_PlanStitcher : MonoBehaviour
             //
 
             _nextScene.gameObject.SetActive(true);
-            EasyTouch e2     = _nextScene.gameObject.GetComponentInChildren<EasyTouch>();            
-            if( e2 != null )
+            EasyTouch sceneEasyTouch     = _nextScene.gameObject.GetComponentInChildren<EasyTouch>();            
+            if( sceneEasyTouch != null )
             {
                 // Input switches to the new scene's EasyTouch if it has one; otherwise the
                 // previous instance stays.
-                EasyTouch.instance   = e2;
+                EasyTouch.instance   = sceneEasyTouch;
             }
             _currScene          = _nextScene;
             _currPlanTimer      = _nextPlanTimer;
