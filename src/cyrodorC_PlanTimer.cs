@@ -254,18 +254,18 @@ public class cyrodorC_PlanTimer : MonoBehaviour
         }
 
         //
-        bool bFdd = true;
+        bool bForward = true;
         if( mtaSingleton<mtaGameManager>.Instance.CurrentPlanStitcher != null )
         {
             // With no stitcher registered, play counts as forward.
-            bFdd = mtaSingleton<mtaGameManager>.Instance.CurrentPlanStitcher.Forward();
+            bForward = mtaSingleton<mtaGameManager>.Instance.CurrentPlanStitcher.Forward();
         }
-        ButtonAlphas(bFdd);
+        ButtonAlphas(bForward);
 
         //
         mtaVC_Interaction newCurrInteraction = GetCurrentInteractable();
         // The hint shows only when going forward and while an interaction has its turn.
-        if( newCurrInteraction && bFdd )
+        if( newCurrInteraction && bForward )
         {
             mtaSingleton<mtaGameManager>.Instance.CurrentInteraction = newCurrInteraction;
             HintButtonAlpha     = Mathf.Lerp(HintButtonAlpha, 1.0f, Time.deltaTime * _sfFadeSpeed);
@@ -279,11 +279,11 @@ public class cyrodorC_PlanTimer : MonoBehaviour
     }
 
     //
-    private void ButtonAlphas(bool bFdd)
+    private void ButtonAlphas(bool bForward)
     {
         // Prev shows in a Next state when going forward, and whenever the current interaction is
         // less than half done.
-        bool bVisiblePrevBtn    = (IsCurrentStateNext() && bFdd);
+        bool bVisiblePrevBtn    = (IsCurrentStateNext() && bForward);
         //
         mtaVC_Interaction ic    = GetCurrentInteractable();
         if( ic != null )
