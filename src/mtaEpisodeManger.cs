@@ -69,12 +69,12 @@ public class mtaEpisodeManger : MonoBehaviour {
             int iPeriod = (int)_BadgeCollection[i].Period;
             // Reset first, so a period is flagged only when this episode has every achievement. If
             // several badges share a period, the last one in the list decides the flag.
-            if (iPeriod != -1)
+            if (iPeriod != (int)Period.Invalid)
                 mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = false;
             if (ep != null)
             {
-                cyrodorDebug.Assert(iPeriod != -1, "Invalid period in the Badge Collection");
-                if (ep.AllAchieved() && iPeriod != -1)
+                cyrodorDebug.Assert(iPeriod != (int)Period.Invalid, "Invalid period in the Badge Collection");
+                if (ep.AllAchieved() && iPeriod != (int)Period.Invalid)
                 {
                     mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = true;
                 }
@@ -124,12 +124,12 @@ public class mtaEpisodeManger : MonoBehaviour {
 
             // finally...
            int iPeriod = (int) _BadgeCollection[i].Period;
-           if (iPeriod != -1)
+           if (iPeriod != (int)Period.Invalid)
                mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = false;
            if (ep != null)
            {
-               cyrodorDebug.Assert(iPeriod != -1, "Invalid period in the Badge Collection");
-               if (ep.AllAchieved() && iPeriod != -1)
+               cyrodorDebug.Assert(iPeriod != (int)Period.Invalid, "Invalid period in the Badge Collection");
+               if (ep.AllAchieved() && iPeriod != (int)Period.Invalid)
                {
                    mtaSingleton<mtaGameManager>.Instance.PeriodProgression[iPeriod] = true;
                }

@@ -52,8 +52,8 @@ public abstract class mtaVC_Interaction : MonoBehaviour
         IsInLinearMode = false;
         // Registers itself in the plan timer's slot for its order; _PlanTimer must be assigned
         // before Awake.
-        cyrodorDebug.Assert (GetOrder() != -1, this.gameObject.name + "The EXECUTION ORDER must be 1, 2 or 3");
-        if (GetOrder() != -1)
+        cyrodorDebug.Assert (GetOrder() != (int)eExecutionOrder.UnassignedOrder, this.gameObject.name + "The EXECUTION ORDER must be 1, 2 or 3");
+        if (GetOrder() != (int)eExecutionOrder.UnassignedOrder)
             _PlanTimer.Interactions()[GetOrder()] = this;
 
         // Hashed as a base-layer state, so _InteractionState must match the state name in the main
