@@ -67,8 +67,7 @@ public abstract class mtaVC_Interaction : MonoBehaviour
 
         // True only while the plan timer's main animator is in this interaction's state on layer
         // 0.
-        bool bResult = (info.nameHash == _InteractionStateHash);
-        return bResult;
+        return (info.nameHash == _InteractionStateHash);
     }
 
     public virtual void OnNext()             // Gray it our hiliting
