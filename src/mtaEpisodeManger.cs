@@ -150,8 +150,8 @@ public class mtaEpisodeManger : MonoBehaviour {
         Transform trans = badgeGo.transform.GetChild(0);
         bool bActive = trans.gameObject.activeSelf;
         trans.gameObject.SetActive(true);
-        Transform trans2 = trans.GetChild(0);
-        Animator animator = trans2.gameObject.GetComponent<Animator>();
+        Transform transAnimated = trans.GetChild(0);
+        Animator animator = transAnimated.gameObject.GetComponent<Animator>();
         animator.SetBool(param, bVal);
         trans.gameObject.SetActive(bActive);
 
@@ -166,8 +166,8 @@ public class mtaEpisodeManger : MonoBehaviour {
         bool bActive = trans.gameObject.activeSelf;
         trans.gameObject.SetActive(true);
         Transform transStar = trans.GetChild(iStarIndex);
-        Transform trans2 = transStar.GetChild(0);
-        Animator animator = trans2.gameObject.GetComponent<Animator>();
+        Transform transAnimated = transStar.GetChild(0);
+        Animator animator = transAnimated.gameObject.GetComponent<Animator>();
         animator.SetBool(param, bVal);
         trans.gameObject.SetActive(bActive);
     }
