@@ -13,7 +13,7 @@ public class mta_EP10_P08_MANETTE_CTRL : MonoBehaviour {
 
     int _ManetteCtrlStateHash;
     bool _bFingerDown;
-    float _bManetteDelta;
+    float _fManetteDelta;
 
     void Start () {
 
@@ -36,7 +36,7 @@ public class mta_EP10_P08_MANETTE_CTRL : MonoBehaviour {
         {
             // A drag of 50 pixels gives 1.0 before the clamp; the absolute value means a drag up
             // or down both raise the lever.
-            float fStatePos = mtaHelpers.Clamp099(Mathf.Abs(_bManetteDelta));
+            float fStatePos = mtaHelpers.Clamp099(Mathf.Abs(_fManetteDelta));
             mtaHelpers.PlayCurrAnimInState(_ManetteAnim, fStatePos);
 
             if(fStatePos>0.5f)
@@ -51,13 +51,13 @@ public class mta_EP10_P08_MANETTE_CTRL : MonoBehaviour {
         {
             _bFingerDown = false;
             _ManetteAnim.SetBool("ON_TAP", false);
-            _bManetteDelta = 0;
+            _fManetteDelta = 0;
         }
     }
 
     public void mta_ET_DragManette(Vector2 vDrag)
     {
-        _bManetteDelta += vDrag.y / 50;
+        _fManetteDelta += vDrag.y / 50;
     }
 
     public void mta_ET_FingerDown()
