@@ -13,13 +13,13 @@ public class mta_EP07_P07 : mtaVC_Interaction {
 
     bool _bHasInteracted;
 
-    List<int> _BullAnimator = new List<int>();
+    List<int> _BullAnimatorIds = new List<int>();
 
     public override float InteractionProgression()
     {
 
         // Two bulls give 1.
-        return (float)_BullAnimator.Count / 2;
+        return (float)_BullAnimatorIds.Count / 2;
     }
 
     public override bool HasInteracted()
@@ -51,10 +51,10 @@ public class mta_EP07_P07 : mtaVC_Interaction {
         Animator[] abull = goBull.GetComponentsInChildren<Animator>();
         // A bull is identified by its first child animator; swiping it again is ignored, though
         // the interaction flag is already set.
-        if (mtaHelpers.ListContains(ref _BullAnimator, abull[0].GetInstanceID())) return; 
+        if (mtaHelpers.ListContains(ref _BullAnimatorIds, abull[0].GetInstanceID())) return; 
 
         
-        _BullAnimator.Add(abull[0].GetInstanceID());
+        _BullAnimatorIds.Add(abull[0].GetInstanceID());
 
         for(int i = 0; i < abull.Length; i++)
         {
@@ -62,7 +62,7 @@ public class mta_EP07_P07 : mtaVC_Interaction {
         }
         // Equality with 2 means the ending starts only once, because repeated bulls never get
         // added.
-        if(_BullAnimator.Count == 2)
+        if(_BullAnimatorIds.Count == 2)
         {
            StartCoroutine( __EndScene(2));
         }
