@@ -49,8 +49,7 @@ public class mta_EP01_P07 : mtaVC_Interaction
 
             Vector3 v3 = mtaHelpers.FingerPosition();
             // Zpos sets the depth at which the finger position is projected into the world.
-            Vector3 v4 = _PlanTimer.SceneCamera.ScreenToWorldPoint(new Vector3(v3.x,v3.y,Zpos));
-            _Viande.position = v4;
+            _Viande.position = _PlanTimer.SceneCamera.ScreenToWorldPoint(new Vector3(v3.x,v3.y,Zpos));
 
             _fDistance = Vector3.Distance(_Loup.gameObject.transform.position, _Viande.position);
             // Maps world distance to 0 to 1: 36 units or less gives 0 and 60 or more gives 1, for
