@@ -174,14 +174,14 @@ public class mta_EP03_P02 : mtaVC_Interaction
 			angle = -angle;
 		}
 		
-		float temp 				= _fTotalDelta + angle;
+		float newTotalDelta 				= _fTotalDelta + angle;
 		
 		// Only turns that keep the total below zero are applied, so the wheel cannot go back past
 		// its starting position.
-		if(temp < 0.0f)
+		if(newTotalDelta < 0.0f)
 		{
 			_Rotator.Rotate(Vector3.back, angle);
-			_fTotalDelta = temp;
+			_fTotalDelta = newTotalDelta;
 		}
 
 		Debug.Log(_fTotalDelta);

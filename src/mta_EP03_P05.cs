@@ -83,13 +83,13 @@ public class mta_EP03_P05 : mtaVC_Interaction {
 			angle = -angle;
 		}
 		
-		float temp 				= _fTotalDelta + angle;
+		float newTotalDelta 				= _fTotalDelta + angle;
 		
 		// Only turns that keep the total above zero are applied, so the wheel stops at its start.
-		if(temp > 0.0f)
+		if(newTotalDelta > 0.0f)
 		{
 			_Rotator.Rotate(Vector3.back, angle);
-			_fTotalDelta = temp;
+			_fTotalDelta = newTotalDelta;
 		}
 		
 		mdVector = newPosn;
