@@ -39,19 +39,19 @@ public class mta_EP04_P03 : mtaVC_Interaction {
     }
 
     public override bool HasInteracted() {
-        bool bOk = false;
+        bool bAnyGrown = false;
         bool bAll = true;
 
-        float fP = 0f;
+        float fProgressionSum = 0f;
 
         for (int i = 0; i < _PlantGrowthComponent.Count; ++i) {
-            bool bTest = _PlantGrowthComponent[i].HasGrown();
+            bool bHasGrown = _PlantGrowthComponent[i].HasGrown();
 
-            // bOk means at least one plant has grown; bAll means every plant has grown.
-            bOk |= bTest;
-            bAll &= bTest;
+            // bAnyGrown means at least one plant has grown; bAll means every plant has grown.
+            bAnyGrown |= bHasGrown;
+            bAll &= bHasGrown;
 
-            fP += _PlantGrowthComponent[i].GrowthProgression();
+            fProgressionSum += _PlantGrowthComponent[i].GrowthProgression();
         }
 
         if (bAll) {
@@ -61,9 +61,9 @@ public class mta_EP04_P03 : mtaVC_Interaction {
 
         // Average of the per-plant progressions, each in 0 to 1. An empty list divides 0 by 0,
         // giving NaN.
-        _fGrowthProgression = (fP / _PlantGrowthComponent.Count);
+        _fGrowthProgression = (fProgressionSum / _PlantGrowthComponent.Count);
 
-        return bOk & _bHasInteracted;
+        return bAnyGrown & _bHasInteracted;
     }
 
     #region ET
