@@ -14,7 +14,7 @@ public class mta_EP15_P03_b : mtaVC_Interaction {
 	public List<BoxCollider> _Usines = new List<BoxCollider>();
 	GameObject _CurrentWoodPile;
 	Animator _CurrentWoodPileMasterAnimator;
-	bool _bGrabbedFish;
+	bool _bGrabbedWoodPile;
 	Vector3 _vMovingPos = new Vector3();
 	Vector3 _vOriginalPos = new Vector3();
 	float _fZDistToCam;
@@ -39,8 +39,8 @@ public class mta_EP15_P03_b : mtaVC_Interaction {
 				// than three.
 				for (int i=0; i<_Usines.Count ; ++i) {
 					if (!_Served[i]) {
-						bool bIsInAssiette = _Usines[i].bounds.Contains(_CurrentWoodPile.transform.position);
-						if (bIsInAssiette) {
+						bool bIsInUsine = _Usines[i].bounds.Contains(_CurrentWoodPile.transform.position);
+						if (bIsInUsine) {
 							_CurrentWoodPileMasterAnimator.SetBool("ON_RELEASE", true);
 							StartCoroutine(__StartFour(_Usines[i].gameObject));
 							_Served[i] = true;
@@ -77,9 +77,9 @@ public class mta_EP15_P03_b : mtaVC_Interaction {
 					}
 				}
 			}
-			_bGrabbedFish = false;
+			_bGrabbedWoodPile = false;
 		}
-		if (!_bGrabbedFish) {
+		if (!_bGrabbedWoodPile) {
 			if (_CurrentWoodPile && mtaHelpers.IsAnimatorStateAt(_CurrentWoodPileMasterAnimator, mtaHelpers.BaseLayerHash("ANIM_BACK_TO_POSITION"))) {
 				_CurrentWoodPile.transform.position = _vOriginalPos;
 				_CurrentWoodPileMasterAnimator.SetBool("ON_FAIL", false);
@@ -93,10 +93,10 @@ public class mta_EP15_P03_b : mtaVC_Interaction {
 	/// <summary>
 	/// After a one second wait, plays the appear animation of the factory's first child animator.
 	/// </summary>
-	IEnumerator __StartFour(GameObject goFish) {
+	IEnumerator __StartFour(GameObject goUsine) {
 		yield return new WaitForSeconds(1f);
-		Animator platePieceAnim = goFish.GetComponentInChildren<Animator>();
-		platePieceAnim.SetBool("ON_APPEAR", true);
+		Animator usineAnim = goUsine.GetComponentInChildren<Animator>();
+		usineAnim.SetBool("ON_APPEAR", true);
 		yield return null;
 	}
 	IEnumerator __PumpValue(Transform tr, Vector3 vPos) {
@@ -127,7 +127,7 @@ public class mta_EP15_P03_b : mtaVC_Interaction {
 			return;
 		_PlanTimer.MainAnimator.SetBool("ON_INT", true);
 		_bHasInteracted = true;
-		_bGrabbedFish = true;
+		_bGrabbedWoodPile = true;
 		_vOriginalPos = woodPileGo.transform.position;
 		_fZDistToCam = Mathf.Abs(_vOriginalPos.z - _PlanTimer.SceneCamera.transform.position.z);
 		_CurrentWoodPile = woodPileGo;
