@@ -40,8 +40,8 @@ public class cyrodor_Laika : MonoBehaviour {
 			// than 1.
 			Vector3 randomDirection = UnityEngine.Random.onUnitSphere;
 			float randomForce = UnityEngine.Random.Range(minimumRandomForce,maximumRandomForce);
-			Vector2 donnyfortheaward = new Vector2(randomDirection.x, randomDirection.y) * randomForce;
-			rigidbody2D.AddForce(donnyfortheaward);
+			Vector2 randomPush = new Vector2(randomDirection.x, randomDirection.y) * randomForce;
+			rigidbody2D.AddForce(randomPush);
 
 			float randomTorque = UnityEngine.Random.Range(-5f,-1f);
 			rigidbody2D.AddTorque(randomTorque);
