@@ -68,11 +68,11 @@ public class cyrodor_EP19_P05 : mtaVC_Interaction {
         if (!IsMyTurn()) { return; }
         _Chaudiere.SetBool("OVER", false);
         _Charbon.SetBool("ON_DRAG", false);
-        BoxCollider colliCharb = _Chaudiere.GetComponent<BoxCollider>();
+        BoxCollider colliChaudiere = _Chaudiere.GetComponent<BoxCollider>();
 
         // Only a drop whose position lies inside the boiler's box collider counts, up to three; any
         // other drop just returns the coal.
-        if (colliCharb.bounds.Contains(_TrCharbon.position) && _iInteractionCount < 3) {
+        if (colliChaudiere.bounds.Contains(_TrCharbon.position) && _iInteractionCount < 3) {
             ++_iInteractionCount;
 
             // Drives parameters ON_1, ON_2 and ON_3 in turn on the locomotive animator.
