@@ -39,10 +39,10 @@ public class mta_EP11_P02 : mtaVC_Interaction
         int gid = go.GetInstanceID();
 
         // Tap counting is by game object id, so each tree counts only once.
-        bool test = mtaHelpers.ListContains(ref _TouchedGo, gid);
+        bool bAlreadyTouched = mtaHelpers.ListContains(ref _TouchedGo, gid);
 
         // Gerer les tap répétés sur le meme arbre
-        if (!test)
+        if (!bAlreadyTouched)
         {
             _TouchedGo.Add(gid);
             ProcessParentNode(go.transform);
