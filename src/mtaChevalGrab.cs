@@ -98,14 +98,14 @@ public class mtaChevalGrab : MonoBehaviour {
 
 
             // test position
-            mtaChevalHoldings.Zone test = CurrentZone(_vMovingPos);
+            mtaChevalHoldings.Zone zone = CurrentZone(_vMovingPos);
 
-            if ( test == mtaChevalHoldings.Zone.Middle )
+            if ( zone == mtaChevalHoldings.Zone.Middle )
             {
                 _ChevalAnimator.SetBool("PAS_COOL", false);
                 _ChevalAnimator.SetBool("COOL", false);
             }
-            else if (test == _IntendedZone)
+            else if (zone == _IntendedZone)
             {
                 _ChevalAnimator.SetBool("COOL", true);
             }
