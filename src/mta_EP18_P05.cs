@@ -23,18 +23,18 @@ public class mta_EP18_P05 :  MonoBehaviour
         Vector3 fingerPos = new Vector3();
         fingerPos.x = tapPos.x;
         fingerPos.y = tapPos.y;
-        Ray hit = _SceneCam.ScreenPointToRay(fingerPos);
-        bool bCleared = TexturePaintObject.IsCleared(hit.origin, hit.direction);
+        Ray ray = _SceneCam.ScreenPointToRay(fingerPos);
+        bool bCleared = TexturePaintObject.IsCleared(ray.origin, ray.direction);
         if ( !bCleared)
             return ;
         Vector3 mAnimOrigine = new Vector3();
-        mAnimOrigine = hit.origin;
+        mAnimOrigine = ray.origin;
         // The ray is moved to this object's depth and then pushed 1.1 units on, so the physics ray
         // starts past the painted surface.
         mAnimOrigine.z = this.transform.position.z;
-        mAnimOrigine += hit.direction * 1.1f;
+        mAnimOrigine += ray.direction * 1.1f;
         RaycastHit mAnimHit;
-        if (Physics.Raycast(mAnimOrigine, hit.direction, out mAnimHit))
+        if (Physics.Raycast(mAnimOrigine, ray.direction, out mAnimHit))
         {
             cyrodorTouchToBehave mAnim = mAnimHit.collider.gameObject.GetComponent<cyrodorTouchToBehave>();
             if (mAnim == null)
