@@ -66,23 +66,23 @@ public class mta_EP18_P1 : mtaVC_Interaction
     public void mta_ET_OnRotateWheel(Vector2 fromLine)
     {
         
-        Vector2 centerToNew = _PlanTimer.SceneCamera.WorldToScreenPoint(_TurnableObject.position);
-        Vector2 newVector = (centerToNew - fromLine).normalized;
+        Vector2 wheelCenter = _PlanTimer.SceneCamera.WorldToScreenPoint(_TurnableObject.position);
+        Vector2 newVector = (wheelCenter - fromLine).normalized;
         // The angle between the last and the new finger direction, seen from the wheel centre on
         // screen. The cross product sign makes one direction negative.
-        float f = Vector2.Angle(newVector, mdVector);
+        float fAngle = Vector2.Angle(newVector, mdVector);
 
         //Distinguish between Clockwise and Inverse Clockwise rotation:
         Vector3 cross = Vector3.Cross(newVector, mdVector);
 
         if (cross.z < 0)
-            f = -f;
+            fAngle = -fAngle;
         // Only positive angles count, so turning backward neither rotates the wheel nor takes
         // progress away.
-        if (f > 0) 
+        if (fAngle > 0) 
         {//force de rotation
-            _TurnableObject.Rotate(Vector3.up, f );
-            _fTotalDelta += f;
+            _TurnableObject.Rotate(Vector3.up, fAngle );
+            _fTotalDelta += fAngle;
         }
        mdVector = newVector;
         
@@ -96,10 +96,10 @@ public class mta_EP18_P1 : mtaVC_Interaction
             _PlanTimer.MainAnimator.SetBool(Animator.StringToHash("ON_TOUCH_WHEEL"), true);
         }
         // we compute the new direction.
-        Vector2 centerToNew = _PlanTimer.SceneCamera.WorldToScreenPoint(_TurnableObject.position);
+        Vector2 wheelCenter = _PlanTimer.SceneCamera.WorldToScreenPoint(_TurnableObject.position);
         // This resets the reference direction so the first move of a new drag measures from where
         // the finger came down.
-        mdVector = (centerToNew - fromLine).normalized;
+        mdVector = (wheelCenter - fromLine).normalized;
     }
     public override bool HasInteracted()
     {
