@@ -45,12 +45,12 @@ public class cyrodor_EP05_P04 : mtaVC_Interaction
 		}
 	}
 
-	IEnumerator GotoIdle(int fValue)
+	IEnumerator GotoIdle(int iValue)
 	{
 		while(true)
 		{
 			float fIdle = _ManAnimator.GetFloat("IDELE");
-			fIdle = Mathf.Lerp(fIdle, (float)fValue, Time.deltaTime * 3);
+			fIdle = Mathf.Lerp(fIdle, (float)iValue, Time.deltaTime * 3);
 			_ManAnimator.SetFloat("IDELE", fIdle);
 
 			if(!_bFade) yield break;
