@@ -95,8 +95,7 @@ public class cyrodor_EP05_P04 : mtaVC_Interaction
 		// Fruits named with "FAIL_" play their animation but never count toward progress.
 		if(goFruit.name.StartsWith("FAIL_")) return;
 
-		int fInstanceId = goFruit.GetInstanceID();
-		StartCoroutine(AddTouchedFruit(fInstanceId));
+		StartCoroutine(AddTouchedFruit(goFruit.GetInstanceID()));
 	}
 
 	/// <summary>
@@ -107,8 +106,7 @@ public class cyrodor_EP05_P04 : mtaVC_Interaction
 	{
 		yield return new WaitForSeconds(0.5f);
 		
-		bool bRet = mtaHelpers.ListContains<int>(ref _TouchedFruits, id);
-		if(!bRet)
+		if(!mtaHelpers.ListContains<int>(ref _TouchedFruits, id))
 		{
 			_TouchedFruits.Add(id);
 		}

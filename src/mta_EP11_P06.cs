@@ -87,8 +87,7 @@ public class mta_EP11_P06 : mtaVC_Interaction
     {
         for(int i=0; i<_Holdings.Length; i++)
         {
-            bool test = _Holdings[i].IsInsideHolding(pos);
-            if(test)
+            if(_Holdings[i].IsInsideHolding(pos))
             {
                 zone = _Holdings[i]._Zone;
                 return _Holdings[i];
