@@ -99,31 +99,31 @@ public class mta_EP04_P07_GAMEPLAY : MonoBehaviour {
     }
 
     private void Update() {
-        AnimatorStateInfo currentAnimatorStateInfo = this.Cube.GetCurrentAnimatorStateInfo(0);
-        AnimatorStateInfo currentAnimatorStateInfo2 = this.Ver.GetCurrentAnimatorStateInfo(0);
-        if (currentAnimatorStateInfo.nameHash == this.hFirstStatesInStep["EnterStep1"]) {
+        AnimatorStateInfo cubeStateInfo = this.Cube.GetCurrentAnimatorStateInfo(0);
+        AnimatorStateInfo verStateInfo = this.Ver.GetCurrentAnimatorStateInfo(0);
+        if (cubeStateInfo.nameHash == this.hFirstStatesInStep["EnterStep1"]) {
             // Turn state is reset only on entering a new step, not on every frame spent in its
             // first state.
             if (this.currentStep != 1) {
                 this.ResetOnTransition();
             }
             this.currentStep = 1;
-        } else if (currentAnimatorStateInfo.nameHash == this.hFirstStatesInStep["EnterStep2"]) {
+        } else if (cubeStateInfo.nameHash == this.hFirstStatesInStep["EnterStep2"]) {
             if (this.currentStep != 2) {
                 this.ResetOnTransition();
             }
             this.currentStep = 2;
-        } else if (currentAnimatorStateInfo.nameHash == this.hFirstStatesInStep["EnterStep3"]) {
+        } else if (cubeStateInfo.nameHash == this.hFirstStatesInStep["EnterStep3"]) {
             if (this.currentStep != 3) {
                 this.ResetOnTransition();
             }
             this.currentStep = 3;
-        } else if (currentAnimatorStateInfo.nameHash == this.hFirstStatesInStep["Fin"]) {
+        } else if (cubeStateInfo.nameHash == this.hFirstStatesInStep["Fin"]) {
             this.Episode.SetBool("ON_EXIT", true);
         }
 
         // The seed's Obtain flag is set once, the first time the cube reaches Idle5.
-        if (!this.obtainGraine && currentAnimatorStateInfo.nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "Idle5")) {
+        if (!this.obtainGraine && cubeStateInfo.nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "Idle5")) {
             this.obtainGraine = true;
             Animator component = this.graine.GetComponent<Animator>();
             component.SetBool("Obtain", true);
@@ -132,12 +132,12 @@ public class mta_EP04_P07_GAMEPLAY : MonoBehaviour {
         // Swipes of magnitude 2 or less, and swipes made while an object is being dragged, do not
         // turn the cube.
         if (Mathf.Abs(deltaSwipe) > 2f && DragManager.currentDraggableObjet == null) {
-            if (this.hStatesForTurnHash.ContainsValue(currentAnimatorStateInfo.nameHash) || this.hStatesForTurnHash.ContainsValue(currentAnimatorStateInfo2.nameHash)) {
+            if (this.hStatesForTurnHash.ContainsValue(cubeStateInfo.nameHash) || this.hStatesForTurnHash.ContainsValue(verStateInfo.nameHash)) {
                 // The cube rotates opposite to the accumulated delta, and both are scaled by 0.2,
                 // so a swipe of 100 turns it 20 degrees.
                 this.CubeTransform.Rotate(0f, -deltaSwipe * 0.2f, 0f, Space.Self);
                 this.deltaRotation += deltaSwipe * 0.2f;
-            } else if (this.hStatesBeforeTurnHash.ContainsValue(currentAnimatorStateInfo.nameHash) && Mathf.Abs(this.deltaRotation) < 360f) {
+            } else if (this.hStatesBeforeTurnHash.ContainsValue(cubeStateInfo.nameHash) && Mathf.Abs(this.deltaRotation) < 360f) {
                 this.Cube.SetBool("IsTurning", true);
                 this.Ver.SetBool("IsTurning", true);
             }
@@ -148,7 +148,7 @@ public class mta_EP04_P07_GAMEPLAY : MonoBehaviour {
         // Either direction counts; the magnitude sets when a turn is complete.
         if (Mathf.Abs(this.deltaRotation) >= 360f) {
             Cube.SetBool("OnNext", true);
-            if (currentAnimatorStateInfo2.nameHash == hStatesForTurnHash["ProgressionVers"]) {
+            if (verStateInfo.nameHash == hStatesForTurnHash["ProgressionVers"]) {
                 Cube.SetBool("VersOK", true);
                 // The worm-progression turn ends by forcing both animators straight into their
                 // next states.
@@ -160,18 +160,18 @@ public class mta_EP04_P07_GAMEPLAY : MonoBehaviour {
             this.Cube.SetBool("IsTurning", false);
             this.Ver.SetBool("IsTurning", false);
         }
-        else if (this.hStatesForTurnHash.ContainsValue(currentAnimatorStateInfo.nameHash)) {
+        else if (this.hStatesForTurnHash.ContainsValue(cubeStateInfo.nameHash)) {
             // Clip time is the turn over 368 rather than 360, so a full turn stays just short of
             // the clip end, about 0.978.
-            this.Cube.Play(currentAnimatorStateInfo.nameHash, 0, Mathf.Abs(this.deltaRotation) / 368f);
+            this.Cube.Play(cubeStateInfo.nameHash, 0, Mathf.Abs(this.deltaRotation) / 368f);
         }
-        else if (this.hStatesForTurnHash.ContainsValue(currentAnimatorStateInfo2.nameHash)) {
+        else if (this.hStatesForTurnHash.ContainsValue(verStateInfo.nameHash)) {
             this.Ver.Play(this.hStatesForTurnHash["ProgressionVers"], 0, Mathf.Abs(this.deltaRotation) / 368f);
             this.Cube.Play("ConqueteVers", 0, Mathf.Abs(this.deltaRotation) / 368f);
         }
 
 
-        if (currentAnimatorStateInfo2.nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "APPARITION")) {
+        if (verStateInfo.nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "APPARITION")) {
             this.Ver.SetBool("ON", false);
         }
 
