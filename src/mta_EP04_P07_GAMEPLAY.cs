@@ -125,8 +125,7 @@ public class mta_EP04_P07_GAMEPLAY : MonoBehaviour {
         // The seed's Obtain flag is set once, the first time the cube reaches Idle5.
         if (!this.obtainGraine && cubeStateInfo.nameHash == Animator.StringToHash(mtaHelpers.strAnimBaseLayer + "Idle5")) {
             this.obtainGraine = true;
-            Animator component = this.graine.GetComponent<Animator>();
-            component.SetBool("Obtain", true);
+            this.graine.GetComponent<Animator>().SetBool("Obtain", true);
         }
         float deltaSwipe = this.swipe.deltaSwipe;
         // Swipes of magnitude 2 or less, and swipes made while an object is being dragged, do not
