@@ -62,7 +62,7 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 	/// Per tutorial index, set true once the player has done the action, which hides that tutorial.
 	/// </summary>
 	private Dictionary<int, bool> hTutoUseless = new Dictionary<int, bool>();
-	private float flagTuto1 = 0;
+	private float rotationTuto1 = 0;
 	
 	private float pas = 0.05f;
 	
@@ -366,8 +366,8 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 		if(!isDamping)
 		{
 			globe.Rotate(globe.forward, force * sens, Space.World);
-			flagTuto1 += force * sens;
-			if(Mathf.Abs(flagTuto1) > 10f)
+			rotationTuto1 += force * sens;
+			if(Mathf.Abs(rotationTuto1) > 10f)
 			{
 				hTutoUseless[0] = true;
 			}
