@@ -456,13 +456,13 @@ public class mta_EP03_P08_GAMEPLAY : MonoBehaviour
 		float compte = 0;
 		Vector3 from = mer.position;
 		// The target height is local while motion is applied in world space from the current
-		// position; for example from y 0 to 0.46 gives deltaT 0.46.
-		float deltaT = newH - mer.localPosition.y;
+		// position; for example from y 0 to 0.46 gives deltaH 0.46.
+		float deltaH = newH - mer.localPosition.y;
 		while(compte < 1)
 		{
 			// Progress of 2/3 per second, so the rise lasts about 1.5 seconds.
 			compte += Time.deltaTime * 2f / 3f;
-			mer.position = new Vector3(from.x, from.y + smoothDampCurve.Evaluate(compte) * deltaT , from.z);
+			mer.position = new Vector3(from.x, from.y + smoothDampCurve.Evaluate(compte) * deltaH , from.z);
 			yield return null;
 		}
 	}
