@@ -438,8 +438,7 @@ public class cyrodor_EP10_GAMEPLAY : MonoBehaviour {
 				comptTest = 0;
 			}
 			currentTime += Time.deltaTime * speedTime;
-			string test = TimeToString();
-			Clock4.text = test;
+			Clock4.text = TimeToString();
 			if(Input.GetMouseButtonDown(0)){
 				jauge_4.Clic();
 			}
