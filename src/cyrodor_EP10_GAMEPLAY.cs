@@ -331,22 +331,22 @@ public class cyrodor_EP10_GAMEPLAY : MonoBehaviour {
 	/// without replacement. Needs at least as many controllers and adversaires as riders.
 	/// </summary>
 	private void AttribuerCourse(){
-		List<Adversaire> temporaire = new List<Adversaire>();
+		List<Adversaire> adversairesRestants = new List<Adversaire>();
 		foreach(Adversaire a in adversaires){
-			temporaire.Add(a);
+			adversairesRestants.Add(a);
 		}
 		foreach(Animator cAni in cavaliers_4){
 			if(_courses.Count == 0){
 				Debug.LogError("Il faut autant d'AnimatorController que d'adversaires");
 			}
-			int rC = Random.Range(0,_courses.Count);
-			cAni.runtimeAnimatorController = _courses[rC];
-			_courses.RemoveAt(rC);
+			int courseIndex = Random.Range(0,_courses.Count);
+			cAni.runtimeAnimatorController = _courses[courseIndex];
+			_courses.RemoveAt(courseIndex);
 
-			int rN = Random.Range(0, temporaire.Count);
+			int adversaireIndex = Random.Range(0, adversairesRestants.Count);
 			// This name is parsed back into an ID in Arrivee_4.
-			cAni.name = temporaire[rN].ID.ToString();
-			temporaire.RemoveAt(rN);
+			cAni.name = adversairesRestants[adversaireIndex].ID.ToString();
+			adversairesRestants.RemoveAt(adversaireIndex);
 		}
 	}
 
