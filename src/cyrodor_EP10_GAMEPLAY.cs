@@ -354,12 +354,12 @@ public class cyrodor_EP10_GAMEPLAY : MonoBehaviour {
 	/// Counts riders further along x than the player. The displayed place is that count plus one.
 	/// </summary>
 	private int TesterPosition(){
-		List<GameObject> temp = new List<GameObject>();
+		List<GameObject> cavaliersDevant = new List<GameObject>();
 		for(int i=0; i<cavaliers_4.Length; i++){
 			if(cavaliers_4[i].transform.position.x > monCheval.transform.position.x)
-				temp.Add(cavaliers_4[i].gameObject);
+				cavaliersDevant.Add(cavaliers_4[i].gameObject);
 		}
-		return temp.Count;
+		return cavaliersDevant.Count;
 	}
 
 	public void Go_4(){
