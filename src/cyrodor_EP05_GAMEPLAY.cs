@@ -188,11 +188,11 @@ public class cyrodor_EP05_GAMEPLAY : MonoBehaviour {
 
 		for(int i = 0; i < poolMunitSize; i++)
 		{
-			GameObject tmpM = (GameObject)Instantiate(munitionPrefab);
-			tmpM.transform.parent = rootMunitions;
-			tmpM.transform.localPosition = Vector3.zero;
-			munitionsPool.Add(tmpM);
-			tmpM.SetActive(false);
+			GameObject munition = (GameObject)Instantiate(munitionPrefab);
+			munition.transform.parent = rootMunitions;
+			munition.transform.localPosition = Vector3.zero;
+			munitionsPool.Add(munition);
+			munition.SetActive(false);
 		}
 
 		StartCoroutine(Initialisation());
