@@ -574,10 +574,10 @@ public class cyrodor_EP05_GAMEPLAY : MonoBehaviour {
 		oiseauRotation.rotation = Quaternion.identity;
 
 		// Reset can remove pieces from decorCourant via BackToPool, so the loop runs over a copy.
-		List<cyrodor_EP05_GP_BRIQUE_DECOR> temp	= new List<cyrodor_EP05_GP_BRIQUE_DECOR>(decorCourant);
-		for(int i = 0; i < temp.Count; i++)
+		List<cyrodor_EP05_GP_BRIQUE_DECOR> decorCopie	= new List<cyrodor_EP05_GP_BRIQUE_DECOR>(decorCourant);
+		for(int i = 0; i < decorCopie.Count; i++)
 		{
-			temp[i].Reset();
+			decorCopie[i].Reset();
 		}
 
 		// A fresh spline each round, refilled by initialDecor.Init and later pieces.
