@@ -86,10 +86,10 @@ public class cyrodor_EP05_GP_BRIQUE_DECOR : MonoBehaviour {
 		}
 
 		// Picks how many trees to place, capped by what the pool still holds.
-		int randomA = Random.Range(0, emplacementsDispo.Count);
-		randomA = Mathf.Clamp(randomA, 0, manager.arbresPool.Count);
+		int nbArbresAPlacer = Random.Range(0, emplacementsDispo.Count);
+		nbArbresAPlacer = Mathf.Clamp(nbArbresAPlacer, 0, manager.arbresPool.Count);
 
-		for(int arbreIndex = 0; arbreIndex < randomA; arbreIndex++)
+		for(int arbreIndex = 0; arbreIndex < nbArbresAPlacer; arbreIndex++)
 		{
 			PlacerArbre(manager.arbresPool[0], 0);
 			
