@@ -127,17 +127,17 @@ public class cyrodor_EP05_GP_BRIQUE_DECOR : MonoBehaviour {
 	public void FairePousserArbre(Transform cible)
 	{
 		// Takes the first pooled tree; an empty pool makes this throw.
-		GameObject tmpObject = manager.arbresPool[0];
-		arbresCrees.Add(tmpObject);
+		GameObject arbre = manager.arbresPool[0];
+		arbresCrees.Add(arbre);
 		manager.arbresPool.RemoveAt(0);
 
-		tmpObject.transform.parent = cible;
-		tmpObject.transform.localPosition = Vector3.zero;
+		arbre.transform.parent = cible;
+		arbre.transform.localPosition = Vector3.zero;
 		
-		if(tmpObject.GetComponent<Animator>())
-			tmpObject.GetComponent<Animator>().SetBool("Pousse", true);
+		if(arbre.GetComponent<Animator>())
+			arbre.GetComponent<Animator>().SetBool("Pousse", true);
 
-		tmpObject.SetActive(true);
+		arbre.SetActive(true);
 	}
 
 	public void FailCrotteSol(cyrodorVC_Gameplay_Trigger2D sol)
