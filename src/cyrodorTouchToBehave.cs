@@ -13,9 +13,9 @@ public class cyrodorTouchToBehave : MonoBehaviour {
 
 	void Awake () {
         _animator = GetComponent<Animator>();
-        int name = _animator.GetCurrentAnimatorStateInfo(0).nameHash;
+        int stateHash = _animator.GetCurrentAnimatorStateInfo(0).nameHash;
         // Starting at a random point of the current state spreads out the loops.
-        _animator.Play(name, 0, Random.Range(0.0f,1.0f));
+        _animator.Play(stateHash, 0, Random.Range(0.0f,1.0f));
         _animator.speed = Random.Range(0.5f,1.0f);
     }
 
