@@ -45,9 +45,9 @@ public class cyrodorVC_Gameplay_Jauge : MonoBehaviour
             //Gestion FG
             facteur             = cursorT.localPosition.y / (BG_Sprite.bounds.extents.y * 2.0f);
             FG_Sprite.localScale = new Vector3(FG_Sprite.localScale.x, facteur, FG_Sprite.localScale.z);
-            Color target        = (MidZone) ? ((cursorT.position.y < MidZoneT.position.y) ? BelowColor : AboveColor) : BelowColor;
+            Color zoneColor     = (MidZone) ? ((cursorT.position.y < MidZoneT.position.y) ? BelowColor : AboveColor) : BelowColor;
             // Inside the mid zone, InColor overrides both the above and below colours.
-            Color finalColor    = (isInMidZone) ? InColor : target;
+            Color finalColor    = (isInMidZone) ? InColor : zoneColor;
             FG_sp.color         = finalColor;
         }
     }
