@@ -47,8 +47,7 @@ public class cyrodorVC_Gameplay_Jauge : MonoBehaviour
             FG_Sprite.localScale = new Vector3(FG_Sprite.localScale.x, facteur, FG_Sprite.localScale.z);
             Color zoneColor     = (MidZone) ? ((cursorT.position.y < MidZoneT.position.y) ? BelowColor : AboveColor) : BelowColor;
             // Inside the mid zone, InColor overrides both the above and below colours.
-            Color finalColor    = (isInMidZone) ? InColor : zoneColor;
-            FG_sp.color         = finalColor;
+            FG_sp.color         = (isInMidZone) ? InColor : zoneColor;
         }
     }
 
