@@ -27,9 +27,9 @@ public class cyrodorVC_Gameplay_Trigger : MonoBehaviour
      public void Reset()
      {
         collider.enabled = true;
-         Animator A = GetComponent<Animator>();
-         if (A)
-             A.Play("IDLE");
+         Animator animator = GetComponent<Animator>();
+         if (animator)
+             animator.Play("IDLE");
      }
 
      private void OnTriggerEnter(Collider other)

@@ -70,8 +70,8 @@ public class cyrodorVC_Gameplay_Trigger2D : MonoBehaviour {
 		GetComponent<Collider2D>().enabled = true;
 		otherTrigger = null;
 
-		Animator tmpAnim = GetComponent<Animator>();
-		if(tmpAnim)
-			tmpAnim.Play("IDLE");
+		Animator animator = GetComponent<Animator>();
+		if(animator)
+			animator.Play("IDLE");
 	}
 }
