@@ -68,7 +68,7 @@ public class mtaSpline {
 
     public Vector3 GetInterpolatedSplinePoint(float t) {
         // p is the index of the segment that holds t.
-        int p = (int)((float)t / _Delta);
+        int p = (int)(t / _Delta);
 
         // Indices are clamped, so the end segments repeat their endpoint as the neighbouring
         // control point.
