@@ -240,10 +240,10 @@ public class mtaTexturePaint : MonoBehaviour {
 		return _bIsTouched;
 	}
 
-	void	UpdateRect(int x, int y, ref	Texture2D	pb)
+	void	UpdateRect(int x, int y, ref	Texture2D	brush)
 	{
-		int	width	= pb.width;
-		int	height	= pb.height;
+		int	width	= brush.width;
+		int	height	= brush.height;
 		
 		if(_bInitRect)
 		{
