@@ -4,7 +4,7 @@ using UnityEngine;
 /// Moves the object by the finger's frame-to-frame delta in x and y only.
 /// </summary>
 public class cyrodorDragObject : MonoBehaviour {
-    Vector3 startPosition;
+    Vector3 dragPosition;
     Vector3 lastTouchPosition;
     Vector3 currentTouchPosition;
 
@@ -26,7 +26,7 @@ public class cyrodorDragObject : MonoBehaviour {
         if (_bHasDragged) {
             // Runs after Update, so the position set from the drag overrides other moves this
             // frame.
-            transform.position = startPosition;
+            transform.position = dragPosition;
         }
     }
 
@@ -42,7 +42,7 @@ public class cyrodorDragObject : MonoBehaviour {
     public void MoveDragObjectTo(Vector3 vNextSpot) {
         currentTouchPosition = vNextSpot;
         IsDragging = true;
-        startPosition = transform.position;
+        dragPosition = transform.position;
 
         // A zero last position marks the first drag sample; it is skipped so the object doesn't
         // jump by the full touch position.
@@ -50,7 +50,7 @@ public class cyrodorDragObject : MonoBehaviour {
             vDragDelta = currentTouchPosition - lastTouchPosition;
             // Depth changes are ignored so the object stays on its plane.
             vDragDelta.z = 0;
-            startPosition += vDragDelta;
+            dragPosition += vDragDelta;
         }
         lastTouchPosition = currentTouchPosition;
     }
