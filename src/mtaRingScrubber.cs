@@ -35,7 +35,7 @@ public class mtaRingScrubber :mtaVCScrubber
                     _bArrowsShown = false;
                 }
         }
-        _fUpperLimit = 360.0f * (float)_fRotations;
+        _fUpperLimit = 360.0f * _fRotations;
     }
     void Start()
     {
