@@ -22,7 +22,7 @@ public class cyrodorFMODAnimBool1Shot : MonoBehaviour {
 
     void Update() {
         // Does nothing until the event has resolved.
-        if (_EventInstance == null) { return; ; }
+        if (_EventInstance == null) { return; }
         if (_Play) {
             // The flag re-arms only after _Play turns false, so holding it true plays once.
             if (!_bHasPlayed) {
