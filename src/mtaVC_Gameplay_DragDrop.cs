@@ -277,7 +277,7 @@ public class mtaVC_Gameplay_DragDrop : MonoBehaviour {
 			collider.enabled=true;
 			// A hit on a collider that is not one of this object's drop zones returns null, the
 			// same as no hit.
-			return isColliderInDestinations(hit.collider);
+			return DestinationOfCollider(hit.collider);
 		}
 		/// Sinon j'active mon collider et renvoit null  
 		// je répare mon collider dropZone 
@@ -287,7 +287,7 @@ public class mtaVC_Gameplay_DragDrop : MonoBehaviour {
 	
 	/// Renvoi l'info de drop
     /// Renvoi la destination spécifique à une zone de drop précise
-	Destination isColliderInDestinations(Collider col)
+	Destination DestinationOfCollider(Collider col)
 	{
 		foreach(Destination item in tDestinations) {
 			if(item._dropZone==col)
