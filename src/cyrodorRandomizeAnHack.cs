@@ -84,8 +84,7 @@ public class cyrodorRandomizeAnHack : MonoBehaviour {
         {
             // Each animator gets its own playback speed in [_MinSpeed, _MaxSpeed], so shared clips
             // drift out of sync.
-            float fSpeed = UnityEngine.Random.Range(_MinSpeed,_MaxSpeed);
-            _HackableAnimator[i].speed = fSpeed;
+            _HackableAnimator[i].speed = UnityEngine.Random.Range(_MinSpeed,_MaxSpeed);
             _HackableAnimator[i].SetBool(sParam, bParamValue); 
         }
 
